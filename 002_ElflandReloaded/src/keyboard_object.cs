@@ -1,0 +1,57 @@
+namespace ElflandReloaded {
+	using Microsoft.Xna.Framework.Input;
+
+    /// <summary>
+    /// Key state access; key and key_held lock the shared Input object so reads never overlap other
+    /// users of that lock.
+    /// </summary>
+    public class keyboard_object {
+		public bool[]  key_on;
+		
+		public keyboard_object() {
+			// Holds 128 flags; init clears all of them and also empties the shared key buffer.
+			key_on = new bool[128];
+		}
+
+		public bool init() {
+			for (short i = 0; i < 128; i++) {
+				key_on[i] = false;
+			}
+			Global.keyBuffer.Clear();
+    		return true;
+		}
+		/// <summary>
+		/// Casts the byte straight to Keys, so only key codes up to 255 can be asked for.
+		/// </summary>
+		public bool key(byte key_number) {
+			var res = false;
+            var input = ElflandReloaded.Instance.Input;
+            System.Threading.Monitor.Enter(input);
+            try
+            {
+    			res = ElflandReloaded.Instance.Input.GetKeyPressed((Keys) key_number);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(input);
+            }
+            return res;
+		}
+		public bool key_held(byte key_number) {
+            var res =false;
+            var input = ElflandReloaded.Instance.Input;
+            System.Threading.Monitor.Enter(input);
+            try
+            {
+                res = ElflandReloaded.Instance.Input.GetKeyHeld((Keys)key_number);
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(input);
+            }
+            return res;
+        }
+		public void restore() {
+        }
+    }
+}
