@@ -72,11 +72,23 @@ namespace Math
             return Common.GetFuzzyZero(f0 - f1);
         }
 
+        public static float Clamp(float f, float low, float high)
+        {
+            return (f < low) ? low : ((f > high) ? high : f);
+        }
+
+        public static void Swap<T>(ref T a, ref T b)
+        {
+            T temp = a;
+            a = b;
+            b = temp;
+        }
+
         public static float AcosClamped(float f)
         {
             // Clamping guards against dot products that drift slightly past 1 from rounding, which
             // would make Acos return NaN.
-            return (float)System.Math.Acos(global::Common.Common.Clamp(f, -1, 1));
+            return (float)System.Math.Acos(Common.Clamp(f, -1, 1));
         }
 
         public static float ToDegrees(float radians)

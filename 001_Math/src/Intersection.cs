@@ -242,7 +242,7 @@ namespace Math
                     {
                         // Only the second root lies on the segment, so it is moved into the first
                         // slot.
-                        global::Common.Common.Swap(ref lineSegmentT0, ref lineSegmentT1);
+                        Common.Swap(ref lineSegmentT0, ref lineSegmentT1);
                     }                    
                 }
                 else if(lineSegmentT1 < 0 || lineSegmentT1 > 1)
@@ -264,8 +264,8 @@ namespace Math
         {
             Intersection.Intersect(capsule0.Axis, capsule1.Axis, out t0, out t1);
 
-            t0 = global::Common.Common.Clamp(t0, 0.0f, 1.0f);
-            t1 = global::Common.Common.Clamp(t1, 0.0f, 1.0f);
+            t0 = Common.Clamp(t0, 0.0f, 1.0f);
+            t1 = Common.Clamp(t1, 0.0f, 1.0f);
 
             point0 = capsule0.Axis.GetPoint(t0);
             point1 = capsule1.Axis.GetPoint(t1);

@@ -28,7 +28,7 @@ namespace Math
 
         public void SwapPoints()
         {
-            global::Common.Common.Swap(ref this.point0, ref this.point1);
+            Common.Swap(ref this.point0, ref this.point1);
         }
 
         public Vector2 GetVector()

@@ -29,7 +29,7 @@ namespace Math
 
         public void SwapPoints()
         {
-            global::Common.Common.Swap(ref this.point0, ref this.point1);
+            Common.Swap(ref this.point0, ref this.point1);
         }
 
         public Vector3 GetVector()

@@ -94,7 +94,7 @@ namespace Math
                     return false;
 
                 if (pivotRow != j)
-                    global::Common.Common.Swap(ref Pivots[pivotRow], ref Pivots[j]);
+                    Common.Swap(ref Pivots[pivotRow], ref Pivots[j]);
 
                 pivot = Data[Pivots[j], j];
                 for (i = j + 1; i < Rows; i++)

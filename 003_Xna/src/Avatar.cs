@@ -90,8 +90,8 @@ namespace Xna
 
             vertices = new VertexPositionColor[1000];
 
-            vertexDeclaration = new VertexDeclaration(graphicsDevice, VertexPositionColor.VertexElements);
-            basicEffect = new BasicEffect(graphicsDevice, null);
+            vertexDeclaration = VertexPositionColor.VertexDeclaration;
+            basicEffect = new BasicEffect(graphicsDevice);
             basicEffect.Alpha = 1.0f;
             basicEffect.DiffuseColor = new Vector3(1.0f, 0.0f, 1.0f);
             basicEffect.SpecularColor = new Vector3(0.25f, 0.25f, 0.25f);

@@ -38,11 +38,11 @@ namespace Xna
             vertices[4] = new VertexPositionColor(new Vector3(-width, length, width), Color.White);
             vertices[5] = new VertexPositionColor(Vector3.UnitY, Color.White);
 
-            vertexBuffer = new VertexBuffer(graphicsDevice, VertexPositionColor.SizeInBytes * VertexCount,
+            vertexBuffer = new VertexBuffer(graphicsDevice, VertexPositionColor.VertexDeclaration, VertexCount,
                 BufferUsage.WriteOnly);
             vertexBuffer.SetData<VertexPositionColor>(vertices);
 
-            vertexDeclaration = new VertexDeclaration(graphicsDevice, VertexPositionColor.VertexElements);
+            vertexDeclaration = VertexPositionColor.VertexDeclaration;
 
             // The first four triangles fan from the base vertex 0 to the waist; the last four join
             // the waist to the tip vertex 5.
@@ -59,7 +59,7 @@ namespace Xna
             indexBuffer = new IndexBuffer(graphicsDevice, typeof(short), indices.Length, BufferUsage.WriteOnly);
             indexBuffer.SetData<short>(indices);
 
-            basicEffect = new BasicEffect(graphicsDevice, null);
+            basicEffect = new BasicEffect(graphicsDevice);
             basicEffect.Alpha = 1;
             basicEffect.DiffuseColor = new Vector3(1f, 0f, 1f);
             basicEffect.SpecularColor = new Vector3(.25f, .25f, .25f);
@@ -71,23 +71,19 @@ namespace Xna
         {
             // Sets the device fill mode to wireframe and leaves it that way, which affects draws
             // made after this one.
-            graphicsDevice.RenderState.FillMode = FillMode.WireFrame;
-            graphicsDevice.VertexDeclaration = vertexDeclaration;
+            graphicsDevice.RasterizerState = new RasterizerState { FillMode = FillMode.WireFrame };
             graphicsDevice.Indices = indexBuffer;
-            graphicsDevice.Vertices[0].SetSource(vertexBuffer, 0, VertexPositionColor.SizeInBytes);
+            graphicsDevice.SetVertexBuffer(vertexBuffer);
             basicEffect.World = world;
             basicEffect.View = view;
             basicEffect.Projection = projection;
 
-            basicEffect.Begin();
             foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 graphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList,
                     0, 0, VertexCount, 0, FaceCount);
-                pass.End();
             }
-            basicEffect.End();
         }
     }
 }

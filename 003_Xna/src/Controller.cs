@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
-using Xna.Math;
+using Math;
 
 /// <summary>
 /// Helper for polling controllers, with simulation.

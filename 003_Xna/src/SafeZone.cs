@@ -82,9 +82,9 @@ namespace Xna
             // later.
             int w = base.GraphicsDevice.Viewport.Width;
             int h = base.GraphicsDevice.Viewport.Height;
-            safeZoneTexture = new Texture2D(base.GraphicsDevice, w, h, 0, TextureUsage.None,
+            safeZoneTexture = new Texture2D(base.GraphicsDevice, w, h, false,
                 SurfaceFormat.Color);
-            failZoneTexture = new Texture2D(base.GraphicsDevice, w, h, 0, TextureUsage.None,
+            failZoneTexture = new Texture2D(base.GraphicsDevice, w, h, false,
                 SurfaceFormat.Color);
 
             Color[] safe = new Color[w * h];
@@ -102,11 +102,11 @@ namespace Xna
                     int idx = y * w + x;
                     // Yellow marks the band between the 80% action area and the 90% title area;
                     // inside 80% is transparent.
-                    safe[idx] = actionArea.Contains(x, y) ? Color.TransparentWhite :
+                    safe[idx] = actionArea.Contains(x, y) ? new Color(255, 255, 255, 0) :
                         (titleArea.Contains(x, y) ? new Color((byte)255, (byte)255, (byte)0, (byte)150) :
-                        Color.TransparentWhite);
+                        new Color(255, 255, 255, 0));
                     // Red marks everything outside the 90% title area.
-                    fail[idx] = titleArea.Contains(x, y) ? Color.TransparentWhite :
+                    fail[idx] = titleArea.Contains(x, y) ? new Color(255, 255, 255, 0) :
                         new Color((byte)255, (byte)0, (byte)0, (byte)150);
                 }
             }
@@ -117,7 +117,7 @@ namespace Xna
 
         public override void Draw(GameTime gameTime)
         {
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(safeZoneTexture, Vector2.Zero, Color.White);
             spriteBatch.Draw(failZoneTexture, Vector2.Zero, Color.White);
             spriteBatch.End();
