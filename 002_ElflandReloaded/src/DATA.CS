@@ -173,15 +173,15 @@ namespace ElflandReloaded {
                      break;
 
                   case ChangeType.BOUNDARY_SET:
-                     if (Global.map.grid[i, j + 1] == (short)Terrain.HARD_LAND) {
-                        Global.map.shape_grid[i, j] = Data.terrain[(int)Terrain.BOUNDARY__DIRT].shape_number;
+                     if (Global.map.grid[i, j + 1] == (short)Terrain.GROUND) {
+                        Global.map.shape_grid[i, j] = Data.terrain[(int)Terrain.GRASS].shape_number;
                      } else {
                         Global.map.shape_grid[i, j] = Data.terrain[(int)Terrain.SKY].shape_number;
                      }
                      break;
 
                   case ChangeType.WATER_SET:
-                     if (Global.map.grid[i, j - 1] != (short)Terrain.WATER_TOP) {
+                     if (Global.map.grid[i, j - 1] != (short)Terrain.WATER) {
                         if (Global.map.grid[i, j - 1] != (short)Terrain.SKY) {
                            Global.map.shape_grid[i, j] = (short)(r + n * 2);
                         } else {
@@ -197,26 +197,26 @@ namespace ElflandReloaded {
                   case ChangeType.HILL_SET:
                      if (Global.map.grid[i - 1, j + 1] == (short)Terrain.WATER) {
                         Global.map.shape_grid[i, j] = (short)(r + n * 9);
-                     } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.WATER_EDGE) {
+                     } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.WATER) {
                         Global.map.shape_grid[i, j] = (short)(r + n * 10);
                      } else {
                         l = 0;
-                        if (Global.map.grid[i, j - 1] < (short)Terrain.HARD_LAND_TOP_RIGHT ||
-                            Global.map.grid[i, j - 1] > (short)Terrain.DEEPWATER) {
+                        if (Global.map.grid[i, j - 1] < (short)Terrain.HILLL0 ||
+                            Global.map.grid[i, j - 1] > (short)Terrain.WATER) {
                            l++;
                         }
-                        if (Global.map.grid[i + 1, j] < (short)Terrain.HARD_LAND_TOP_RIGHT ||
-                            Global.map.grid[i + 1, j] > (short)Terrain.DEEPWATER) {
+                        if (Global.map.grid[i + 1, j] < (short)Terrain.HILLL0 ||
+                            Global.map.grid[i + 1, j] > (short)Terrain.WATER) {
                            l += 2;
                         }
-                        if (Global.map.grid[i, j + 1] < (short)Terrain.HARD_LAND_TOP_RIGHT ||
-                            Global.map.grid[i, j + 1] > (short)Terrain.DEEPWATER) {
-                           if (Global.map.grid[i, j + 1] != (short)Terrain.HARD_LAND) {
+                        if (Global.map.grid[i, j + 1] < (short)Terrain.HILLL0 ||
+                            Global.map.grid[i, j + 1] > (short)Terrain.WATER) {
+                           if (Global.map.grid[i, j + 1] != (short)Terrain.GROUND) {
                               l += 4;
                            }
                         }
-                        if (Global.map.grid[i - 1, j] < (short)Terrain.HARD_LAND_TOP_RIGHT ||
-                            Global.map.grid[i - 1, j] > (short)Terrain.DEEPWATER) {
+                        if (Global.map.grid[i - 1, j] < (short)Terrain.HILLL0 ||
+                            Global.map.grid[i - 1, j] > (short)Terrain.WATER) {
                            l += 8;
                         }
                         o = 0;
@@ -261,7 +261,7 @@ namespace ElflandReloaded {
                      do {
                         j++;
                      } while (j < Global.map.y_size && Global.map.grid[i, j] == q);
-                     if (Global.map.grid[i, j] == (short)Terrain.HARD_LAND) {
+                     if (Global.map.grid[i, j] == (short)Terrain.GROUND) {
                         j--;
                         Global.map.shape_grid[i, j] = (short)(r + n);
                      }
@@ -303,7 +303,7 @@ namespace ElflandReloaded {
                      break;
 
                   case ChangeType.SPIKE_SET:
-                     if (Global.map.grid[i, j - 1] != (short)Terrain.SPECIAL_FLOOR) {
+                     if (Global.map.grid[i, j - 1] != (short)Terrain.DARK) {
                         Global.map.shape_grid[i, j] = (short)(r + n);
                      }
                      break;
@@ -313,10 +313,10 @@ namespace ElflandReloaded {
                      n = Data.terrain[(int)Terrain.LEAVES].animation_shapes;
                      if (Global.map.grid[i, j - 1] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
-                            Global.map.grid[i - 1, j - 1] == (short)Terrain.TREE_TRUNK) {
+                            Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i, j - 1] = (short)(r + (n << 1));
                         } else if (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
-                                   Global.map.grid[i + 1, j - 1] == (short)Terrain.TREE_TRUNK) {
+                                   Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i, j - 1] = (short)(r + n * 8);
                         } else {
                            Global.map.shape_grid[i, j - 1] = (short)(r + n);
@@ -324,10 +324,10 @@ namespace ElflandReloaded {
                      }
                      if (Global.map.grid[i, j + 1] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j + 1] == (short)Terrain.LEAVES ||
-                            Global.map.grid[i - 1, j + 1] == (short)Terrain.TREE_TRUNK) {
+                            Global.map.grid[i - 1, j + 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i, j + 1] = (short)(r + n * 4);
                         } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.LEAVES ||
-                                   Global.map.grid[i + 1, j + 1] == (short)Terrain.TREE_TRUNK) {
+                                   Global.map.grid[i + 1, j + 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i, j + 1] = (short)(r + n * 6);
                         } else {
                            Global.map.shape_grid[i, j + 1] = (short)(r + n * 5);
@@ -335,10 +335,10 @@ namespace ElflandReloaded {
                      }
                      if (Global.map.grid[i - 1, j] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
-                            Global.map.grid[i - 1, j - 1] == (short)Terrain.TREE_TRUNK) {
+                            Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i - 1, j] = (short)(r + n * 6);
                         } else if (Global.map.grid[i - 1, j + 1] == (short)Terrain.LEAVES ||
-                                   Global.map.grid[i - 1, j + 1] == (short)Terrain.TREE_TRUNK) {
+                                   Global.map.grid[i - 1, j + 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i - 1, j] = (short)(r + n * 8);
                         } else {
                            Global.map.shape_grid[i - 1, j] = (short)(r + n * 7);
@@ -346,10 +346,10 @@ namespace ElflandReloaded {
                      }
                      if (Global.map.grid[i + 1, j] == (short)Terrain.SKY) {
                         if (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
-                            Global.map.grid[i + 1, j - 1] == (short)Terrain.TREE_TRUNK) {
+                            Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i + 1, j] = (short)(r + n * 4);
                         } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.LEAVES ||
-                                   Global.map.grid[i + 1, j + 1] == (short)Terrain.TREE_TRUNK) {
+                                   Global.map.grid[i + 1, j + 1] == (short)Terrain.TRUNK) {
                            Global.map.shape_grid[i + 1, j] = (short)(r + (n << 1));
                         } else {
                            Global.map.shape_grid[i + 1, j] = (short)(r + n * 3);
@@ -381,14 +381,14 @@ namespace ElflandReloaded {
 
                   case ChangeType.TREE_TRUNK:
                      l = r;
-                     if (Global.map.grid[i, j + 1] == (short)Terrain.HARD_LAND ||
-                         Global.map.grid[i, j + 1] == (short)Terrain.GATE_DOWN_BASE) {
+                     if (Global.map.grid[i, j + 1] == (short)Terrain.GROUND ||
+                         Global.map.grid[i, j + 1] == (short)Terrain.TOPGATE) {
                         l = (short)(r + n);
                         Global.map.shape_grid[i, j] = (short)(r + n * 10);
                      } else {
                         if (Global.map.grid[i - 1, j] == (short)Terrain.SKY &&
                            (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
-                           Global.map.grid[i - 1, j - 1] == (short)Terrain.TREE_TRUNK)) {
+                           Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK)) {
                            Global.map.shape_grid[i, j] = (short)(r + n * 6);
                         } else {
                            switch ((Terrain)Global.map.grid[i - 1, j]) {
@@ -416,13 +416,13 @@ namespace ElflandReloaded {
                         }
                      } while (i < Global.map.x_size - 1 && Global.map.grid[i, j] == q);
                      if (Global.map.grid[i, j] != q) i--;
-                     if (Global.map.grid[i, j + 1] == (short)Terrain.HARD_LAND ||
-                        Global.map.grid[i, j + 1] == (short)Terrain.GATE_DOWN_BASE) {
+                     if (Global.map.grid[i, j + 1] == (short)Terrain.GROUND ||
+                        Global.map.grid[i, j + 1] == (short)Terrain.TOPGATE) {
                         Global.map.shape_grid[i, j] = (short)(r + n * 11);
                      } else {
                         if (Global.map.grid[i + 1, j] == (short)Terrain.SKY &&
                            (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
-                           Global.map.grid[i + 1, j - 1] == (short)Terrain.TREE_TRUNK)) {
+                           Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK)) {
                            Global.map.shape_grid[i, j] = (short)(r + n * 7);
                         } else {
                            switch ((Terrain)Global.map.grid[i + 1, j]) {

@@ -91,7 +91,7 @@ namespace ElflandReloaded {
                                 || player_y+24 > Global.map.y_size-1<<4)
 			    {
 				if (Global.map_change.init(Global.map_change.map_name,
-                                    (short)1, player_x, player_y, true))
+                                    (sbyte)1, player_x, player_y, true))
 				{
 				    Global.map_change.change();
 				    // After a map change the next frame skips one movement step, so creatures are
@@ -104,7 +104,7 @@ namespace ElflandReloaded {
 			if (Global.cheat_mode && Global.cheat_mode_teleport >= 0)
 			{
 			    if (Global.map_change.init(Global.map_change.map_name,
-							(short)4, 
+							(sbyte)4, 
 							player_x,
 							player_y, true))
 			    {

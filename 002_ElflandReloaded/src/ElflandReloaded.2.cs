@@ -1,6 +1,8 @@
 using System;
 using System.Threading;
 using System.Globalization;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -62,6 +64,43 @@ namespace ElflandReloaded
     //---------------------------------------------------------------------------------
     private Thread ElflandThread { get; set; }
 
+    [DllImport("libSDL2-2.0.so.0")]
+    private static extern IntPtr SDL_GL_GetCurrentContext();
+    [DllImport("libSDL2-2.0.so.0")]
+    private static extern int SDL_GL_MakeCurrent(IntPtr window, IntPtr context);
+
+    private static readonly FieldInfo uiThreadId = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+      .GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static);
+    private IntPtr glContext;
+
+    //---------------------------------------------------------------------------------
+    // MonoGame's GL device works only on the thread whose GL context is current, which it also
+    // takes for its UI thread. The draw handshake hands both over: the game thread holds them
+    // from EnterDraw to ExitDraw, this thread the rest of the time.
+    public void TakeDevice()
+    {
+      SDL_GL_MakeCurrent(this.Window.Handle, this.glContext);
+      uiThreadId.SetValue(null, Thread.CurrentThread.ManagedThreadId);
+    }
+
+    public void ReleaseDevice()
+    {
+      SDL_GL_MakeCurrent(this.Window.Handle, IntPtr.Zero);
+    }
+
+    //---------------------------------------------------------------------------------
+    // The game thread; ending it (storage device lost) interrupts its wait for the next frame.
+    private void RunElfland()
+    {
+      try
+      {
+        Elf1.init_elf();
+      }
+      catch (ThreadInterruptedException)
+      {
+      }
+    }
+
     //---------------------------------------------------------------------------------
     public ElflandReloaded()
     {
@@ -114,8 +153,8 @@ namespace ElflandReloaded
     private void DeviceDisconnected(object sender, Xna.StorageEventArgs e)
     {
       //.............................................................................
-      this.ElflandThread.Abort();
-      // The aborted thread must have fully ended before the draw handshake events are reset and a
+      this.ElflandThread.Interrupt();
+      // The interrupted thread must have fully ended before the draw handshake events are reset and a
       // new thread is started.
       while (!this.ElflandThread.Join(TimeSpan.Zero))
         Thread.Sleep(TimeSpan.FromMilliseconds(1));
@@ -136,12 +175,12 @@ namespace ElflandReloaded
       this.Input.ActivePlayerIndex = null;
       // The game restarts from init_elf with no active controller, so a player must be chosen
       // again.
-      this.ElflandThread = new Thread(Elf1.init_elf);
+      this.ElflandThread = new Thread(this.RunElfland);
       this.ElflandThread.IsBackground = true;
       this.ElflandThread.Start();
 
       //.............................................................................
-      e.EventResponse = Xna.StorageSelectorEventResponse.Select;
+      e.EventResponse = Xna.StorageSelectorEventResponse.Prompt;
     }
 
     //---------------------------------------------------------------------------------
@@ -149,7 +188,7 @@ namespace ElflandReloaded
     {
       // Cancelling the device selector makes it appear again rather than continuing without
       // storage.
-      e.EventResponse = Xna.StorageSelectorEventResponse.Retry;
+      e.EventResponse = Xna.StorageSelectorEventResponse.Force;
     }
 
     //---------------------------------------------------------------------------------
@@ -216,7 +255,7 @@ namespace ElflandReloaded
 
       // The game thread starts only after all content has loaded. splashDone is set last, so Draw
       // switches to the game only then.
-      ElflandThread = new Thread(Elf1.init_elf);
+      ElflandThread = new Thread(this.RunElfland);
       ElflandThread.IsBackground = true;
       ElflandThread.Start();
 
@@ -289,14 +328,17 @@ namespace ElflandReloaded
       // blocks until exitDraw is set.
       if (this.splashDone)
       {
+        this.glContext = SDL_GL_GetCurrentContext();
+        this.ReleaseDevice();
         Global.enterDraw.Set();
         Global.exitDraw.WaitOne();
+        this.TakeDevice();
       }
       else
       {
         //...........................................................................
         this.GraphicsDevice.Clear(Color.CornflowerBlue);
-        this.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+        this.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
         this.SpriteBatch.Draw(this.splashTexture, Vector2.Zero, Color.White);
 
         int loadPercent;

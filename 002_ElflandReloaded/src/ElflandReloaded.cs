@@ -682,20 +682,20 @@ namespace ElflandReloaded
 
 			// The player name, kind and light are rebuilt from the stat and flags stored in the
 			// restored player.
-			Global.player_level = Global.map.list.list[0].stats[MISC.ELFILIS_HAVE_STAT_ID].value;
+			Global.player_level = Global.map.list.list[0].stats[(int)Stat.BEHAVIOR].value;
 			Global.player_dead = false;
-			if (Global.map.list.list[0].flags[MISC.FLAG_ELF_ID])
+			if (Global.map.list.list[0].flags[(int)Flag.SEXMALE])
 			{
 				Global.player_name = "Elfie";
-				Global.player_kind = (byte)Player_Kind.PLAYER_KIND_ELFIE;
+				Global.player_kind = (byte)Creature.ELFIE;
 			}
 			else
 			{
 				Global.player_name = "Elfita";
-				Global.player_kind = (byte)Player_Kind.PLAYER_KIND_ELFITA;
+				Global.player_kind = (byte)Creature.ELFITA;
 			}
 
-			if (Global.light_on != Global.map.list.list[0].flags[MISC.FLAG_LIGHT_ID])
+			if (Global.light_on == Global.map.list.list[0].flags[(int)Flag.NOLIGHT])
 			{
 				Global.light_on = !Global.light_on;
 				if (Global.light_on)
@@ -1153,28 +1153,28 @@ namespace ElflandReloaded
 							switch (direction_index)
 							{
 								case (byte)elf_directions.WEST:
-									direction_value = (sbyte)Direction.DIRECTION_WEST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_LEFT;
 									break;
 								case (byte)elf_directions.EAST:
-									direction_value = (sbyte)Direction.DIRECTION_EAST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_RIGHT;
 									break;
 								case (byte)elf_directions.NORTH:
-									direction_value = (sbyte)Direction.DIRECTION_NORTH;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_UP;
 									break;
 								case (byte)elf_directions.NORTHWEST:
-									direction_value = (sbyte)Direction.DIRECTION_NORTHWEST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_UP_LEFT;
 									break;
 								case (byte)elf_directions.NORTHEAST:
-									direction_value = (sbyte)Direction.DIRECTION_NORTHEAST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_UP_RIGHT;
 									break;
 								case (byte)elf_directions.SOUTH:
-									direction_value = (sbyte)Direction.DIRECTION_SOUTH;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_DOWN;
 									break;
 								case (byte)elf_directions.SOUTHWEST:
-									direction_value = (sbyte)Direction.DIRECTION_SOUTHWEST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_DOWN_LEFT;
 									break;
 								case (byte)elf_directions.SOUTHEAST:
-									direction_value = (sbyte)Direction.DIRECTION_SOUTHEAST;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_DOWN_RIGHT;
 									break;
 								// No input gives -1.
 								default:
@@ -1342,7 +1342,7 @@ namespace ElflandReloaded
 				temp_char = (byte)what[i];
 				if ((temp_char < (byte)Characters.PRINT_START) || (temp_char > (byte)Characters.PRINT_DEL))
 				{
-					temp_char = (byte)Characters.SPACE_CHARACTER;
+					temp_char = (byte)KeyCons.SPACE_BAR_KEY;
 				}
 				font.shape[temp_char - (byte)Characters.PRINT_START].put_mem_normal(x, y);
 				x += 8;
@@ -1400,7 +1400,7 @@ namespace ElflandReloaded
 				{
 					key = Global.readkey();
 				}
-				if (key == (byte)Characters.BACK_SPACE)
+				if (key == (byte)KeyCons.BACKSPACE_KEY)
 				{
 					if (i > 0)
 					{
@@ -1409,7 +1409,7 @@ namespace ElflandReloaded
 						return_str = return_str.Substring(0, return_str.Length - 1);
 					}
 				}
-				else if (key == (byte)Characters.CARRIAGE_RETURN)
+				else if (key == (byte)KeyCons.ENTER_KEY)
 				{
 					print_string(" ", (UInt16)(x + i * 8), y);
 					done = true;

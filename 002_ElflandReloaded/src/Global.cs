@@ -432,6 +432,7 @@ namespace ElflandReloaded
             {
                 enterDraw.WaitOne();
                 inDraw = true;
+                ElflandReloaded.Instance.TakeDevice();
             }
         }
 
@@ -439,6 +440,7 @@ namespace ElflandReloaded
         {
             if (inDraw)
             {
+                ElflandReloaded.Instance.ReleaseDevice();
                 exitDraw.Set();
                 inDraw = false;
             }

@@ -23,4 +23,19 @@ namespace ElflandReloaded
     JOYSTICK_DELAY = 50,
     CALIBRATION = 50
   }
+
+  /// <summary>
+  /// The bit mask joystick_object.read builds: 1 left, 2 right, 4 up, 8 down.
+  /// </summary>
+  public enum elf_directions
+  {
+    WEST = 1,
+    EAST = 2,
+    NORTH = 4,
+    NORTHWEST = 5,
+    NORTHEAST = 6,
+    SOUTH = 8,
+    SOUTHWEST = 9,
+    SOUTHEAST = 10
+  }
 }

@@ -34,4 +34,13 @@ namespace ElflandReloaded
     SPACE_BAR_KEY = 32,
     BACKSPACE_KEY = 8,
   }
+
+  /// <summary>
+  /// The printable range of the 8-pixel font: FONT_SIZE (96) characters from space to DEL.
+  /// </summary>
+  public enum Characters
+  {
+    PRINT_START = 32,
+    PRINT_DEL = 127
+  }
 }

@@ -68,4 +68,28 @@ namespace ElflandReloaded
         MENU_STRING_LENGTH = 16,
         NO_STRING = -1
     }
+
+    /// <summary>
+    /// The question codes of text lines, as talk_window_object compares them.
+    /// </summary>
+    public static class question_types
+    {
+        public const sbyte typed_reply = (sbyte)TalkCons.TITLE;
+        public const sbyte multiple_choice = (sbyte)TalkCons.HIGHLIGHT;
+        public const sbyte text = (sbyte)TalkCons.NO_QUESTION;
+        public const sbyte return_line = (sbyte)TalkCons.QUESTION;
+        public const sbyte title = (sbyte)TalkCons.TITLE_CENTER;
+        public const sbyte cancel = (sbyte)TalkCons.CANCEL_QUESTION;
+    }
+
+    /// <summary>
+    /// The window types that talk_window_object.start takes.
+    /// </summary>
+    public static class window_types
+    {
+        public const sbyte text = (sbyte)TalkCons.NORMAL_WINDOW;
+        public const sbyte multiple_choice = (sbyte)TalkCons.QUESTION_WINDOW;
+        public const sbyte long_reply = (sbyte)TalkCons.INPUT_WINDOW;
+        public const sbyte reply = (sbyte)TalkCons.BTG_WINDOW;
+    }
 }

@@ -53,7 +53,7 @@ namespace ElflandReloaded
         public byte x_offset;
         public byte y_offset;
         public byte[] colors;
-        public Microsoft.Xna.Framework.Graphics.Color[] ega_default_colors;
+        public Microsoft.Xna.Framework.Color[] ega_default_colors;
         /* default ega palette */
 
         public void set_up_renderer()
@@ -82,8 +82,8 @@ namespace ElflandReloaded
 
                 // Color changes are applied when clear is called, so that
                 // content can be drawn that doesn't fade out.
-                ElflandReloaded.Instance.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                        SpriteSortMode.Deferred, SaveStateMode.None);
+                ElflandReloaded.Instance.SpriteBatch.Begin(SpriteSortMode.Deferred,
+                        BlendState.AlphaBlend);
 
                 Global.color = Global.savedColor;
                 // Steps toward the target by 25 per frame on every channel, but uses only red to

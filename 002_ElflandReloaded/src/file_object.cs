@@ -25,6 +25,7 @@ namespace ElflandReloaded
         /// </summary>
         public bool get_file_name(string name)
         {
+            name = name.Replace('\\', Path.DirectorySeparatorChar);
             // these currently write to storage:
             // TMP, SAV, CFG, NOR, EAS, VER, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9
             if (name.EndsWith(".TMP") || name.EndsWith(".SAV") || name.EndsWith(".CFG")

@@ -227,6 +227,48 @@ Keys.Subtract
             last_line = new_line;
         }
 
+        /// <summary>
+        /// Appends a line of the given question type. Running text (question_types.text) joins the
+        /// last running line and is word-wrapped to max_line cells of 32 screen pixels; an empty
+        /// running text breaks the line. Every other type is one whole line, never split, because
+        /// interaction returns a selected line's whole text.
+        /// </summary>
+        public void add(string text, sbyte question)
+        {
+            text_line_node line = last_line;
+            if (question != question_types.text || text == "" || line.question != question_types.text)
+            {
+                line = new text_line_node();
+                line.text = "";
+                line.question = question;
+                line.font_type = (byte)find_font(question);
+                last_line.next = line;
+                last_line = line;
+                total_lines++;
+            }
+            line.text += text;
+
+            while (question == question_types.text && Draw.measure_string(line.text).X > max_line * 32)
+            {
+                // Breaks at the last space that leaves the line inside the window; a single word
+                // wider than the window stays whole.
+                int split = line.text.LastIndexOf(' ');
+                while (split > 0 && Draw.measure_string(line.text.Substring(0, split)).X > max_line * 32)
+                {
+                    split = line.text.LastIndexOf(' ', split - 1);
+                }
+                if (split <= 0)
+                {
+                    break;
+                }
+                string rest = line.text.Substring(split + 1);
+                line.text = line.text.Substring(0, split);
+                add("", question);
+                line = last_line;
+                line.text = rest;
+            }
+        }
+
         public short find_font(sbyte question_value)
         {
             switch (question_value)
@@ -400,7 +442,7 @@ Keys.Subtract
             // Page count rounds up so a partial last page still counts. Example: 25 lines with 10
             // screen lines gives 3 pages. If total_screen_lines comes out zero or negative the
             // float division does not throw, but the cast result is meaningless.
-            total_pages = (short)Math.Ceiling((float)total_lines / total_screen_lines);
+            total_pages = (short)System.Math.Ceiling((float)total_lines / total_screen_lines);
 
             current_page = 0;
 
@@ -479,8 +521,8 @@ Keys.Subtract
                 }
                 if (window_type == window_types.multiple_choice)
                 {
-                    if (Global.keyboard.key_held((int)Keys.Up) || (Global.options.joystick_on && (Global.joystick.direction() == joystick_class.UP_LEFT ||
-                                                                Global.joystick.direction() == joystick_class.UP || Global.joystick.direction() == joystick_class.UP_RIGHT)))
+                    if (Global.keyboard.key_held((int)Keys.Up) || (Global.options.joystick_on && (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_UP_LEFT ||
+                                                                Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_UP || Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_UP_RIGHT)))
                     {
                         held_previous_last = true;
 
@@ -531,8 +573,8 @@ Keys.Subtract
                         }
                     }
 
-                    if (Global.keyboard.key_held((int)Keys.Down) || (Global.options.joystick_on && (Global.joystick.direction() == joystick_class.DOWN_LEFT ||
-                                                                  Global.joystick.direction() == joystick_class.DOWN || Global.joystick.direction() == joystick_class.DOWN_RIGHT)))
+                    if (Global.keyboard.key_held((int)Keys.Down) || (Global.options.joystick_on && (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN_LEFT ||
+                                                                  Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN || Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN_RIGHT)))
                     {
                         held_next_last = true;
 
@@ -1145,7 +1187,7 @@ Keys.Subtract
 
             if (creature_number >= 0)
             {
-                if (Data.creature[creature_number].kind == creature_types.character)
+                if (Data.creature[creature_number].kind == (sbyte)Cons.CREATURE_VALUE)
                 {
                     // Character portraits animate back and forth between frame 0 and stats[2]-1.
                     // At each end the frame steps back by 2, so the end frame is shown once per
@@ -1171,18 +1213,18 @@ Keys.Subtract
 
                     // The shape index adds a block of num_anim_frames frames for each facing that
                     // dir_move gives for direction.
-                    shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames] * Global.dir_move[direction]));
+                    shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)Stat.TOTALSHP] * Global.dir_move[direction]));
                 }
                 else
                 {
                     animation++;
-                    if (animation >= Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames])
+                    if (animation >= Data.creature[creature_number].stats[(int)Stat.TOTALSHP])
                     {
                         animation = 0;
                     }
-                    if (Data.creature[creature_number].kind == creature_types.repulser)
+                    if (Data.creature[creature_number].kind == (sbyte)Cons.MISSILE_VALUE)
                     {
-                        shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames] * Global.dir_move[direction]));
+                        shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)Stat.TOTALSHP] * Global.dir_move[direction]));
                     }
                     else
                     {
@@ -1412,7 +1454,7 @@ Keys.Subtract
 
             if (creature_number >= 0)
             {
-                if (Data.creature[creature_number].kind == creature_types.character)
+                if (Data.creature[creature_number].kind == (sbyte)Cons.CREATURE_VALUE)
                 {
                     if (animation_forward)
                     {
@@ -1433,18 +1475,18 @@ Keys.Subtract
                         }
                     }
 
-                    shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames] * Global.dir_move[direction]));
+                    shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)Stat.TOTALSHP] * Global.dir_move[direction]));
                 }
                 else
                 {
                     animation++;
-                    if (animation >= Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames])
+                    if (animation >= Data.creature[creature_number].stats[(int)Stat.TOTALSHP])
                     {
                         animation = 0;
                     }
-                    if (Data.creature[creature_number].kind == creature_types.repulser)
+                    if (Data.creature[creature_number].kind == (sbyte)Cons.MISSILE_VALUE)
                     {
-                        shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)creature_stats.num_anim_frames] * Global.dir_move[direction]));
+                        shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)Stat.TOTALSHP] * Global.dir_move[direction]));
                     }
                     else
                     {
