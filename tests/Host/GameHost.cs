@@ -1,0 +1,173 @@
+// One MonoGame game for the whole test run, owned by one dedicated thread: MonoGame's GL device
+// accepts graphics calls only on the thread that created it, and xunit runs tests on many threads.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+// MonoGame allows one game per process, so tests that use it must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests.Host
+{
+    /// <summary>
+    /// The game the host runs: a 1280x720 window cleared to ClearColor each frame. AfterDraw runs
+    /// after the components have drawn and before the frame is presented, so a test can read the
+    /// back buffer there.
+    /// </summary>
+    public class HostGame : Game
+    {
+        public GraphicsDeviceManager Graphics { get; private set; }
+        public Color ClearColor { get; set; }
+        public Action<GameTime> AfterDraw { get; set; }
+
+        public HostGame()
+        {
+            Graphics = new GraphicsDeviceManager(this);
+            Graphics.PreferredBackBufferWidth = 1280;
+            Graphics.PreferredBackBufferHeight = 720;
+            // One Update and one Draw per Tick, however long a test paused between frames.
+            IsFixedTimeStep = false;
+            ClearColor = Color.Black;
+        }
+
+        protected override void Draw(GameTime gameTime)
+        {
+            GraphicsDevice.Clear(ClearColor);
+            base.Draw(gameTime);
+            AfterDraw?.Invoke(gameTime);
+        }
+    }
+
+    public static class GameHost
+    {
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static Thread thread;
+        static HostGame game;
+        static MethodInfo pumpEvents;
+        static object platform;
+        static ExceptionDispatchInfo startError;
+
+        [DllImport("libSDL2-2.0.so.0")]
+        static extern void SDL_ShowWindow(IntPtr window);
+
+        /// <summary>
+        /// Runs action on the game's thread and waits for it; its exception is rethrown here.
+        /// Components the action adds are removed and disposed afterwards, and AfterDraw and
+        /// ClearColor are reset, so each test starts from an empty game.
+        /// </summary>
+        public static void Run(Action<HostGame> action)
+        {
+            Start();
+            startError?.Throw();
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    int count = game.Components.Count;
+                    try
+                    {
+                        action(game);
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
+                    finally
+                    {
+                        for (int i = game.Components.Count - 1; i >= count; i--)
+                        {
+                            IGameComponent component = game.Components[i];
+                            game.Components.RemoveAt(i);
+                            (component as IDisposable)?.Dispose();
+                        }
+                        game.AfterDraw = null;
+                        game.ClearColor = Color.Black;
+                        done.Set();
+                    }
+                });
+                done.Wait();
+            }
+            error?.Throw();
+        }
+
+        /// <summary>
+        /// Runs whole frames as Game.Run would: window events (keys, mouse wheel) are taken in,
+        /// then one Update and one Draw. Call it on the game's thread, inside Run.
+        /// </summary>
+        public static void Step(this HostGame host, int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                pumpEvents.Invoke(platform, null);
+                host.Tick();
+            }
+        }
+
+        /// <summary>
+        /// Steps frames until condition holds, for input sent from outside (xdotool) to arrive;
+        /// false if maxFrames pass first.
+        /// </summary>
+        public static bool StepUntil(this HostGame host, Func<bool> condition, int maxFrames = 60)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+                host.Step();
+            return condition();
+        }
+
+        /// <summary>
+        /// Runs xdotool with args against the game's display (e.g. "keydown q") and waits for it.
+        /// </summary>
+        public static void Xdotool(string args)
+        {
+            using (Process process = Process.Start("xdotool", args))
+            {
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new InvalidOperationException("xdotool " + args + " failed");
+            }
+        }
+
+        static void Start()
+        {
+            lock (work)
+            {
+                if (thread != null)
+                    return;
+                using (ManualResetEventSlim ready = new ManualResetEventSlim())
+                {
+                    thread = new Thread(() => Loop(ready)) { IsBackground = true, Name = "GameHost" };
+                    thread.Start();
+                    ready.Wait();
+                }
+            }
+        }
+
+        static void Loop(ManualResetEventSlim ready)
+        {
+            try
+            {
+                game = new HostGame();
+                // The first frame creates the device and window and initializes the game.
+                game.RunOneFrame();
+                SDL_ShowWindow(game.Window.Handle);
+                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                platform = typeof(Game).GetField("Platform", flags).GetValue(game);
+                pumpEvents = platform.GetType().GetMethod("SdlRunLoop", flags);
+            }
+            catch (Exception e)
+            {
+                startError = ExceptionDispatchInfo.Capture(e);
+            }
+            ready.Set();
+            foreach (Action item in work.GetConsumingEnumerable())
+                item();
+        }
+    }
+}
