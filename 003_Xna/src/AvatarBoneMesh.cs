@@ -56,7 +56,7 @@ namespace Xna
 		        3, 4, 5, 
 		        4, 1, 5
             };
-            indexBuffer = new IndexBuffer(graphicsDevice, typeof(short), indices.Length, BufferUsage.WriteOnly);
+            indexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.SixteenBits, indices.Length, BufferUsage.WriteOnly);
             indexBuffer.SetData<short>(indices);
 
             basicEffect = new BasicEffect(graphicsDevice);

@@ -47,8 +47,8 @@ namespace Xna
             float halfWidth = (1.0f - percent) / 2.0f;
             // The offset ignores the viewport's own X and Y, so the rectangle is relative to the
             // viewport origin.
-            safeArea.X = (int)(halfWidth * safeArea.Width);
-            safeArea.Y = (int)(halfWidth * safeArea.Height);
+            safeArea.X = (int)System.Math.Round(halfWidth * safeArea.Width);
+            safeArea.Y = (int)System.Math.Round(halfWidth * safeArea.Height);
             safeArea.Width = (int)(percent * safeArea.Width);
             safeArea.Height = (int)(percent * safeArea.Height);
 

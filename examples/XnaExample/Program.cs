@@ -56,16 +56,9 @@ class ExampleGame : Game
         Console.WriteLine("Action safe area: " + SafeZone.GetTitleSafeArea(GraphicsDevice, 0.8f));
         Console.WriteLine("Title safe area:  " + SafeZone.GetTitleSafeArea(GraphicsDevice, 0.9f));
         Controller.Mode = Controller.SimulateMode.KeypadMouse;
-        try
-        {
-            avatar = new Avatar(GraphicsDevice);
-            bone = new AvatarBoneMesh(GraphicsDevice);
-            Console.WriteLine("Avatar skeleton: " + Avatar.ParentBones.Count + " bones");
-        }
-        catch (ArgumentException e)
-        {
-            Console.WriteLine("Avatar could not be made: " + e.Message);
-        }
+        avatar = new Avatar(GraphicsDevice);
+        bone = new AvatarBoneMesh(GraphicsDevice);
+        Console.WriteLine("Avatar skeleton: " + Avatar.ParentBones.Count + " bones");
     }
 
     protected override void Update(GameTime gameTime)
@@ -73,14 +66,12 @@ class ExampleGame : Game
         bool connected = Controller.Poll();
         if (Controller.GetAnyPressed())
             Console.WriteLine("Pressed: " + Controller.GetState().Buttons);
-        if (avatar != null)
-            avatar.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
+        avatar.Update((float)gameTime.ElapsedGameTime.TotalSeconds);
         if (gameTime.TotalGameTime.TotalSeconds >= 4)
         {
             Console.WriteLine("Controller (" + Controller.Mode + "): connected " + connected
                 + ", A held " + Controller.GetHeld(Buttons.A));
-            if (avatar != null)
-                Console.WriteLine("Avatar view, right axis after orbiting: " + avatar.Renderer.View.Right);
+            Console.WriteLine("Avatar view, right axis after orbiting: " + avatar.Renderer.View.Right);
             Exit();
         }
         base.Update(gameTime);
@@ -89,12 +80,9 @@ class ExampleGame : Game
     protected override void Draw(GameTime gameTime)
     {
         GraphicsDevice.Clear(Color.DarkSlateGray);
-        if (avatar != null)
-        {
-            avatar.Draw(null);
-            // The stand-in renderer draws nothing, so one bone shows the orbiting camera.
-            bone.Draw(GraphicsDevice, avatar.Renderer.World, avatar.Renderer.View, avatar.Renderer.Projection);
-        }
+        avatar.Draw(null);
+        // The stand-in renderer draws nothing, so one bone shows the orbiting camera.
+        bone.Draw(GraphicsDevice, avatar.Renderer.World, avatar.Renderer.View, avatar.Renderer.Projection);
         base.Draw(gameTime);
     }
 }
