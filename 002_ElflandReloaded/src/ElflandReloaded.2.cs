@@ -112,8 +112,10 @@ namespace ElflandReloaded
 
       Content.RootDirectory = "Content";
 
-      // Frame and pixel quality
-      this.graphics.PreferMultiSampling = true;
+      // Frame and pixel quality. MonoGame DesktopGL asks the window for 32 samples when
+      // multisampling is preferred before the device exists, which no display here offers, and
+      // the sprites are all axis-aligned, so multisampling stays off.
+      this.graphics.PreferMultiSampling = false;
 
       // Resolution
       this.graphics.PreferredBackBufferWidth = 1280;
@@ -370,9 +372,11 @@ namespace ElflandReloaded
         }
 
         this.SpriteBatch.End();
-        // Throttles splash redraws while loading runs.
-        Thread.Sleep(250);
       }
+
+      // MonoGame makes each texture the loading thread loads on this thread, one a frame, so the
+      // frames run unthrottled until loading is done and at the fixed step after that.
+      this.IsFixedTimeStep = this.splashDone;
 
       //.............................................................................
       base.Draw(gameTime);
