@@ -48,10 +48,11 @@ namespace Tests.Host
     {
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         static Thread thread;
-        static HostGame game;
+        static Game game;
         static MethodInfo pumpEvents;
+        static readonly MethodInfo runQueued = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+            .GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
         static object platform;
-        static ExceptionDispatchInfo startError;
 
         [DllImport("libSDL2-2.0.so.0")]
         static extern void SDL_ShowWindow(IntPtr window);
@@ -63,17 +64,30 @@ namespace Tests.Host
         /// </summary>
         public static void Run(Action<HostGame> action)
         {
+            Run(() => new HostGame(), action);
+        }
+
+        /// <summary>
+        /// Runs action on the game's thread with a game of type T, made by create (after the game
+        /// of another type, if any, is disposed) and run for its first frame.
+        /// </summary>
+        public static void Run<T>(Func<T> create, Action<T> action) where T : Game
+        {
             Start();
-            startError?.Throw();
             ExceptionDispatchInfo error = null;
             using (ManualResetEventSlim done = new ManualResetEventSlim())
             {
                 work.Add(() =>
                 {
-                    int count = game.Components.Count;
+                    int count = 0;
                     try
                     {
-                        action(game);
+                        if (!(game is T))
+                        {
+                            Create(create);
+                        }
+                        count = game.Components.Count;
+                        action((T)game);
                     }
                     catch (Exception e)
                     {
@@ -87,8 +101,11 @@ namespace Tests.Host
                             game.Components.RemoveAt(i);
                             (component as IDisposable)?.Dispose();
                         }
-                        game.AfterDraw = null;
-                        game.ClearColor = Color.Black;
+                        if (game is HostGame host)
+                        {
+                            host.AfterDraw = null;
+                            host.ClearColor = Color.Black;
+                        }
                         done.Set();
                     }
                 });
@@ -99,14 +116,18 @@ namespace Tests.Host
 
         /// <summary>
         /// Runs whole frames as Game.Run would: window events (keys, mouse wheel) are taken in,
-        /// then one Update and one Draw. Call it on the game's thread, inside Run.
+        /// then one Update and one Draw, then the work other threads queued for this one. Call it
+        /// on the game's thread, inside Run.
         /// </summary>
-        public static void Step(this HostGame host, int frames = 1)
+        public static void Step(this Game host, int frames = 1)
         {
             for (int i = 0; i < frames; i++)
             {
                 pumpEvents.Invoke(platform, null);
                 host.Tick();
+                // Runs what other threads queued for this one, such as the textures a loading
+                // thread makes.
+                runQueued.Invoke(null, null);
             }
         }
 
@@ -114,7 +135,7 @@ namespace Tests.Host
         /// Steps frames until condition holds, for input sent from outside (xdotool) to arrive;
         /// false if maxFrames pass first.
         /// </summary>
-        public static bool StepUntil(this HostGame host, Func<bool> condition, int maxFrames = 60)
+        public static bool StepUntil(this Game host, Func<bool> condition, int maxFrames = 60)
         {
             for (int i = 0; i < maxFrames && !condition(); i++)
                 host.Step();
@@ -151,23 +172,24 @@ namespace Tests.Host
 
         static void Loop(ManualResetEventSlim ready)
         {
-            try
-            {
-                game = new HostGame();
-                // The first frame creates the device and window and initializes the game.
-                game.RunOneFrame();
-                SDL_ShowWindow(game.Window.Handle);
-                BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-                platform = typeof(Game).GetField("Platform", flags).GetValue(game);
-                pumpEvents = platform.GetType().GetMethod("SdlRunLoop", flags);
-            }
-            catch (Exception e)
-            {
-                startError = ExceptionDispatchInfo.Capture(e);
-            }
             ready.Set();
             foreach (Action item in work.GetConsumingEnumerable())
                 item();
+        }
+
+        static void Create<T>(Func<T> create) where T : Game
+        {
+            if (game != null)
+                game.Dispose();
+            game = null;
+            T created = create();
+            // The first frame creates the device and window and initializes the game.
+            created.RunOneFrame();
+            SDL_ShowWindow(created.Window.Handle);
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            platform = typeof(Game).GetField("Platform", flags).GetValue(created);
+            pumpEvents = platform.GetType().GetMethod("SdlRunLoop", flags);
+            game = created;
         }
     }
 }
