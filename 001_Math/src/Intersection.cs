@@ -319,6 +319,8 @@ namespace Math
                 {
                     Line0 = new Line2(capsule.Axis.Point0 - capsule.Radius * Normal, AxisVec);
                     Line1 = new Line2(capsule.Axis.Point0 + capsule.Radius * Normal, AxisVec);
+                    // Line0 lies on the -Normal side, so its outward normal is -Normal.
+                    Normal = -Normal;
                 }
                 else
                 {
