@@ -17,15 +17,16 @@ def enum(name):
 
 # Creature image sizes in cells, by name prefix; the first prefix that fits wins.
 CREATURE_SIZES = [
-    ('Turtle', 3, 2), ('PurpleEater', 2, 2), ('Bird', 2, 1), ('Cloud', 3, 2),
+    ('Turtle', 4, 2), ('PurpleEater', 2, 2), ('Bird', 2, 2), ('Cloud', 3, 2),
     ('SmallBlueExplosion', 1, 1), ('BlueExplosion', 2, 2), ('RedExplosion', 2, 2), ('Poof', 2, 3),
-    ('SpringJump', 2, 3), ('Spring', 2, 2), ('Bubble', 2, 2), ('SmallMaleElf', 2, 2), ('SmallFemaleElf', 2, 2),
-    ('Snake', 2, 1), ('Squid', 3, 2), ('Sploosh', 2, 2), ('Elfland', 16, 4), ('Gorgimer', 2, 3),
-    ('Teleport', 2, 3), ('BrownMouse', 2, 1), ('Mouse', 2, 1), ('Bat', 2, 1), ('Board', 4, 1),
-    ('Balloon', 2, 3), ('VerticalRope', 1, 4), ('Platform', 4, 1), ('Armor', 2, 3),
-    ('MonsterEye', 1, 7), ('MonsterShot', 1, 1), ('MonsterSpike', 1, 1), ('Monster', 6, 5),
-    ('Hemisphere', 2, 1), ('Wood', 1, 1), ('Arrow', 1, 1), ('Number', 1, 1), ('Health', 1, 1),
-    ('Cheat', 5, 1), ('Life', 5, 1), ('Score', 2, 1), ('Font', 1, 1),
+    ('Spring', 2, 2), ('Bubble', 1, 1), ('SmallMaleElf', 2, 2), ('SmallFemaleElf', 2, 2),
+    ('Snake', 2, 2), ('Squid', 3, 2), ('Sploosh', 2, 2), ('Elfland', 12, 2), ('Gorgimer', 2, 3),
+    ('Teleport', 2, 3), ('BrownMouse', 2, 2), ('Mouse', 2, 2), ('Bat', 2, 2), ('Board', 4, 1),
+    ('DeflatedBalloon', 2, 2), ('Balloon', 4, 2), ('VerticalRope', 4, 3), ('Platform', 4, 1),
+    ('Armor', 2, 2), ('Rope', 2, 2), ('PurplePotion', 1, 2), ('GreenPotion', 1, 2), ('RedPotion', 1, 2),
+    ('MonsterEye', 2, 2), ('MonsterShot', 1, 1), ('MonsterSpike', 1, 1), ('Monster', 6, 5),
+    ('Crystal', 1, 2), ('Hemisphere', 2, 2), ('Wood', 1, 1), ('Arrow', 1, 1), ('Number', 1, 1),
+    ('Health', 1, 1), ('Cheat', 5, 1), ('Life', 5, 1), ('Score', 2, 1), ('Font', 1, 1),
 ]
 PERSON = ('MaleElf', 'FemaleElf', 'Elfie', 'Elfita', 'GrandElf', 'ArmoredElf', 'Human')
 
@@ -33,7 +34,7 @@ def creature_size(name):
     if name.startswith(PERSON):
         return 2, 3
     if 'Hemisphere' in name:
-        return 2, 1
+        return 2, 2
     for prefix, w, h in CREATURE_SIZES:
         if name.startswith(prefix):
             return w, h
@@ -83,6 +84,8 @@ def main():
     assets += [('Textures/' + name, size) for name, size in SCREEN_SIZES.items()]
 
     os.makedirs(os.path.join(HERE, 'Placeholders'), exist_ok=True)
+    for old in os.listdir(os.path.join(HERE, 'Placeholders')):
+        os.remove(os.path.join(HERE, 'Placeholders', old))
     for size in sorted(set(s for _, s in assets)):
         bmp(os.path.join(HERE, 'Placeholders', '%dx%d.bmp' % size), *size)
 

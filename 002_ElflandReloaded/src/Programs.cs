@@ -4240,7 +4240,7 @@ namespace ElflandReloaded
                             grid_y++;
                         }
 
-                        if ((take_away_object(key, 1, false)) || (Global.map.grid[terrain_x, grid_y + 1] == Data.terrain[terrain_number].outline_terrain))
+                        if ((Global.map.grid[terrain_x, grid_y + 1] == Data.terrain[terrain_number].outline_terrain) || (take_away_object(key, 1, false)))
                         {
                             Global.map.grid[terrain_x, grid_y] = Data.terrain[terrain_number].outline_terrain;
                             Global.map.shape_grid[terrain_x, grid_y] = Data.terrain[Data.terrain[terrain_number].outline_terrain].shape_number;

@@ -112,8 +112,8 @@ namespace ElflandReloaded
         /// <summary>
         /// Draws the 320x180 view whose top left tile is (x_tile, y_tile), scrolled by the pixel
         /// offsets, and sets the EGA offsets that all HUD and text positions read. Tiles whose
-        /// terrain has second_pass are drawn after the creatures, the rest before them; the player
-        /// in slot 0 is drawn last. Terrain animates only while animate is true.
+        /// terrain has second_pass are put behind the creatures, the rest in front of them; the
+        /// player in slot 0 is drawn last. Terrain animates only while animate is true.
         /// </summary>
         public void draw(short x_tile, short y_tile, byte x_offset, byte y_offset, bool animate)
         {
@@ -124,7 +124,7 @@ namespace ElflandReloaded
                 animation_tick++;
             }
 
-            draw_terrain(x_tile, y_tile, false, animate);
+            draw_terrain(x_tile, y_tile, true, animate);
 
             for (short c = (short)(list.total_creatures - 1); c >= 0; c--)
             {
@@ -140,7 +140,7 @@ namespace ElflandReloaded
                 }
             }
 
-            draw_terrain(x_tile, y_tile, true, animate);
+            draw_terrain(x_tile, y_tile, false, animate);
         }
 
         private void draw_terrain(short x_tile, short y_tile, bool second_pass, bool animate)
