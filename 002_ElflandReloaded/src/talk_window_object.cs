@@ -27,6 +27,11 @@ namespace ElflandReloaded
 
         bool animation_forward, show_screen_shots;
 
+        /// <summary>
+        /// True while the last line is running text that more running text joins.
+        /// </summary>
+        bool running_line_open;
+
         short answer_length;
 
         shape_object font;
@@ -225,30 +230,32 @@ Keys.Subtract
             }
             first_line = new_line;
             last_line = new_line;
+            running_line_open = true;
         }
 
         /// <summary>
         /// Appends a line of the given question type. Running text (question_types.text) joins the
-        /// last running line and is word-wrapped to max_line cells of 32 screen pixels; an empty
-        /// running text breaks the line. Every other type is one whole line, never split, because
-        /// interaction returns a selected line's whole text.
+        /// open running line and is word-wrapped to max_line cells of 32 screen pixels; an empty
+        /// running text ends that line, or adds an empty one when none is open. Every other type is
+        /// one whole line, never split, because interaction returns a selected line's whole text.
         /// </summary>
         public void add(string text, sbyte question)
         {
-            text_line_node line = last_line;
-            if (question != question_types.text || text == "" || line.question != question_types.text)
+            bool running = question == question_types.text;
+            if (running && running_line_open && text == "")
             {
-                line = new text_line_node();
-                line.text = "";
-                line.question = question;
-                line.font_type = (byte)find_font(question);
-                last_line.next = line;
-                last_line = line;
-                total_lines++;
+                running_line_open = false;
+                return;
             }
+            if (!running || !running_line_open)
+            {
+                append_line(question);
+                running_line_open = running && text != "";
+            }
+            text_line_node line = last_line;
             line.text += text;
 
-            while (question == question_types.text && Draw.measure_string(line.text).X > max_line * 32)
+            while (running && Draw.measure_string(line.text).X > max_line * 32)
             {
                 // Breaks at the last space that leaves the line inside the window; a single word
                 // wider than the window stays whole.
@@ -263,10 +270,21 @@ Keys.Subtract
                 }
                 string rest = line.text.Substring(split + 1);
                 line.text = line.text.Substring(0, split);
-                add("", question);
+                append_line(question);
                 line = last_line;
                 line.text = rest;
             }
+        }
+
+        private void append_line(sbyte question)
+        {
+            text_line_node line = new text_line_node();
+            line.text = "";
+            line.question = question;
+            line.font_type = (byte)find_font(question);
+            last_line.next = line;
+            last_line = line;
+            total_lines++;
         }
 
         public short find_font(sbyte question_value)

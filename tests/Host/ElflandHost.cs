@@ -48,6 +48,19 @@ namespace Tests.Host
         }
 
         /// <summary>
+        /// Has the game's storage component choose the device now, as the title screen does once
+        /// a player is found, if it has none.
+        /// </summary>
+        public static void ChooseDevice(Elfland game)
+        {
+            if (game.Storage.Device == null)
+            {
+                game.Storage.PromptForDevice();
+                game.Frames(1);
+            }
+        }
+
+        /// <summary>
         /// Ticks the game frames times; after each tick it waits until the game thread has run
         /// on to its next wait, so the game's state can be read.
         /// </summary>
@@ -104,16 +117,38 @@ namespace Tests.Host
         }
 
         /// <summary>
-        /// The lines of the talk window, as the game thread last filled it.
+        /// The lines of a talk window, by default the game's, as the game thread last filled it.
         /// </summary>
+        public static List<ElflandReloaded.text_line_node> WindowNodes(ElflandReloaded.talk_window_object window = null)
+        {
+            List<ElflandReloaded.text_line_node> lines = new List<ElflandReloaded.text_line_node>();
+            object line = typeof(ElflandReloaded.talk_window_object).GetField("first_line", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(window ?? ElflandReloaded.Global.talk_window);
+            for (ElflandReloaded.text_line_node node = (ElflandReloaded.text_line_node)line; node != null; node = node.next)
+                lines.Add(node);
+            return lines;
+        }
+
         public static List<string> WindowLines()
         {
-            List<string> lines = new List<string>();
-            object line = typeof(ElflandReloaded.talk_window_object).GetField("first_line", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(ElflandReloaded.Global.talk_window);
-            for (ElflandReloaded.text_line_node node = (ElflandReloaded.text_line_node)line; node != null; node = node.next)
-                lines.Add(node.text);
-            return lines;
+            return WindowNodes().ConvertAll(node => node.text);
+        }
+
+        /// <summary>
+        /// Brings the game back to a fresh title screen, with no player chosen, the way the game
+        /// itself restarts when its storage device is lost: the device is pulled out until the
+        /// new game thread waits at the title, then put back.
+        /// </summary>
+        public static void BackToTitle(Elfland game)
+        {
+            if (ElflandReloaded.Global.title_page && game.Input.ActivePlayerIndex == null)
+                return;
+            ChooseDevice(game);
+            game.Storage.Device.SetConnectedForTest(false);
+            game.FramesUntil(() => ElflandReloaded.Global.title_page && game.Input.ActivePlayerIndex == null
+                && !ElflandReloaded.Global.warnPlayer, 400);
+            game.Storage.Device.SetConnectedForTest(true);
+            game.Frames(1);
         }
     }
 }
