@@ -124,6 +124,9 @@ namespace Tests.Host
             for (int i = 0; i < frames; i++)
             {
                 pumpEvents.Invoke(platform, null);
+                // The time a test spent between frames is not caught up on, so each tick is one
+                // Update, and a key's press is seen by the frame after it.
+                host.ResetElapsedTime();
                 host.Tick();
                 // Runs what other threads queued for this one, such as the textures a loading
                 // thread makes.
@@ -144,14 +147,32 @@ namespace Tests.Host
 
         /// <summary>
         /// Runs xdotool with args against the game's display (e.g. "keydown q") and waits for it.
+        /// Key commands go to the game's window, which is given the focus first, since another
+        /// program's window may have had it.
         /// </summary>
         public static void Xdotool(string args)
         {
-            using (Process process = Process.Start("xdotool", args))
+            if (args.StartsWith("key"))
             {
+                string[] windows = Run("search --onlyvisible --pid " + Environment.ProcessId).Split('\n');
+                args = "windowfocus --sync " + windows[windows.Length - 1] + " " + args;
+            }
+            Run(args);
+        }
+
+        /// <summary>
+        /// Runs xdotool and returns what it printed.
+        /// </summary>
+        public static string Run(string args)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("xdotool", args) { RedirectStandardOutput = true };
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd().Trim();
                 process.WaitForExit();
                 if (process.ExitCode != 0)
                     throw new InvalidOperationException("xdotool " + args + " failed");
+                return output;
             }
         }
 
