@@ -137,6 +137,9 @@ namespace ElflandReloaded
       // Fixed-step updates at Global.TwentyFPS. Update and Draw pace the game thread.
       this.IsFixedTimeStep = true;
       this.TargetElapsedTime = Global.TwentyFPS;
+      // The game thread reads the input once a drawn frame, so a slow frame is not caught up
+      // with extra updates, whose polls would lose the key presses made in between.
+      this.MaxElapsedTime = Global.TwentyFPS;
     }
 
     //---------------------------------------------------------------------------------

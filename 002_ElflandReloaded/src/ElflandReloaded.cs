@@ -95,9 +95,9 @@ namespace ElflandReloaded
 					init();
 				}
 
-				// Only the fixed scaling settings are supported; anything else is reset to 80%.
-
-				if (safe_scale != 1.0f && safe_scale != 0.9f && safe_scale != 0.8f)
+				// Only the zoom settings from 80% to 100% are supported; anything else is reset to
+				// 80%. The margin takes in the drift of the 5% steps.
+				if (safe_scale < 0.79f || safe_scale > 1.01f)
 				{
 					safe_scale = 0.8f;
 				}

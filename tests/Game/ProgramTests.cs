@@ -26,7 +26,7 @@ namespace GameTests
         }
 
         [Fact]
-        public void KeysTakeTheProgramFromTheTitleToTheMainMenuWhichWritesItsSettings()
+        public void KeysTakeTheProgramFromTheTitleToTheMainMenuAndOutWritingItsFiles()
         {
             string dataHome = Path.Combine(Path.GetTempPath(), "elfland-program-" + Guid.NewGuid().ToString("N"));
             string settings = Path.Combine(dataHome, "StorageDevice", "ElflandReloaded", "ELFLAND1.CFG");
@@ -56,7 +56,17 @@ namespace GameTests
                         reader.ReadBytes(1 + 3 * 8 + 1 + 2 * 8);
                         Assert.Equal(0.8, System.Math.Round(reader.ReadDouble(), 3));
                     }
-                    Assert.False(program.HasExited);
+                    // Up from the first entry wraps to Exit; Esc on the trial's upsell is its Exit.
+                    foreach (string key in new[] { "Up", "Return", "Escape" })
+                    {
+                        GameHost.Run("keydown " + key);
+                        Thread.Sleep(150);
+                        GameHost.Run("keyup " + key);
+                        Thread.Sleep(1000);
+                    }
+                    Assert.True(program.WaitForExit(60000));
+                    foreach (string name in new[] { "ELFLAND1.SAV", "ELFLAND1.NOR", "ELFLAND1.EAS", "ELFLAND1.VER" })
+                        Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(settings), name)), name);
                 }
                 finally
                 {

@@ -59,14 +59,14 @@ namespace GameTests
         }
 
         [Fact]
-        public void OddZoomLoadsAsEightyPercent()
+        public void ZoomOutsideItsRangeLoadsAsEightyPercent()
         {
             ElflandHost.Run(game =>
             {
                 ElflandHost.ChooseDevice(game);
                 options_object options = new options_object();
                 options.init();
-                options.safe_scale = 0.85f;
+                options.safe_scale = 0.5f;
                 options.music_volume = Global.options.music_volume;
                 Assert.True(options.save("ZOOM.CFG"));
                 options.load("ZOOM.CFG");

@@ -95,6 +95,16 @@ namespace Tests.Host
         }
 
         /// <summary>
+        /// Runs the game's Update as at the given total game time, then one frame.
+        /// </summary>
+        public static void UpdateAt(Elfland game, TimeSpan total)
+        {
+            typeof(Elfland).GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(game, new object[] { new Microsoft.Xna.Framework.GameTime(total, TimeSpan.FromMilliseconds(50)) });
+            game.Frames(1);
+        }
+
+        /// <summary>
         /// Holds a key on the game's window for two frames, then lets it go.
         /// </summary>
         public static void Key(this Elfland game, string xdotoolKey)
@@ -132,6 +142,44 @@ namespace Tests.Host
         public static List<string> WindowLines()
         {
             return WindowNodes().ConvertAll(node => node.text);
+        }
+
+        /// <summary>
+        /// Waits for a window line, moves the pointer to it with Down and selects it with Enter.
+        /// </summary>
+        public static void Choose(this Elfland game, string line)
+        {
+            if (!game.FramesUntil(() => WindowLines().Contains(line)))
+                throw new InvalidOperationException("No line " + line + " in " + string.Join("|", WindowLines()));
+            for (int i = 0; i < 30 && WindowLines()[ElflandReloaded.Global.talk_window.current_line] != line; i++)
+                game.Key("Down");
+            game.Key("Return");
+        }
+
+        /// <summary>
+        /// From wherever the game is to its main menu from the title, with the keyboard player.
+        /// </summary>
+        public static void ToMainMenu(Elfland game)
+        {
+            BackToTitle(game);
+            game.Key("Return");
+            game.FramesUntil(() => WindowLines().Contains("Start New Game") || WindowLines().Contains("Continue"));
+            if (WindowLines().Contains("Continue"))
+                game.Choose("Continue");
+            game.FramesUntil(() => WindowLines().Contains("Start New Game"));
+        }
+
+        /// <summary>
+        /// Starts a new game from the title, as the main menu does.
+        /// </summary>
+        public static void NewGame(Elfland game, string elf = "Elfie", string level = "Normal")
+        {
+            ToMainMenu(game);
+            game.Choose("Start New Game");
+            game.Choose(elf);
+            game.Choose(level);
+            game.FramesUntil(() => ElflandReloaded.Global.currently_in_game && !ElflandReloaded.Global.title_page);
+            game.Frames(2);
         }
 
         /// <summary>
