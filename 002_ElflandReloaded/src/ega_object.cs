@@ -72,11 +72,14 @@ namespace ElflandReloaded
         /// <summary>
         /// Starts a frame only once: the first call after switch_page clears the screen, begins the
         /// sprite batch and moves the fade one step. Later calls in the same frame do nothing.
+        /// A frame is drawn while the game thread holds the device, so a frame that goes on after a
+        /// talk window has let go of it waits for it again.
         /// </summary>
         public void clear(byte color)
         {
             if (!inFrame)
             {
+                Global.EnterDraw();
                 ElflandReloaded.Instance.GraphicsDevice.Clear(Color.Black);
                 Global.options.update_viewport();
 
