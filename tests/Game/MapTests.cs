@@ -128,5 +128,83 @@ namespace GameTests
                 }
             });
         }
+        static readonly string[] Solid = { "wall_program", "gate_program", "door_program", "forcefld_program", "bombwall_program" };
+
+        static bool Open(map_object map, int x, int y)
+        {
+            return x >= 0 && y >= 0 && x < map.x_size && y < map.y_size
+                && System.Array.IndexOf(Solid, Programs.terrain_programs[map.grid[x, y]].Method.Name) < 0;
+        }
+
+        [Fact]
+        public void EveryPlayMapIsReachedThroughTheEdgesAndArrivalsAreOpen()
+        {
+            ElflandHost.Run(game =>
+            {
+                map_object shown = Global.map;
+                System.Collections.Generic.List<string> reached = new System.Collections.Generic.List<string> { "VILLAGE" };
+                try
+                {
+                    for (int next = 0; next < reached.Count; next++)
+                    {
+                        string name = reached[next];
+                        Global.map = new map_object();
+                        Assert.True(Global.map.load(name + ".MAP"));
+                        map_object map = Global.map;
+                        // A standing spot at each open edge cell: open there and above, solid below.
+                        for (int side = 0; side < 4; side++)
+                        {
+                            int length = side % 2 == 0 ? map.x_size : map.y_size;
+                            for (int k = 1; k < length - 1; k++)
+                            {
+                                int x = side == 3 ? 0 : side == 1 ? map.x_size - 1 : k;
+                                int y = side == 0 ? 0 : side == 2 ? map.y_size - 1 : k;
+                                bool standing = side == 0 || side == 2 ? Open(map, x, y) : Open(map, x, y) && Open(map, x, y - 1) && !Open(map, x, y + 1);
+                                if (!standing)
+                                    continue;
+                                map_change_object change = new map_change_object();
+                                change.init_game_info();
+                                change.map_name = name;
+                                change.player_x = (short)(side == 3 ? 8 : side == 1 ? map.x_size * 16 - 20 : x * 16);
+                                change.player_y = (short)(side == 0 ? 8 : side == 2 ? map.y_size * 16 - 20 : (y + 1) * 16 - 24);
+                                change.find_boundary_start();
+                                map_object linked = new map_object();
+                                Assert.True(linked.load(change.map_name + ".MAP"));
+                                int ax = side == 3 ? linked.x_size - 2 : side == 1 ? 1 : x;
+                                int ay = side == 0 ? linked.y_size - 2 : side == 2 ? 1 : y;
+                                Assert.True(Open(linked, ax, ay), name + " side " + side + " at " + k + " arrives in a wall of " + change.map_name);
+                                if (!reached.Contains(change.map_name))
+                                    reached.Add(change.map_name);
+                            }
+                        }
+                    }
+                }
+                finally
+                {
+                    Global.map = shown;
+                }
+                reached.Sort();
+                Assert.Equal(new[] { "ARMOR", "BALLOON", "BOARD", "COUNTRY", "COUNTRY2", "GORGIMER", "INVENTOR", "PET", "ROPE", "VILLAGE" }, reached);
+            });
+        }
+
+        [Fact]
+        public void CreaturesCollideWhereTheirPicturesMeetAndNotInsideTheirHollows()
+        {
+            ElflandHost.Run(game =>
+            {
+                ega_shape_object player = Shapes.creature_shape.shape[Data.creature[0].shape_number];
+                ega_shape_object gem = Shapes.creature_shape.shape[Data.creature[(int)Creature.GEMOBJ].shape_number];
+                Assert.True(player.get_image_collision(gem, -4, 10));
+                Assert.True(player.get_image_collision(gem, 0, 0));
+                Assert.False(player.get_image_collision(gem, 4, 8));
+                Assert.False(player.get_image_collision(gem, 16, 0));
+                Assert.False(player.get_image_collision(gem, -8, 30));
+                ega_shape_object box = new ega_shape_object();
+                box.x_size = 1;
+                box.y_size = 1;
+                Assert.True(player.get_image_collision(box, -4, 8));
+            });
+        }
     }
 }
