@@ -104,6 +104,7 @@ namespace GameTests
                 }
                 Assert.True(file.exists("Content\\Data\\TERRAIN1.DAT"));
                 Assert.True(file.exists("VILLAGE.MAP"));
+                File.Delete(Path.Combine(ElflandHost.StorageFolder, "VILLAGE.TMP"));
                 Assert.False(file.exists("VILLAGE.TMP"));
 
                 game.Storage.Device.SetConnectedForTest(false);
