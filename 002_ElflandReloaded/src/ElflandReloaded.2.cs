@@ -214,6 +214,10 @@ namespace ElflandReloaded
       // Create a new SpriteBatch, which can be used to draw textures.
       this.spriteBatch = new SpriteBatch(this.GraphicsDevice);
 
+      // The window's one GL context, current on this thread now, is the one the draw handshake
+      // hands over.
+      this.glContext = SDL_GL_GetCurrentContext();
+
       // The splash texture loads on this thread so Draw has it before the background load starts.
       this.splashTexture = this.Content.Load<Texture2D>("Textures\\Splash");
 
@@ -333,7 +337,6 @@ namespace ElflandReloaded
       // blocks until exitDraw is set.
       if (this.splashDone)
       {
-        this.glContext = SDL_GL_GetCurrentContext();
         this.ReleaseDevice();
         Global.enterDraw.Set();
         Global.exitDraw.WaitOne();
