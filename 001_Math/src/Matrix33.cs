@@ -62,18 +62,6 @@ namespace Math
             }
 
             Vector3[] basis = new Vector3[3];
-            for ( i = 0 ; i < 3 ; i++ )
-            {
-                // The cross of the other two rows is perpendicular to both, which gives each row
-                // an orthogonal target. The targets are computed once and never updated.
-                basis[i] = Vector3.Cross(orthogonal[(i + 1) % 3], orthogonal[(i + 2) % 3]);
-                normalizeScale = basis[i].Length();
-                if (Common.GetFuzzyZero(normalizeScale))
-                    return false;
-
-                basis[i] /= normalizeScale;
-            }
-
             int tryCount = 0;
             bool oogilonalSuccess = false;
             while (false == oogilonalSuccess)
@@ -81,6 +69,18 @@ namespace Math
                 if (tryCount >= maxTryCount)
                 {
                     return false;
+                }
+
+                for ( i = 0 ; i < 3 ; i++ )
+                {
+                    // The cross of the other two rows is perpendicular to both, which gives each
+                    // row an orthogonal target. The targets follow the rows on every try.
+                    basis[i] = Vector3.Cross(orthogonal[(i + 1) % 3], orthogonal[(i + 2) % 3]);
+                    normalizeScale = basis[i].Length();
+                    if (Common.GetFuzzyZero(normalizeScale))
+                        return false;
+
+                    basis[i] /= normalizeScale;
                 }
 
                 for(i = 0; i < 3; i++)

@@ -137,7 +137,6 @@ namespace MathTests
             Assert.Equal(expected, Intersection.Intersect(Capsule, L(px, py, vx, vy), out t0, out t1, out p0, out p1));
         }
 
-        // The last case fails until the side-line normals are fixed in Intersection.cs (see the report).
         [Theory]
         [InlineData(5, -5, 0, 1, 4, 0, -1, 6, 0, 1)]
         [InlineData(-5, 0, 1, 0, 4, -1, 0, 16, 1, 0)]

@@ -35,10 +35,12 @@ namespace MathTests
             Assert.Equal(-m[0, 1], m[1, 0]);
         }
 
-        [Fact]
-        public void Matrix33_Orthonormalize_StraightensSkewedRows()
+        [Theory]
+        [InlineData(new float[] { 2, 0.3f, 0, 0.2f, 1, 0.1f, 0, -0.1f, 3 })]
+        [InlineData(new float[] { 1, 0.9f, 0.2f, 0.3f, 1, 0.8f, 0.7f, 0.1f, 1 })]
+        public void Matrix33_Orthonormalize_StraightensSkewedRows(float[] values)
         {
-            Matrix33 m = Make33(2, 0.3f, 0, 0.2f, 1, 0.1f, 0, -0.1f, 3);
+            Matrix33 m = Make33(values);
             Assert.True(m.Orthonormalize());
             float sum = 0;
             for (int i = 0; i < 3; i++)
