@@ -200,9 +200,8 @@ namespace Xna
             // Each bone adds one line, two vertices, from parent joint to its own joint.
             vertices[2*lineIndex] = new VertexPositionColor(start, Color.White);
             vertices[2*lineIndex+1] = new VertexPositionColor(end, Color.White);
-            // lineIndex grows by 2 per bone and is doubled again when indexing, so the 1000-vertex
-            // array holds far fewer bones than the index suggests.
-            lineIndex += 2;
+            // lineIndex counts lines, and is doubled when indexing the vertices.
+            lineIndex++;
 
             for (int i = 0; i < ParentBones.Count; ++i)
                 if ((int)bone == ParentBones[i])

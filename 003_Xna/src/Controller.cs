@@ -448,6 +448,8 @@ public static class Controller
                         // Screen Y grows downward while stick Y is positive upward, so Y is
                         // flipped.
                         thumbRight.Y = -thumbRight.Y;
+                        // The stick's direction as Common.GetUnitVectorFromAngle reads it.
+                        MouseAngle = (float)System.Math.Atan2(thumbRight.Y, thumbRight.X);
                     }
                 }
             }

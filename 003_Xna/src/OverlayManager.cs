@@ -84,19 +84,23 @@ namespace Xna
         {
             float gameSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            bool onTop = true;
+            Stack<Overlay> visible = new Stack<Overlay>();
 
             // One Begin/End pair wraps all overlays, so overlays draw through the shared
             // SpriteBatch without calling Begin themselves.
             SpriteBatch.Begin();
             foreach (Overlay overlay in overlays)
             {
-                overlay.Draw(gameSeconds, onTop);
-                onTop = false;
+                visible.Push(overlay);
                 // Drawing stops after the first non-popup layer, since the layers under it are
                 // covered.
                 if (!overlay.Popup)
                     break;
+            }
+            // The lowest visible layer is drawn first, so each layer above is drawn over it.
+            foreach (Overlay overlay in visible)
+            {
+                overlay.Draw(gameSeconds, overlay == overlays.Peek());
             }
             SpriteBatch.End();
         }

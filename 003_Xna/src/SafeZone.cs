@@ -20,11 +20,10 @@ namespace Xna
     public static class SafeZone
     {
         /// <summary>
-        /// Keyed by percent only, so a changed viewport size still returns the rectangle computed
-        /// for the old one.
+        /// Keyed by percent and viewport size, so a changed viewport gets its own rectangle.
         /// </summary>
-        private readonly static Dictionary<float, Rectangle> prevValues =
-            new Dictionary<float, Rectangle>();
+        private readonly static Dictionary<(float, int, int), Rectangle> prevValues =
+            new Dictionary<(float, int, int), Rectangle>();
 
         /// <summary>
         /// Obtains a safe zone of a percentage from the view port.
@@ -33,8 +32,9 @@ namespace Xna
         {
             Rectangle safeArea;
 
-            // Have we computed the percent before?
-            if (prevValues.TryGetValue(percent, out safeArea))
+            // Have we computed the percent for this viewport size before?
+            var key = (percent, device.Viewport.Width, device.Viewport.Height);
+            if (prevValues.TryGetValue(key, out safeArea))
             {
                 return safeArea;
             }
@@ -53,7 +53,7 @@ namespace Xna
             safeArea.Height = (int)(percent * safeArea.Height);
 
             // Cache the result
-            prevValues.Add(percent, safeArea);
+            prevValues.Add(key, safeArea);
             return safeArea;
         }
     }

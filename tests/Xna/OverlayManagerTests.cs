@@ -64,11 +64,11 @@ namespace XnaTests
                 Texture2D pixel = WhitePixel(game.GraphicsDevice);
                 Layer screen = new Layer("0", log, false)
                 {
-                    Pixel = pixel, Area = new Rectangle(0, 0, 10, 10), Color = Color.Red
+                    Pixel = pixel, Area = new Rectangle(0, 0, 20, 10), Color = Color.Red
                 };
                 Layer popup = new Layer("1", log, true)
                 {
-                    Pixel = pixel, Area = new Rectangle(20, 0, 10, 10), Color = Color.Lime
+                    Pixel = pixel, Area = new Rectangle(10, 0, 20, 10), Color = Color.Lime
                 };
                 manager.Push(screen);
                 game.Components.Add(manager);
@@ -82,20 +82,22 @@ namespace XnaTests
                 game.Step();
 
                 Assert.Same(manager, popup.OverlayManager);
-                Assert.Equal("U1TT U0TF D1T D0F", string.Join(" ", log));
+                // The screen is drawn first and the popup over it, where they overlap too.
+                Assert.Equal("U1TT U0TF D0F D1T", string.Join(" ", log));
                 Assert.Equal(Color.Red, pixels[5 * 1280 + 5]);
+                Assert.Equal(Color.Lime, pixels[5 * 1280 + 15]);
                 Assert.Equal(Color.Lime, pixels[5 * 1280 + 25]);
-                Assert.Equal(Color.Black, pixels[5 * 1280 + 15]);
+                Assert.Equal(Color.Black, pixels[5 * 1280 + 35]);
                 pixel.Dispose();
             });
         }
 
         // Popup flags are given from the bottom of the stack to the top; "P" is a popup.
         [Theory]
-        [InlineData("NNP", "U2TT U1TF U0FF", "D2T D1F")]
-        [InlineData("PPP", "U2TT U1TF U0TF", "D2T D1F D0F")]
+        [InlineData("NNP", "U2TT U1TF U0FF", "D1F D2T")]
+        [InlineData("PPP", "U2TT U1TF U0TF", "D0F D1F D2T")]
         [InlineData("NPN", "U2TT U1FF U0FF", "D2T")]
-        public void NonPopupHidesAndStopsDrawingTheLayersBelow(string popups, string updates, string draws)
+        public void NonPopupHidesAndStopsDrawingTheLayersBelowAndTheRestDrawBottomUp(string popups, string updates, string draws)
         {
             GameHost.Run(game =>
             {

@@ -62,7 +62,7 @@ namespace XnaTests
         }
 
         [Fact]
-        public void TitleSafeAreaIsCachedByPercentAcrossViewportChanges()
+        public void TitleSafeAreaFollowsViewportChanges()
         {
             GameHost.Run(game =>
             {
@@ -72,7 +72,7 @@ namespace XnaTests
                 try
                 {
                     Assert.Equal(new Rectangle(480, 270, 320, 180), first);
-                    Assert.Equal(first, SafeZone.GetTitleSafeArea(game.GraphicsDevice, 0.25f));
+                    Assert.Equal(new Rectangle(240, 135, 160, 90), SafeZone.GetTitleSafeArea(game.GraphicsDevice, 0.25f));
                 }
                 finally
                 {
