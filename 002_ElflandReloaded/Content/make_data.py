@@ -250,7 +250,7 @@ def map_file(name):
     out = struct.pack('<hh', width, len(rows))
     out += bytes(tiles[row.ljust(width)[x]] for row in rows for x in range(width))
     creatures = [line.split() for line in lines[split + 1:] if line.strip() and not line.startswith(';')]
-    out += struct.pack('<B', len(creatures))
+    out += struct.pack('<h', len(creatures))
     for fields in creatures:
         number, x, y = (int(v) for v in fields[:3])
         image, kind, direction, stats, flags = CREATURE_TABLE[CREATURE[number]]

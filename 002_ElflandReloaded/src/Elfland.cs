@@ -778,6 +778,7 @@ namespace ElflandReloaded {
 	/// </summary>
 	public void add_temporary(short val, short duration)
 	{
+            short old_value = value;
             long temp = val+value;
             if (temp > 30000)
                 temp = 30000;
@@ -786,9 +787,8 @@ namespace ElflandReloaded {
             value=(short)temp;
 
             // Here temp still holds the clamped new value, so temp minus the old value gives the
-            // applied change. value already holds the new value at this point, so the subtraction
-            // yields delta unchanged and the clamp has no effect.
-            temp = temp-value+delta;
+            // applied change.
+            temp = temp-old_value+delta;
             if (temp > 30000)
                 temp = 30000;
             if (temp < -30000)
@@ -882,9 +882,9 @@ namespace ElflandReloaded {
 
 		sbyte _return;
 
-		// Unsigned arithmetic makes a point above the menu wrap to a large value, which the range
-		// check below then rejects.
-		which_one=(short)((y_position-y)/8);
+		// The ushorts are subtracted as ints, and division truncates toward zero, so a point
+		// above the menu is rejected before it could count as row 0.
+		which_one=(short)(y_position<y ? -1 : (y_position-y)/8);
 
 		if (which_one<0 || which_one>=number_strings)
 			_return = -1;
@@ -1458,15 +1458,17 @@ namespace ElflandReloaded {
 				list[add_result].x=list[creature_index].x;
 				list[add_result].y=list[creature_index].y;
 			}
-			// being_carried must be read after add_specific, since add_specific does not unlink
-			// the node, so the chain stays intact while it is walked.
-			temp=temp.being_carried;
+			// add_specific does not unlink the node, so the next one is read before the dropped
+			// object stops carrying its former siblings.
+			creature_list_node_object next=temp.being_carried;
+			temp.being_carried=null;
+			temp=next;
 		}
+		// The dropped objects keep their own inventories, so they are no longer deleted with the
+		// carrier.
+		list[creature_index].inventory=null;
 
-
-		// delete_me clears the links of the nodes just added to the list, so each dropped object
-		// stops carrying its former siblings.
-		list[creature_index].delete_me(); // delete the inventory, that goes to foreversake
+		list[creature_index].delete_me(); // the inventory was dropped, the carrier goes to foreversake
 
 		list[creature_index] = new creature_list_node_object(); // blank itself out
 		list[creature_index].creature_number=-1;              // be packed later (blob)
@@ -1499,13 +1501,13 @@ namespace ElflandReloaded {
 	}
 
 	/// <summary>
-	/// The count is written as a byte and only non-blank slots are saved, so the loaded list comes
-	/// back compacted.
+	/// The count is written as a short, since a full list holds 256, and only non-blank slots are
+	/// saved, so the loaded list comes back compacted.
 	/// </summary>
 	public bool save()
 	{
 		short c;
-		byte non_blank;
+		short non_blank;
 
 		non_blank=0;
 		// determine non_blank (number of creatures to save in file)
@@ -1538,7 +1540,7 @@ namespace ElflandReloaded {
 
 
 		// read the number of non_blank creatures in list and delete the rest
-		byte c = Global.map_file.reader.ReadByte();
+		short c = Global.map_file.reader.ReadInt16();
 		total_creatures=(short)c;
 
 		for (c=0; c<total_creatures; c++) // load all the creatures they were in the file

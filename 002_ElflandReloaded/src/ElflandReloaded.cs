@@ -172,12 +172,12 @@ namespace ElflandReloaded
 					file_temp.writer.Write((double)sound_volume);
 					file_temp.writer.Write((double)music_volume);
 					file_temp.writer.Write((double)safe_scale);
-					file_temp.close();
 				}
 				catch
 				{
 					Global.error.init("Unable to save options.");
 				}
+				file_temp.close();
 				return_value = !Global.error.error();
 			}
 			else

@@ -264,6 +264,9 @@ namespace ElflandReloaded
                         shownMessage = true;
                     }
                 }
+                // Each pass is one frame, so the host draws again, and the guide gets updated,
+                // before the next pass waits for it.
+                ExitDraw();
             }
         }
 
@@ -345,6 +348,9 @@ namespace ElflandReloaded
                         shownMessage = true;
                     }
                 }
+                // Each pass is one frame, so the host draws again, and the guide gets updated,
+                // before the next pass waits for it.
+                ExitDraw();
             }
         }
 

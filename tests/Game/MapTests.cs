@@ -34,6 +34,14 @@ namespace GameTests
                 Assert.Equal(map.list.total_creatures, copy.list.total_creatures);
                 creature_list_node_object snake = copy.list.list[copy.list.total_creatures - 1];
                 Assert.Equal(new short[] { 29, 100, 200, 7 }, new[] { snake.creature_number, snake.x, snake.y, snake.stats[9].value });
+
+                // A full list of 256 creatures is saved and loaded whole.
+                while (map.list.add_generic(29, 100, 200) >= 0)
+                {
+                }
+                Assert.True(map.save("ROUNDTRIP.TMP"));
+                Assert.True(copy.load("ROUNDTRIP.TMP"));
+                Assert.Equal(256, copy.list.total_creatures);
             });
         }
 
