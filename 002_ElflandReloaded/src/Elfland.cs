@@ -1464,8 +1464,8 @@ namespace ElflandReloaded {
 			temp.being_carried=null;
 			temp=next;
 		}
-		// The dropped objects keep their own inventories, so they are no longer deleted with the
-		// carrier.
+		// The dropped objects now lie in the list, so delete_me below must not reach them or their
+		// own inventories.
 		list[creature_index].inventory=null;
 
 		list[creature_index].delete_me(); // the inventory was dropped, the carrier goes to foreversake
