@@ -29,21 +29,21 @@ namespace Math
             int MinDot2Index = 0;
             float Dot2;
 
-            Dot2 = (float)System.Math.Abs(plane.Normal.X);
+            Dot2 = System.Math.Abs(plane.Normal.X);
             if(Dot2 < MinDot2)
             {
                 MinDot2Index = 0;
                 MinDot2 = Dot2;
             }
 
-            Dot2 = (float)System.Math.Abs(plane.Normal.Y);
+            Dot2 = System.Math.Abs(plane.Normal.Y);
             if(Dot2 < MinDot2)
             {
                 MinDot2Index = 1;
                 MinDot2 = Dot2;
             }
 
-            Dot2 = (float)System.Math.Abs(plane.Normal.Z);
+            Dot2 = System.Math.Abs(plane.Normal.Z);
             if(Dot2 < MinDot2)
             {
                 MinDot2Index = 2;

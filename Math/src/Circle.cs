@@ -19,7 +19,7 @@ namespace Math
 
         public float GetArea()
         {
-            return (float)System.Math.PI * this.radius * this.radius;
+            return Common.PI * this.radius * this.radius;
         }
 
         /// <summary>

@@ -93,12 +93,12 @@ namespace Math
 
         public static float ToDegrees(float radians)
         {
-            return 180 * (radians / (float)System.Math.PI);
+            return 180 * (radians / Common.PI);
         }
 
         public static float ToRadians(float degrees)
         {
-            return (float)System.Math.PI * (degrees / 180);
+            return Common.PI * (degrees / 180);
         }
 
         /// <summary>

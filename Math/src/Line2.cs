@@ -59,8 +59,7 @@ namespace Math
             float X2 = vector.X;
             float Y2 = vector.Y;
             
-            float t2 = ((X1 - X0) * X2 + (Y1 - Y0) * Y2) / (X2 * X2 + Y2 * Y2);
-            return t2;
+            return ((X1 - X0) * X2 + (Y1 - Y0) * Y2) / (X2 * X2 + Y2 * Y2);
         }
 
         public Vector2 GetNearestPoint(Vector2 point)

@@ -63,8 +63,8 @@ namespace Math
 
             Vector3[] basis = new Vector3[3];
             int tryCount = 0;
-            bool oogilonalSuccess = false;
-            while (false == oogilonalSuccess)
+            bool orthogonalSuccess = false;
+            while (false == orthogonalSuccess)
             {
                 if (tryCount >= maxTryCount)
                 {
@@ -104,7 +104,7 @@ namespace Math
 
                 if (nonOrthogonal < threshold)
                 {
-                    oogilonalSuccess = true;
+                    orthogonalSuccess = true;
                 }
                 else if (nonOrthogonal >= lastNonOrthogonal)
                 {
@@ -154,9 +154,7 @@ namespace Math
 
         public float GetRotation()
         {
-            float Rotation = (float)System.Math.Atan2(Data[0, 1], Data[0, 0]);
-
-            return Rotation;
+            return (float)System.Math.Atan2(Data[0, 1], Data[0, 0]);
         }
     }
 }
