@@ -1,4 +1,4 @@
-// The host's part for 003_Xna: a game with the overlay stack and the safe-zone display, one
+// The host's part for Xna: a game with the overlay stack and the safe-zone display, one
 // overlay of its own, the controller simulated from keyboard and mouse, and an avatar view.
 // It prints what the library reports and closes itself after four seconds.
 using System;
