@@ -39,10 +39,10 @@ namespace Xna
             BindPose = (List<Matrix>)xsbind.Deserialize(srbind);
             srbind.Close();
 
-            StreamReader srbone2 = new StreamReader("BoneTransforms.xml");
-            XmlSerializer xsbone2 = new XmlSerializer(typeof(List<Matrix>));
-            BoneTransforms = (List<Matrix>)xsbone2.Deserialize(srbone2);
-            srbone2.Close();
+            StreamReader srtransforms = new StreamReader("BoneTransforms.xml");
+            XmlSerializer xstransforms = new XmlSerializer(typeof(List<Matrix>));
+            BoneTransforms = (List<Matrix>)xstransforms.Deserialize(srtransforms);
+            srtransforms.Close();
         }
 
         const float CameraDefaultArc     = 30;
@@ -114,7 +114,7 @@ namespace Xna
                 Matrix.CreateRotationX(MathHelper.ToRadians(CameraDefaultArc)) * baseView;
         }
 
-        int stupidCounter;
+        int boneCount;
         
         public void Draw(Model boneModel)
         {
@@ -174,11 +174,11 @@ namespace Xna
                 Matrix viewProjection = Renderer.View;
                 Matrix.Multiply(ref transMatrix, ref viewProjection, out viewProjection);
                 avatarBoneMesh.Draw(xnaGraphicsDevice, Renderer.World, viewProjection, Renderer.Projection);
-                stupidCounter++;
+                boneCount++;
             }
             else
             {
-                stupidCounter++;
+                boneCount++;
             }
 
             // Children are found by scanning for entries whose parent index equals this bone, so

@@ -168,9 +168,9 @@ public static class Controller
         // Both lists start with four current states so that any PlayerIndex is valid before the
         // first Poll. Because old and new start equal, GetPressed reports nothing until a Poll
         // sees a change.
-        oldStates = new List<GamePadState>(4);
-        States = new List<GamePadState>(4);
-        for (var i = 0; i < 4; ++i)
+        oldStates = new List<GamePadState>(MaxPlayerCount);
+        States = new List<GamePadState>(MaxPlayerCount);
+        for (var i = 0; i < MaxPlayerCount; ++i)
         {
             oldStates.Add(GamePad.GetState((PlayerIndex)i));
             States.Add(GamePad.GetState((PlayerIndex)i));

@@ -16,7 +16,7 @@ namespace Xna
         static MouseState oldState;
         static MouseState state;
 
-        static int scrollWheelStep = 120;
+        static int scrollWheelStep = Input.DefaultMouseScrollWheelStep;
 
         public static MouseState State
         {

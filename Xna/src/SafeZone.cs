@@ -103,11 +103,11 @@ namespace Xna
                     // Yellow marks the band between the 80% action area and the 90% title area;
                     // inside 80% is transparent.
                     safe[idx] = actionArea.Contains(x, y) ? new Color(255, 255, 255, 0) :
-                        (titleArea.Contains(x, y) ? new Color((byte)255, (byte)255, (byte)0, (byte)150) :
+                        (titleArea.Contains(x, y) ? new Color(255, 255, 0, 150) :
                         new Color(255, 255, 255, 0));
                     // Red marks everything outside the 90% title area.
                     fail[idx] = titleArea.Contains(x, y) ? new Color(255, 255, 255, 0) :
-                        new Color((byte)255, (byte)0, (byte)0, (byte)150);
+                        new Color(255, 0, 0, 150);
                 }
             }
             safeZoneTexture.SetData<Color>(safe);
