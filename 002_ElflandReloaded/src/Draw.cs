@@ -65,10 +65,10 @@ namespace ElflandReloaded {
             if(node != null) {
                 var x = (short) (Shapes.creature_shape.shape[Data.creature[item].shape_number].x_size - 1);
     		    var y = (short) (Shapes.creature_shape.shape[Data.creature[item].shape_number].y_size - 1); 
-			    // Moves on one animation frame per call, wrapping at stats[1].value, so frames
+			    // Moves on one animation frame per call, wrapping at stats[(int)Stat.TOTALSHP].value, so frames
 			    // change each time the HUD is drawn.
 			    node.animation++;
-			    if (node.animation >= node.stats[1].value)
+			    if (node.animation >= node.stats[(int)Stat.TOTALSHP].value)
 			    	node.animation = 0;
 			    if (shape != null) {
 				    // Snaps the background patch to the 8-pixel grid relative to the offsets. With
@@ -81,7 +81,7 @@ namespace ElflandReloaded {
 			    // Items with a count take 32 pixels (icon plus number 12 to the right); those
 			    // without take 16.
 			    if (print_num) {
-				    print_number((short) (draw_x + 12), draw_y, long.MaxValue, node.stats[9].value);
+				    print_number((short) (draw_x + 12), draw_y, long.MaxValue, node.stats[(int)Stat.LIFE].value);
 				    draw_x += 32;
                 }
 			    else
@@ -124,7 +124,7 @@ namespace ElflandReloaded {
 			draw_y = (short) (y + (short)Start.SCORE_START_Y);
 			// The score spans two fields; maximum counts whole units of 20000, and 20000L keeps
 			// the product in long.
-			var score = Global.map.list.list[0].stats[15].value + Global.map.list.list[0].stats[15].maximum * 20000L;
+			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * 20000L;
 			print_center_number((short) (draw_x + 19), draw_y, -1, score);
 		}
 		/// <summary>
@@ -132,15 +132,15 @@ namespace ElflandReloaded {
 		/// current weapon.
 		/// </summary>
 		public static void draw_info(short x, short y) {
-			var temp = Global.map.list.list[0].stats[9].value;
-			var life = Global.map.list.list[0].stats[9].maximum;
+			var temp = Global.map.list.list[0].stats[(int)Stat.LIFE].value;
+			var life = Global.map.list.list[0].stats[(int)Stat.LIFE].maximum;
 			short draw_x = (short) (x - 6);
 		    if (Global.cheat_mode)
                 Global.info.shape[15].put_text((ushort) (draw_x - 8), (ushort) (y + 2), 14); //CHEAT
             else
                 Global.info.shape[16].put_text((ushort) (draw_x - 8), (ushort) (y + 2), 10);
             ElflandReloaded.Instance.SpriteBatch.Draw(Texture.GetCreature(Texture.CreatureImage.Score), new Vector2((draw_x + 280 - Global.ega.x_offset - 8) * 4, (y + 2 - Global.ega.y_offset - 16) * 4) * Global.options.safe_scale, null, Global.light_color(Global.ega.get_rgb_color(10)), 0f, Vector2.Zero, Global.options.safe_scale, SpriteEffects.None, 0f);
-			var score = Global.map.list.list[0].stats[15].value + Global.map.list.list[0].stats[15].maximum * 20000L;
+			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * 20000L;
 		    Draw.print_center_number((short) (draw_x + 302), (short) (y + 2 + 8), -1, score);	
 			var draw_y = (short) (2 + (int) y + 8);
 			short i = 0;
@@ -177,7 +177,7 @@ namespace ElflandReloaded {
 			} while ((life > 0) && (i < (short)Life.MAX_DRAW_LIFE));
 			draw_x = (short) (x + 40 + 6);
 			draw_y = (short) (y + 2 + 4);
-			short weapon = Global.map.list.list[0].stats[13].value;
+			short weapon = Global.map.list.list[0].stats[(int)Stat.WEAPON].value;
 			var is_weapon = Global.map.list.list[0].search(11);
             var is_missile = Global.map.list.list[0].search(10);
             var is_med_staff = Global.map.list.list[0].search(9);
@@ -218,7 +218,7 @@ namespace ElflandReloaded {
 			if (!find)
 				weapon = -1;	/*to not draw weapon called inventory*/
 			else
-				Global.map.list.list[0].stats[13].value = weapon; /*in case compass gives weapon that has run out*/
+				Global.map.list.list[0].stats[(int)Stat.WEAPON].value = weapon; /*in case compass gives weapon that has run out*/
 			switch (weapon) {
 			    case 0:
 				    inventory(ref draw_x, draw_y, x, y, 11, true, null);

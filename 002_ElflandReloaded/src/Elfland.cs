@@ -74,7 +74,7 @@ namespace ElflandReloaded {
 		    // Blank slots are packed before slot 0 is read as the player below.
 		    Global.map.list.pack();
 		    if (!Global.player_dead
-                        &&  Global.map.list.list[0].stats[9].value>0
+                        &&  Global.map.list.list[0].stats[(int)Stat.LIFE].value>0
                         )
                         {
 			if (!Global.cheat_mode
@@ -135,7 +135,7 @@ namespace ElflandReloaded {
 		    if (Global.IsTrialOver())
 			Global.bring_up_main_menu = true;
 
-		    if (Global.map.list.list[0].stats[9].value>0
+		    if (Global.map.list.list[0].stats[(int)Stat.LIFE].value>0
 			    ||  Global.game_over_popup)
 		    {
 			if (!close_inner_loop)
@@ -207,9 +207,9 @@ namespace ElflandReloaded {
 
 			lost_randomization=true;
 
-			// The score combines stats[15].maximum times 20000 with its value, computed in long so
+			// The score combines stats[(int)Stat.SCORE].maximum times 20000 with its value, computed in long so
 			// the product does not overflow short.
-			if (high_score.check_add(Global.map.list.list[0].stats[15].value+Global.map.list.list[0].stats[15].maximum*20000L)>0)
+			if (high_score.check_add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*20000L)>0)
 			{
 			    // In trial mode the score is kept out of the table unless the player unlocks the
 			    // game during the prompt.
@@ -248,7 +248,7 @@ namespace ElflandReloaded {
 			// who_won is the 1-based rank returned by add(); 0 means the score did not place, and
 			// nothing further is shown.
 			if (lost_randomization)
-					who_won=high_score.add(Global.map.list.list[0].stats[15].value+Global.map.list.list[0].stats[15].maximum*20000L);
+					who_won=high_score.add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*20000L);
 			else
 				who_won=0;
 
@@ -497,9 +497,9 @@ namespace ElflandReloaded {
 			frames--;
 		    else
                         {
-			Global.sound_list.play(10);
+			Global.sound_list.play((short)Sound.ELFSND);
 			play_the_music=false;
-			Global.sound_list.play_music(0);
+			Global.sound_list.play_music((short)Music.LIGHTMUS);
 		    }
 		}
 		else
@@ -552,9 +552,9 @@ namespace ElflandReloaded {
 
 		    Global.warnPlayer=false;
 		    if (Global.light_on)
-			Global.sound_list.play_music(0);
+			Global.sound_list.play_music((short)Music.LIGHTMUS);
 		    else
-			Global.sound_list.play_music(1);
+			Global.sound_list.play_music((short)Music.DARKMUS);
 		    continue;
 		}
 

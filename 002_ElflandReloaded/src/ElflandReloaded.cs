@@ -113,11 +113,11 @@ namespace ElflandReloaded
 						Global.sound_list.init_music();
 						if (Global.light_on)
 						{
-							Global.sound_list.play_music(0);
+							Global.sound_list.play_music((short)Music.LIGHTMUS);
 						}
 						else
 						{
-							Global.sound_list.play_music(1);
+							Global.sound_list.play_music((short)Music.DARKMUS);
 						}
 					}
 					else
@@ -542,7 +542,7 @@ namespace ElflandReloaded
 							{
 								Global.light_on = false;
 								Global.ega.light_to_dark();
-								Global.sound_list.play_music(1);
+								Global.sound_list.play_music((short)Music.DARKMUS);
 							}
 						}
 						else
@@ -551,7 +551,7 @@ namespace ElflandReloaded
 							{
 								Global.light_on = true;
 								Global.ega.dark_to_light();
-								Global.sound_list.play_music(0);
+								Global.sound_list.play_music((short)Music.LIGHTMUS);
 							}
 						}
 					}
@@ -645,9 +645,9 @@ namespace ElflandReloaded
 
 			// The scaling is done after change(), so list[0] is the newly placed player. Stats 9
 			// and 10 grow with the chosen player level.
-			Global.map.list.list[0].stats[9].maximum = (Int16)(Global.map.list.list[0].stats[9].maximum * Global.player_level);
-			Global.map.list.list[0].stats[9].value = (Int16)(Global.map.list.list[0].stats[9].value * Global.player_level);
-			Global.map.list.list[0].stats[10].value = Global.player_level;
+			Global.map.list.list[0].stats[(int)Stat.LIFE].maximum = (Int16)(Global.map.list.list[0].stats[(int)Stat.LIFE].maximum * Global.player_level);
+			Global.map.list.list[0].stats[(int)Stat.LIFE].value = (Int16)(Global.map.list.list[0].stats[(int)Stat.LIFE].value * Global.player_level);
+			Global.map.list.list[0].stats[(int)Stat.BEHAVIOR].value = Global.player_level;
 
 			bool return_value = !Global.error.error();
 			if (!Global.error.error())
@@ -701,12 +701,12 @@ namespace ElflandReloaded
 				if (Global.light_on)
 				{
 					Global.ega.dark_to_light();
-					Global.sound_list.play_music(0);
+					Global.sound_list.play_music((short)Music.LIGHTMUS);
 				}
 				else
 				{
 					Global.ega.light_to_dark();
-					Global.sound_list.play_music(1);
+					Global.sound_list.play_music((short)Music.DARKMUS);
 				}
 			}
 

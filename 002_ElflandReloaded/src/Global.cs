@@ -424,7 +424,7 @@ namespace ElflandReloaded
                 }
                 else
                 {
-                    sound_list.play_music(light_on ? (short)0 : (short)1);
+                    sound_list.play_music(light_on ? (short)Music.LIGHTMUS : (short)Music.DARKMUS);
                     replayMusic = false;
                 }
             }

@@ -567,10 +567,10 @@ namespace ElflandReloaded
 							if(Global.options.music_volume <= -0.05f) {
 								Global.options.music_volume = 1.0f;
 								if(Global.light_on) {
-									Global.sound_list.play_music(0);
+									Global.sound_list.play_music((short)Music.LIGHTMUS);
 								}
 								else {
-									Global.sound_list.play_music(1);
+									Global.sound_list.play_music((short)Music.DARKMUS);
 								}
 							}
 							else if(Global.options.music_volume <= 0.05f) {
@@ -593,7 +593,7 @@ namespace ElflandReloaded
 							}
 							Xna.Sounder.SetVolume("Default", Global.options.sound_volume);
 							// Plays sample 22 as an audible preview of the new sound volume.
-							Global.sound_list.play(22);
+							Global.sound_list.play((short)Sound.EXPLOSIO);
 							options_save = "Sound Volume: " + (int)System.Math.Round(Global.options.sound_volume * 100) + "%";
 						}
 						else if(options_save.StartsWith("Zoom")) {

@@ -138,23 +138,23 @@ namespace ElflandReloaded
                         // cooldowns and revive timers running while they are not visible.
                         if (!are_offscreen_checks_needed)
                         {
-                            if (Global.map.list.list[i].stats[12].value > 0)
+                            if (Global.map.list.list[i].stats[(int)Stat.RECOVER].value > 0)
                             {
-                                Global.map.list.list[i].stats[12].value--;
+                                Global.map.list.list[i].stats[(int)Stat.RECOVER].value--;
                             }
-                            if (Global.map.list.list[i].stats[11].value > 0)
+                            if (Global.map.list.list[i].stats[(int)Stat.RELOAD].value > 0)
                             {
-                                Global.map.list.list[i].stats[11].value--;
+                                Global.map.list.list[i].stats[(int)Stat.RELOAD].value--;
                             }
-                            if (Global.map.list.list[i].stats[7].value > 0)
+                            if (Global.map.list.list[i].stats[(int)Stat.STUN].value > 0)
                             {
-                                Global.map.list.list[i].stats[7].value--;
+                                Global.map.list.list[i].stats[(int)Stat.STUN].value--;
                                 // When the stat 7 timer reaches zero the creature is revived with
                                 // full stat 9 (damage_creature sets that timer instead of removing
                                 // the creature).
-                                if (Global.map.list.list[i].stats[7].value == 0)
+                                if (Global.map.list.list[i].stats[(int)Stat.STUN].value == 0)
                                 {
-                                    Global.map.list.list[i].stats[9].value = Global.map.list.list[i].stats[9].maximum;
+                                    Global.map.list.list[i].stats[(int)Stat.LIFE].value = Global.map.list.list[i].stats[(int)Stat.LIFE].maximum;
                                 }
                             }
                         }
@@ -174,31 +174,31 @@ namespace ElflandReloaded
                         direction = -1;
                         old_direction = Global.map.list.list[i].direction;
                         magnitude = 0;
-                        // flags[4] is cleared every frame, so a handler has to set it again on
+                        // flags[(int)Flag.ATTACK] is cleared every frame, so a handler has to set it again on
                         // each frame it applies (for example while firing).
-                        Global.map.list.list[i].flags[4] = false;
-                        if (Global.map.list.list[i].stats[12].value > 0)
+                        Global.map.list.list[i].flags[(int)Flag.ATTACK] = false;
+                        if (Global.map.list.list[i].stats[(int)Stat.RECOVER].value > 0)
                         {
-                            Global.map.list.list[i].stats[12].value--;
+                            Global.map.list.list[i].stats[(int)Stat.RECOVER].value--;
                         }
-                        if (Global.map.list.list[i].stats[11].value > 0)
+                        if (Global.map.list.list[i].stats[(int)Stat.RELOAD].value > 0)
                         {
-                            Global.map.list.list[i].stats[11].value--;
+                            Global.map.list.list[i].stats[(int)Stat.RELOAD].value--;
                         }
 
                         // While stat 7 is non-zero the creature is stunned: it gets no think
                         // message, and its stat 9 is restored to maximum on the frame the timer
                         // ends.
-                        if (Global.map.list.list[i].stats[7].value == 0)
+                        if (Global.map.list.list[i].stats[(int)Stat.STUN].value == 0)
                         {
                             creature_programs[what](0, i, -1);
                         }
                         else
                         {
-                            Global.map.list.list[i].stats[7].value--;
-                            if (Global.map.list.list[i].stats[7].value == 0)
+                            Global.map.list.list[i].stats[(int)Stat.STUN].value--;
+                            if (Global.map.list.list[i].stats[(int)Stat.STUN].value == 0)
                             {
-                                Global.map.list.list[i].stats[9].value = Global.map.list.list[i].stats[9].maximum;
+                                Global.map.list.list[i].stats[(int)Stat.LIFE].value = Global.map.list.list[i].stats[(int)Stat.LIFE].maximum;
                             }
                         }
 
@@ -207,8 +207,8 @@ namespace ElflandReloaded
                         creature_direction = Data.creature[what].shape_number;
                         // Stat 2 is the frame count of the walking animation. Stat 1 is the stride
                         // between the frame rows of the two facing directions.
-                        creature_skip_collision_logic = Global.map.list.list[i].stats[2].value;
-                        wait_time = Global.map.list.list[i].stats[1].value;
+                        creature_skip_collision_logic = Global.map.list.list[i].stats[(int)Stat.WALKSHP].value;
+                        wait_time = Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value;
                         animation = Global.map.list.list[i].animation;
                         if (creature_kind == 2)
                         {
@@ -220,27 +220,27 @@ namespace ElflandReloaded
                                 // changes.
                                 if (!missile_accelerate)
                                 {
-                                    magnitude = (byte)(Global.map.list.list[i].stats[5].value);
+                                    magnitude = (byte)(Global.map.list.list[i].stats[(int)Stat.SPEED].value);
                                 }
                                 else
                                 {
                                     if (direction == old_direction)
                                     {
-                                        if (Global.map.list.list[i].stats[6].value < Global.map.list.list[i].stats[5].value)
+                                        if (Global.map.list.list[i].stats[(int)Stat.ACCELER].value < Global.map.list.list[i].stats[(int)Stat.SPEED].value)
                                         {
-                                            Global.map.list.list[i].stats[6].value++;
+                                            Global.map.list.list[i].stats[(int)Stat.ACCELER].value++;
                                         }
                                     }
                                     else
                                     {
-                                        Global.map.list.list[i].stats[6].value = 1;
+                                        Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 1;
                                     }
-                                    magnitude = (byte)(Global.map.list.list[i].stats[6].value);
+                                    magnitude = (byte)(Global.map.list.list[i].stats[(int)Stat.ACCELER].value);
                                 }
                             }
                             else
                             {
-                                Global.map.list.list[i].stats[6].value = 0;
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                 magnitude = 0;
                             }
 
@@ -263,7 +263,7 @@ namespace ElflandReloaded
                                 Global.map.list.list[i].shape_number = (short)(creature_direction + (wait_time * Global.dir_move[old_direction]) + animation);
                             }
                         }
-                        else if (Global.map.list.list[i].flags[4])
+                        else if (Global.map.list.list[i].flags[(int)Flag.ATTACK])
                         {
                             Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
                             Global.map.list.list[i].shape_number = (short)(creature_direction + creature_skip_collision_logic + (wait_time * Global.dir_move[old_direction]));
@@ -272,27 +272,27 @@ namespace ElflandReloaded
                                 // Stats 3 and 0 are both zero only while standing on the ground.
                                 // The comparison of dir_move values catches a change of facing
                                 // row.
-                                if ((Global.dir_move[old_direction] != Global.dir_move[direction]) || ((Global.map.list.list[i].stats[3].value == 0) && (Global.map.list.list[i].stats[0].value == 0)))
+                                if ((Global.dir_move[old_direction] != Global.dir_move[direction]) || ((Global.map.list.list[i].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[i].stats[(int)Stat.JMPFORCE].value == 0)))
                                 {
                                     new_animation = 0;
                                 }
                                 else
                                 {
-                                    new_animation = Global.map.list.list[i].stats[6].value;
+                                    new_animation = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
                                     new_animation++;
-                                    if (new_animation > Global.map.list.list[i].stats[5].value)
+                                    if (new_animation > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
                                     {
-                                        new_animation = Global.map.list.list[i].stats[5].value;
+                                        new_animation = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
                                     }
                                 }
-                                Global.map.list.list[i].stats[6].value = new_animation;
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_animation;
                                 magnitude = (byte)(new_animation);
                             }
                         }
-                        else if (Global.map.list.list[i].flags[1])
+                        else if (Global.map.list.list[i].flags[(int)Flag.DUCK])
                         {
                             Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
-                            if (Global.map.list.list[i].flags[3])
+                            if (Global.map.list.list[i].flags[(int)Flag.CANATTCK])
                             {
                                 Global.map.list.list[i].shape_number = (short)(creature_direction + creature_skip_collision_logic + 1 + (wait_time * Global.dir_move[old_direction]));
                             }
@@ -307,20 +307,20 @@ namespace ElflandReloaded
                             // the new row, so the creature does not move on the frame it turns.
                             if (Global.dir_move[old_direction] != Global.dir_move[direction])
                             {
-                                Global.map.list.list[i].stats[6].value = 0;
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                 Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
                                 Global.map.list.list[i].shape_number = (short)(creature_direction + (creature_skip_collision_logic >> 1) + (wait_time * Global.dir_move[direction]));
                             }
                             else
                             {
                                 // Walking speed grows by 1 per frame up to stat 5.
-                                new_animation = Global.map.list.list[i].stats[6].value;
+                                new_animation = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
                                 new_animation++;
-                                if (new_animation > Global.map.list.list[i].stats[5].value)
+                                if (new_animation > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
                                 {
-                                    new_animation = Global.map.list.list[i].stats[5].value;
+                                    new_animation = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
                                 }
-                                Global.map.list.list[i].stats[6].value = new_animation;
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_animation;
                                 magnitude = (byte)(new_animation);
                                 // The walk animation plays forward and then backward. Example:
                                 // with 4 frames the sequence is 0,1,2,3,2,1,0,1,... because
@@ -352,7 +352,7 @@ namespace ElflandReloaded
                         {
                             // When idle the speed is reset and the middle frame of the walk cycle
                             // is shown.
-                            Global.map.list.list[i].stats[6].value = 0;
+                            Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                             Global.map.list.list[i].shape_number = (short)(creature_direction + (creature_skip_collision_logic >> 1) + (wait_time * Global.dir_move[old_direction]));
                         }
 
@@ -368,7 +368,7 @@ namespace ElflandReloaded
                         // own direction and magnitude are saved to be restored for pass 1. New
                         // missiles (stat 9 within one of its maximum, stat 9 being their remaining
                         // lifetime) are also launched along forced_direction.
-                        if (((Global.map.list.list[i].forced_direction >= 0) && (Global.map.list.list[i].forced_magnitude > 0)) || ((creature_kind == 2) && (Global.map.list.list[i].stats[9].value >= Global.map.list.list[i].stats[9].maximum - 1)))
+                        if (((Global.map.list.list[i].forced_direction >= 0) && (Global.map.list.list[i].forced_magnitude > 0)) || ((creature_kind == 2) && (Global.map.list.list[i].stats[(int)Stat.LIFE].value >= Global.map.list.list[i].stats[(int)Stat.LIFE].maximum - 1)))
                         {
                             saved_direction = direction;
                             saved_magnitude = magnitude;
@@ -602,7 +602,7 @@ namespace ElflandReloaded
                                                         // its built-up speed.
                                                         if (vector_number == 1)
                                                         {
-                                                            Global.map.list.list[i].stats[6].value = 0;
+                                                            Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                                         }
                                                         if (direction >= 0)
                                                         {
@@ -647,7 +647,7 @@ namespace ElflandReloaded
                                 {
                                     if (vector_number == 1)
                                     {
-                                        Global.map.list.list[i].stats[6].value = 0;
+                                        Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                     }
                                     creature_programs[what](2, i, -1);
                                 }
@@ -698,12 +698,12 @@ namespace ElflandReloaded
                                     direction = 4;
                                     // Stat 3 is the falling speed. It starts at 1 and then grows
                                     // by 2 per frame up to 100.
-                                    j = Global.map.list.list[i].stats[3].value;
+                                    j = Global.map.list.list[i].stats[(int)Stat.GRAVITY].value;
 
                                     if (j == 0)
                                     {
                                         j = 1;
-                                        Global.map.list.list[i].stats[3].value = 1;
+                                        Global.map.list.list[i].stats[(int)Stat.GRAVITY].value = 1;
                                     }
                                     else
                                     {
@@ -712,7 +712,7 @@ namespace ElflandReloaded
                                         {
                                             j = 100;
                                         }
-                                        Global.map.list.list[i].stats[3].value = j;
+                                        Global.map.list.list[i].stats[(int)Stat.GRAVITY].value = j;
                                     }
 
                                     // Stat 0 is the jump strength. While it is at least the
@@ -721,12 +721,12 @@ namespace ElflandReloaded
                                     // Example: with stat 0 at 12, stat 3 goes 1, 3, 5, ..., 11,
                                     // 13, so the creature rises 11, 9, 7, 5, 3, 1 and then falls
                                     // 1.
-                                    k = Global.map.list.list[i].stats[0].value;
+                                    k = Global.map.list.list[i].stats[(int)Stat.JMPFORCE].value;
                                     if (k >= j)
                                     {
                                         // During the first airborne frame of a jump start
-                                        // (flags[1]) the vertical pass moves by 0.
-                                        if (Global.map.list.list[i].flags[1])
+                                        // (flags[(int)Flag.DUCK]) the vertical pass moves by 0.
+                                        if (Global.map.list.list[i].flags[(int)Flag.DUCK])
                                         {
                                             magnitude = 0;
                                         }
@@ -761,38 +761,38 @@ namespace ElflandReloaded
                                         // jump from being extended further.
                                         if ((direction == 0) && (y3 - y != magnitude))
                                         {
-                                            Global.map.list.list[i].stats[4].value = 2;
+                                            Global.map.list.list[i].stats[(int)Stat.JUMP].value = 2;
                                         }
 
-                                        if ((Global.map.list.list[i].flags[1]) && (magnitude == 0))
+                                        if ((Global.map.list.list[i].flags[(int)Flag.DUCK]) && (magnitude == 0))
                                         {
-                                            Global.map.list.list[i].flags[1] = false;
+                                            Global.map.list.list[i].flags[(int)Flag.DUCK] = false;
                                         }
                                         else
                                         {
-                                            Global.map.list.list[i].flags[1] = false;
+                                            Global.map.list.list[i].flags[(int)Flag.DUCK] = false;
 
-                                            // flags[2] selects the in-air frames: +3 while firing,
-                                            // +2 with flags[3], and +1 otherwise, just past the
+                                            // flags[(int)Flag.CANJUMP] selects the in-air frames: +3 while firing,
+                                            // +2 with flags[(int)Flag.CANATTCK], and +1 otherwise, just past the
                                             // walk cycle.
-                                            if (Global.map.list.list[i].flags[2])
+                                            if (Global.map.list.list[i].flags[(int)Flag.CANJUMP])
                                             {
-                                                if (Global.map.list.list[i].flags[4])
+                                                if (Global.map.list.list[i].flags[(int)Flag.ATTACK])
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[2].value + 3 + (Global.map.list.list[i].stats[1].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 3 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
-                                                else if (Global.map.list.list[i].flags[3])
+                                                else if (Global.map.list.list[i].flags[(int)Flag.CANATTCK])
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[2].value + 2 + (Global.map.list.list[i].stats[1].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 2 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
                                                 else
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[2].value + 1 + (Global.map.list.list[i].stats[1].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 1 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
                                             }
-                                            else if (!Global.map.list.list[i].flags[4])
+                                            else if (!Global.map.list.list[i].flags[(int)Flag.ATTACK])
                                             {
-                                                Global.map.list.list[i].shape_number = (short)(creature_direction + (Global.map.list.list[i].stats[2].value >> 1) + (Global.map.list.list[i].stats[1].value * Global.dir_move[old_direction]));
+                                                Global.map.list.list[i].shape_number = (short)(creature_direction + (Global.map.list.list[i].stats[(int)Stat.WALKSHP].value >> 1) + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                             }
                                         }
                                     }
@@ -804,16 +804,16 @@ namespace ElflandReloaded
                                         // jump, fall and jump-state values are all reset.
                                         if (y - y3 < 0)
                                         {
-                                            Global.map.list.list[i].flags[1] = false;
-                                            Global.map.list.list[i].stats[4].value = 0;
-                                            Global.map.list.list[i].stats[3].value = 0;
+                                            Global.map.list.list[i].flags[(int)Flag.DUCK] = false;
+                                            Global.map.list.list[i].stats[(int)Stat.JUMP].value = 0;
+                                            Global.map.list.list[i].stats[(int)Stat.GRAVITY].value = 0;
                                         }
                                         else
                                         {
-                                            Global.map.list.list[i].stats[0].value = 0;
-                                            Global.map.list.list[i].stats[3].value = 0;
-                                            Global.map.list.list[i].stats[4].value = 0;
-                                            Global.map.list.list[i].flags[1] = false;
+                                            Global.map.list.list[i].stats[(int)Stat.JMPFORCE].value = 0;
+                                            Global.map.list.list[i].stats[(int)Stat.GRAVITY].value = 0;
+                                            Global.map.list.list[i].stats[(int)Stat.JUMP].value = 0;
+                                            Global.map.list.list[i].flags[(int)Flag.DUCK] = false;
                                         }
                                     }
 
@@ -840,7 +840,7 @@ namespace ElflandReloaded
                         // frame wrap to 0.
                         animation = Global.map.list.list[i].animation;
                         animation++;
-                        if (animation >= Global.map.list.list[i].stats[1].value)
+                        if (animation >= Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value)
                         {
                             animation = 0;
                         }
@@ -859,28 +859,28 @@ namespace ElflandReloaded
         /// </summary>
         public static void add_score(long score_delta)
         {
-            Global.sound_list.play(4);
-            long score = Global.map.list.list[0].stats[15].value;
+            Global.sound_list.play((short)Sound.PICKUP);
+            long score = Global.map.list.list[0].stats[(int)Stat.SCORE].value;
             score += score_delta;
             if (score >= 20000)
             {
-                if (Global.map.list.list[0].stats[15].maximum < 4)
+                if (Global.map.list.list[0].stats[(int)Stat.SCORE].maximum < 4)
                 {
-                    Global.map.list.list[0].stats[15].maximum++;
+                    Global.map.list.list[0].stats[(int)Stat.SCORE].maximum++;
                     score -= 20000;
-                    Global.map.list.list[0].stats[15].value = (short)score;
+                    Global.map.list.list[0].stats[(int)Stat.SCORE].value = (short)score;
                 }
                 else
                 {
-                    Global.map.list.list[0].stats[15].value = 19999;
+                    Global.map.list.list[0].stats[(int)Stat.SCORE].value = 19999;
                 }
             }
             else
             {
-                Global.map.list.list[0].stats[15].value = (short)score;
+                Global.map.list.list[0].stats[(int)Stat.SCORE].value = (short)score;
             }
 
-            Global.SetPresence((Microsoft.Xna.Framework.GamerServices.GamerPresenceMode)26, Global.map.list.list[0].stats[15].value);
+            Global.SetPresence((Microsoft.Xna.Framework.GamerServices.GamerPresenceMode)26, Global.map.list.list[0].stats[(int)Stat.SCORE].value);
         }
 
         public static void damage_player(short damage)
@@ -895,21 +895,21 @@ namespace ElflandReloaded
                 }
                 else
                 {
-                    Global.map.list.list[0].stats[9].delta++;
-                    if (Global.map.list.list[0].stats[9].delta > 1)
+                    Global.map.list.list[0].stats[(int)Stat.LIFE].delta++;
+                    if (Global.map.list.list[0].stats[(int)Stat.LIFE].delta > 1)
                     {
-                        Global.map.list.list[0].stats[9].delta = 0;
+                        Global.map.list.list[0].stats[(int)Stat.LIFE].delta = 0;
                         damage = 0;
                     }
                 }
             }
 
-            if ((Global.map.list.list[0].stats[9].value > 0) && (!Global.title_page))
+            if ((Global.map.list.list[0].stats[(int)Stat.LIFE].value > 0) && (!Global.title_page))
             {
                 // Invulnerability frames are set even when the armour reduced the damage to 0.
                 // something_damage_player and creature_damage_player do nothing while this timer
                 // is non-zero.
-                Global.map.list.list[0].stats[12].value = (short)(10 * Global.player_level);
+                Global.map.list.list[0].stats[(int)Stat.RECOVER].value = (short)(10 * Global.player_level);
                 if (damage > 0)
                 {
                     if (Global.options.joystick_on)
@@ -922,29 +922,29 @@ namespace ElflandReloaded
 
                     if (Global.player_kind == 1)
                     {
-                        Global.sound_list.play_with_pitch(21, 3.0f);
+                        Global.sound_list.play_with_pitch((short)Sound.OUCH, 3.0f);
                     }
                     else
                     {
-                        Global.sound_list.play_with_pitch(21, 0.0f);
+                        Global.sound_list.play_with_pitch((short)Sound.OUCH, 0.0f);
                     }
 
-                    Global.map.list.list[0].stats[9].value -= damage;
+                    Global.map.list.list[0].stats[(int)Stat.LIFE].value -= damage;
 
                     Global.map.list.add_generic(20, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y + 4));
 
                     // In cheat mode the player is left at 1 health. Otherwise the player turns
                     // into creature 21, whose handler is death_program.
-                    if (Global.map.list.list[0].stats[9].value <= 0)
+                    if (Global.map.list.list[0].stats[(int)Stat.LIFE].value <= 0)
                     {
                         if (Global.cheat_mode)
                         {
-                            Global.map.list.list[0].stats[9].value = 1;
+                            Global.map.list.list[0].stats[(int)Stat.LIFE].value = 1;
                         }
                         else
                         {
-                            Global.sound_list.play(20);
-                            Global.map.list.list[0].stats[9].value = 0;
+                            Global.sound_list.play((short)Sound.SMOKE);
+                            Global.map.list.list[0].stats[(int)Stat.LIFE].value = 0;
                             Global.map.list.list[0].creature_number = 21;
                             Global.map.list.list[0].animation = 0;
                         }
@@ -962,25 +962,25 @@ namespace ElflandReloaded
         {
             if (Data.creature[Global.map.list.list[it].creature_number].kind == 0)
             {
-                Global.map.list.list[it].stats[9].value -= damage;
-                if (Global.map.list.list[it].stats[9].value <= 0)
+                Global.map.list.list[it].stats[(int)Stat.LIFE].value -= damage;
+                if (Global.map.list.list[it].stats[(int)Stat.LIFE].value <= 0)
                 {
-                    if (Global.map.list.list[it].stats[7].value == 0)
+                    if (Global.map.list.list[it].stats[(int)Stat.STUN].value == 0)
                     {
-                        add_score(Global.map.list.list[it].stats[15].value);
+                        add_score(Global.map.list.list[it].stats[(int)Stat.SCORE].value);
                         Global.map.list.add_generic(19, (ushort)(x - 4), (ushort)(y - 4));
-                        Global.sound_list.play(22);
+                        Global.sound_list.play((short)Sound.EXPLOSIO);
                         creature_programs[Global.map.list.list[it].creature_number](4, it, -1);
                     }
-                    Global.map.list.list[it].stats[9].value = 0;
-                    Global.map.list.list[it].stats[7].value = (short)(200 * Global.player_level);
+                    Global.map.list.list[it].stats[(int)Stat.LIFE].value = 0;
+                    Global.map.list.list[it].stats[(int)Stat.STUN].value = (short)(200 * Global.player_level);
                 }
             }
         }
 
         public static void something_damage_player(short damage)
         {
-            if (Global.map.list.list[0].stats[12].value == 0)
+            if (Global.map.list.list[0].stats[(int)Stat.RECOVER].value == 0)
             {
                 damage_player(damage);
             }
@@ -988,9 +988,9 @@ namespace ElflandReloaded
 
         public static void creature_damage_player(short you)
         {
-            if ((Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[0].stats[12].value == 0))
+            if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[0].stats[(int)Stat.RECOVER].value == 0))
             {
-                damage_player(Global.map.list.list[you].stats[13].value);
+                damage_player(Global.map.list.list[you].stats[(int)Stat.WEAPON].value);
             }
         }
 
@@ -1001,15 +1001,15 @@ namespace ElflandReloaded
         /// </summary>
         public static void play_creature_sound(byte sound_number, short you, short sound_wait)
         {
-            if (Global.map.list.list[you].stats[10].delta == 0)
+            if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].delta == 0)
             {
                 Global.sound_list.play(sound_number);
             }
 
-            Global.map.list.list[you].stats[10].delta++;
-            if (Global.map.list.list[you].stats[10].delta >= sound_wait)
+            Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].delta++;
+            if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].delta >= sound_wait)
             {
-                Global.map.list.list[you].stats[10].delta = 0;
+                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].delta = 0;
             }
         }
 
@@ -1115,14 +1115,14 @@ namespace ElflandReloaded
                     return;
                 }
                 p.init(weapon_type, -1, -1);
-                p.stats[9].value = 1;
+                p.stats[(int)Stat.LIFE].value = 1;
                 Global.map.list.list[0].get(p);
             }
             else
             {
-                if (p.stats[9].value < 1)
+                if (p.stats[(int)Stat.LIFE].value < 1)
                 {
-                    p.stats[9].value = 1;
+                    p.stats[(int)Stat.LIFE].value = 1;
                 }
             }
         }
@@ -1139,25 +1139,25 @@ namespace ElflandReloaded
             creature_list_node_object p = Global.map.list.list[0].search(object_type);
             if (p != null)
             {
-                p.stats[9].value -= take_away;
-                if (p.stats[9].value <= 0)
+                p.stats[(int)Stat.LIFE].value -= take_away;
+                if (p.stats[(int)Stat.LIFE].value <= 0)
                 {
                     if (!consider_cheat_mode || !Global.cheat_mode)
                     {
-                        if (p.stats[9].value == 0)
+                        if (p.stats[(int)Stat.LIFE].value == 0)
                         {
                             Global.map.list.list[0].drop(p);
                             result = true;
                         }
                         else
                         {
-                            p.stats[9].value += take_away;
+                            p.stats[(int)Stat.LIFE].value += take_away;
                             result = false;
                         }
                     }
                     else
                     {
-                        p.stats[9].value = 1;
+                        p.stats[(int)Stat.LIFE].value = 1;
                         result = true;
                     }
                 }
@@ -1188,18 +1188,18 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    if (Global.map.list.list[you].stats[9].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.LIFE].value > 0)
                     {
                         if (Global.options.joystick_on)
                         {
                             Global.joystick.read();
                         }
 
-                        if (Global.map.list.list[you].stats[6].value > 0)
+                        if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                         {
-                            if ((Global.map.list.list[you].animation == 2) && (Global.map.list.list[you].stats[3].value == 0) && (Global.map.list.list[you].stats[0].value == 0))
+                            if ((Global.map.list.list[you].animation == 2) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
                             {
-                                Global.sound_list.play(1);
+                                Global.sound_list.play((short)Sound.MUNCH);
                             }
                         }
 
@@ -1259,12 +1259,12 @@ namespace ElflandReloaded
 
                             if (Global.cheat_mode_teleport >= 0)
                             {
-                                Global.sound_list.play(26);
+                                Global.sound_list.play((short)Sound.TELESND);
                             }
 
                             if ((Global.keyboard.key(65)) || ((Global.options.joystick_on) && (Global.joystick.armor_button())))
                             {
-                                Global.sound_list.play(3);
+                                Global.sound_list.play((short)Sound.ATTCKSND);
                                 if (Global.map.list.list[0].creature_number == 4)
                                 {
                                     Global.map.list.list[0].creature_number = Global.player_kind;
@@ -1279,7 +1279,7 @@ namespace ElflandReloaded
                         {
                             if ((Global.IsTrialMode() == false) && ((Global.keyboard.key_held(69) && Global.keyboard.key_held(76) && Global.keyboard.key_held(70)) || ((Global.options.joystick_on) && (Global.cheat_mode_check()))))
                             {
-                                Global.sound_list.play(25);
+                                Global.sound_list.play((short)Sound.CHEATSND);
                                 Global.sound_list.wait();
                                 Global.cheat_mode = true;
                                 cheat_mode_add_weapon(11);
@@ -1291,13 +1291,13 @@ namespace ElflandReloaded
 
                         if ((Global.keyboard.key(27)) || ((Global.options.joystick_on) && (Global.joystick.esc_button())))
                         {
-                            Global.sound_list.play(3);
+                            Global.sound_list.play((short)Sound.ATTCKSND);
                             Global.bring_up_main_menu = true;
                         }
 
                         if ((Global.keyboard.key(32)) || ((Global.options.joystick_on) && (Global.joystick.fourth_button())))
                         {
-                            Global.sound_list.play(2);
+                            Global.sound_list.play((short)Sound.JUMPSND);
                             Global.bring_up_inventory = true;
                         }
 
@@ -1305,24 +1305,24 @@ namespace ElflandReloaded
                         // acts as a 2-frame repeat delay while the key is held.
                         if ((Global.keyboard.key(160)) || (Global.keyboard.key(161)) || ((Global.options.joystick_on) && (Global.joystick.third_button())))
                         {
-                            if (Global.map.list.list[you].stats[13].maximum == 0)
+                            if (Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum == 0)
                             {
-                                Global.sound_list.play(28);
-                                Global.map.list.list[you].stats[13].value++;
-                                if (Global.map.list.list[you].stats[13].value >= 4)
+                                Global.sound_list.play((short)Sound.CLICK);
+                                Global.map.list.list[you].stats[(int)Stat.WEAPON].value++;
+                                if (Global.map.list.list[you].stats[(int)Stat.WEAPON].value >= 4)
                                 {
-                                    Global.map.list.list[you].stats[13].value = 0;
+                                    Global.map.list.list[you].stats[(int)Stat.WEAPON].value = 0;
                                 }
-                                Global.map.list.list[you].stats[13].maximum = 2;
+                                Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum = 2;
                             }
                             else
                             {
-                                Global.map.list.list[you].stats[13].maximum--;
+                                Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum--;
                             }
                         }
                         else
                         {
-                            Global.map.list.list[you].stats[13].maximum = 0;
+                            Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum = 0;
                         }
 
                         if ((Global.keyboard.key_held(39)) || ((Global.options.joystick_on) && ((Global.joystick.direction() == 2) || (Global.joystick.direction() == 1) || (Global.joystick.direction() == 3))))
@@ -1338,10 +1338,10 @@ namespace ElflandReloaded
                         // other push is pending.
                         if ((Global.keyboard.key_held(40)) || ((Global.options.joystick_on) && (Global.joystick.direction() == 4)))
                         {
-                            if (Global.map.list.list[you].stats[4].value == 0)
+                            if (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0)
                             {
-                                Global.map.list.list[you].flags[1] = true;
-                                Global.map.list.list[you].stats[6].value = 0;
+                                Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
+                                Global.map.list.list[you].stats[(int)Stat.ACCELER].value = 0;
                                 if (Global.map.list.list[you].forced_magnitude == 0)
                                 {
                                     Global.map.list.list[you].forced_direction = 4;
@@ -1355,11 +1355,11 @@ namespace ElflandReloaded
                         {
                             // Stat 11 is the fire cooldown: 2 frames, set even when the player has
                             // no ammo.
-                            if (Global.map.list.list[you].stats[11].value == 0)
+                            if (Global.map.list.list[you].stats[(int)Stat.RELOAD].value == 0)
                             {
-                                Global.sound_list.play(3);
-                                Global.map.list.list[you].flags[4] = true;
-                                level = Global.map.list.list[you].stats[13].value;
+                                Global.sound_list.play((short)Sound.ATTCKSND);
+                                Global.map.list.list[you].flags[(int)Flag.ATTACK] = true;
+                                level = Global.map.list.list[you].stats[(int)Stat.WEAPON].value;
                                 short take_away_type = 0;
                                 // Weapon slot to ammo item: 0 → 11, 1 → 12, 2 → 10, 3 → 9. The
                                 // same order is used in the switch below.
@@ -1458,7 +1458,7 @@ namespace ElflandReloaded
                                             break;
                                     }
                                 }
-                                Global.map.list.list[you].stats[11].value = 2;
+                                Global.map.list.list[you].stats[(int)Stat.RELOAD].value = 2;
                             }
                         }
 
@@ -1468,19 +1468,19 @@ namespace ElflandReloaded
                             // Jump state in stat 4: 0 = on the ground, 1 = jump can still be
                             // extended, 2 = extension over. Holding the button starts a jump with
                             // strength 4, then adds 4 per frame up to 20.
-                            if (Global.map.list.list[you].stats[4].value != 2)
+                            if (Global.map.list.list[you].stats[(int)Stat.JUMP].value != 2)
                             {
-                                if ((Global.map.list.list[you].stats[4].value != 0) || (Global.map.list.list[you].stats[3].value == 0))
+                                if ((Global.map.list.list[you].stats[(int)Stat.JUMP].value != 0) || (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0))
                                 {
                                     int stride;
-                                    stride = Global.map.list.list[you].stats[0].value;
-                                    Global.map.list.list[you].stats[4].value = 1;
+                                    stride = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
+                                    Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
                                     if (stride == 0)
                                     {
-                                        Global.sound_list.play(2);
+                                        Global.sound_list.play((short)Sound.JUMPSND);
                                         direction = -1;
-                                        Global.map.list.list[you].stats[0].value = 4;
-                                        Global.map.list.list[you].flags[1] = true;
+                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = 4;
+                                        Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                                     }
                                     else
                                     {
@@ -1489,7 +1489,7 @@ namespace ElflandReloaded
                                         {
                                             stride = 20;
                                         }
-                                        Global.map.list.list[you].stats[0].value = (short)stride;
+                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = (short)stride;
                                     }
                                 }
                                 // Returns early, so the step from 1 to 2 below only happens on the
@@ -1498,16 +1498,16 @@ namespace ElflandReloaded
                             }
                         }
 
-                        if (Global.map.list.list[you].stats[4].value == 1)
+                        if (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 1)
                         {
-                            Global.map.list.list[you].stats[4].value = 2;
+                            Global.map.list.list[you].stats[(int)Stat.JUMP].value = 2;
                         }
                         else
                         {
                             // While on the ground, the jump strength is cleared.
-                            if (Global.map.list.list[you].stats[4].value == 0)
+                            if (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0)
                             {
-                                Global.map.list.list[you].stats[0].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = 0;
                             }
                         }
                     }
@@ -1539,10 +1539,10 @@ namespace ElflandReloaded
                     dont_drop = true;
                     if (Global.map.list.list[you].animation == 2)
                     {
-                        play_creature_sound(5, you, 16);
+                        play_creature_sound((byte)Sound.BIRDSND, you, 16);
                     }
 
-                    destination = Global.map.list.list[you].stats[10].value;
+                    destination = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
                     if (destination == 0)
                     {
                         direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y,
@@ -1555,11 +1555,11 @@ namespace ElflandReloaded
                             direction = old_direction;
                         }
 
-                        Global.map.list.list[you].stats[14].value++;
-                        if (random_gen(100) < Global.map.list.list[you].stats[14].value)
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value++;
+                        if (random_gen(100) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                         {
-                            Global.map.list.list[you].stats[14].value = 0;
-                            Global.map.list.list[you].stats[10].value++;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                            Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value++;
                         }
                     }
                     else
@@ -1592,11 +1592,11 @@ namespace ElflandReloaded
                                     break;
                             }
 
-                            Global.map.list.list[you].stats[14].value++;
-                            if (random_gen(10) < Global.map.list.list[you].stats[14].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value++;
+                            if (random_gen(10) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
-                                Global.map.list.list[you].stats[14].value = 0;
-                                Global.map.list.list[you].stats[10].value++;
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value++;
                             }
                         }
                         else
@@ -1626,11 +1626,11 @@ namespace ElflandReloaded
                                     direction = 1;
                                     break;
                             }
-                            Global.map.list.list[you].stats[14].value++;
-                            if (random_gen(20) < Global.map.list.list[you].stats[14].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value++;
+                            if (random_gen(20) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
-                                Global.map.list.list[you].stats[14].value = 0;
-                                Global.map.list.list[you].stats[10].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 0;
                             }
                         }
                     }
@@ -1659,22 +1659,22 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    if (Global.map.list.list[you].stats[10].value == 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
                     {
                         // While stat 10 is 0 the eye's health is refilled to 1000 every frame, so
                         // missiles cannot kill it until it has been stomped.
-                        Global.map.list.list[you].stats[9].value = 1000;
+                        Global.map.list.list[you].stats[(int)Stat.LIFE].value = 1000;
                     }
 
                     dont_drop = true;
                     if (Global.map.list.list[you].animation == 2)
                     {
-                        play_creature_sound(19, you, 16);
+                        play_creature_sound((byte)Sound.GRRR, you, 16);
                     }
                     // The eye is stored right after its body in the list (you - 1) and copies the
                     // body's speed. It also writes its own position into the body's stat 14 time
                     // and delta fields.
-                    Global.map.list.list[you].stats[6].value = Global.map.list.list[you - 1].stats[6].value;
+                    Global.map.list.list[you].stats[(int)Stat.ACCELER].value = Global.map.list.list[you - 1].stats[(int)Stat.ACCELER].value;
 
                     sbyte direction_result = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y,
                         8, 56,
@@ -1690,8 +1690,8 @@ namespace ElflandReloaded
                         direction = direction_result;
                     }
 
-                    Global.map.list.list[you - 1].stats[14].time = x;
-                    Global.map.list.list[you - 1].stats[14].delta = y;
+                    Global.map.list.list[you - 1].stats[(int)Stat.MISC].time = x;
+                    Global.map.list.list[you - 1].stats[(int)Stat.MISC].delta = y;
                     // A missile is fired only on frames 1 or 3 of the back-and-forth cycle, and
                     // only every 9th time the frame is reached (stat 14 counts 8 down to 0).
                     if (((Global.map.list.list[you].animation == 1) &&
@@ -1699,18 +1699,18 @@ namespace ElflandReloaded
                         ((Global.map.list.list[you].animation == 3) &&
                          (!Global.map.list.list[you].animation_forward)))
                     {
-                        if (Global.map.list.list[you].stats[14].value <= 0)
+                        if (Global.map.list.list[you].stats[(int)Stat.MISC].value <= 0)
                         {
                             short new_shoot = Global.map.list.add_generic(70,
                                 (ushort)(x + 4),
                                 (ushort)(y + 4));
-                            Global.sound_list.play(17);
+                            Global.sound_list.play((short)Sound.EYE1);
                             Global.map.list.list[new_shoot].direction = direction;
-                            Global.map.list.list[you].stats[14].value = 8;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 8;
                         }
                         else
                         {
-                            Global.map.list.list[you].stats[14].value--;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                         }
                     }
                     break;
@@ -1723,11 +1723,11 @@ namespace ElflandReloaded
                         // falling pass) unlocks it with 10 health.
                         if ((i == 0) && (vector_number == 2) && (direction == 4))
                         {
-                            if ((Global.map.list.list[0].creature_number == 4) && (Global.map.list.list[you].stats[10].value == 0))
+                            if ((Global.map.list.list[0].creature_number == 4) && (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0))
                             {
                                 Global.map.list.add_generic(19, (ushort)(x), (ushort)(y));
-                                Global.map.list.list[you].stats[10].value = 1;
-                                Global.map.list.list[you].stats[9].value = 10;
+                                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 1;
+                                Global.map.list.list[you].stats[(int)Stat.LIFE].value = 10;
                             }
                         }
                     }
@@ -1735,11 +1735,11 @@ namespace ElflandReloaded
                 case 2:
                     break;
                 case 4:
-                    Global.sound_list.play(23);
+                    Global.sound_list.play((short)Sound.EYE3);
                     Global.sound_list.wait();
                     // When the eye dies, the body (you - 1) becomes vulnerable with 25 health.
-                    Global.map.list.list[you - 1].stats[10].value = 1;
-                    Global.map.list.list[you - 1].stats[9].value = 25;
+                    Global.map.list.list[you - 1].stats[(int)Stat.BEHAVIOR].value = 1;
+                    Global.map.list.list[you - 1].stats[(int)Stat.LIFE].value = 25;
                     Global.map.list.delete_no_drop((byte)you);
                     break;
                 case 3:
@@ -1760,17 +1760,17 @@ namespace ElflandReloaded
                     // While the eye is alive the body follows it. The speed is set to the larger
                     // axis distance between the eye's position recorded last frame and its current
                     // one, minus 1.
-                    if (Global.map.list.list[you].stats[10].value == 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
                     {
-                        Global.map.list.list[you].stats[9].value = 1000;
-                        distance_x = System.Math.Abs((short)(Global.map.list.list[you].stats[14].time - Global.map.list.list[you + 1].x));
-                        distance_y = System.Math.Abs((short)(Global.map.list.list[you].stats[14].delta - Global.map.list.list[you + 1].y));
+                        Global.map.list.list[you].stats[(int)Stat.LIFE].value = 1000;
+                        distance_x = System.Math.Abs((short)(Global.map.list.list[you].stats[(int)Stat.MISC].time - Global.map.list.list[you + 1].x));
+                        distance_y = System.Math.Abs((short)(Global.map.list.list[you].stats[(int)Stat.MISC].delta - Global.map.list.list[you + 1].y));
                         if (distance_y > distance_x)
                         {
                             distance_x = distance_y;
                         }
 
-                        Global.map.list.list[you].stats[6].value = (short)(distance_x - 1);
+                        Global.map.list.list[you].stats[(int)Stat.ACCELER].value = (short)(distance_x - 1);
                         direction = Global.map.list.list[you + 1].direction;
                     }
                     else
@@ -1793,9 +1793,9 @@ namespace ElflandReloaded
                     }
                     if (((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].animation_forward)) || ((Global.map.list.list[you].animation == 3) && (!Global.map.list.list[you].animation_forward)))
                     {
-                        if (Global.map.list.list[you].stats[14].value <= 0)
+                        if (Global.map.list.list[you].stats[(int)Stat.MISC].value <= 0)
                         {
-                            Global.sound_list.play(18);
+                            Global.sound_list.play((short)Sound.EYE2);
                             short new_shoot = Global.map.list.add_generic(71, (ushort)(x - 1), (ushort)(y + 8));
                             // Each spread shot turns by -1, 0 or +1 direction step, and "& 7"
                             // wraps the result within 0..7.
@@ -1810,11 +1810,11 @@ namespace ElflandReloaded
                             new_shoot = Global.map.list.add_generic(71, (ushort)(x + 44), (ushort)(y + 8));
                             Global.map.list.list[new_shoot].direction = (sbyte)((direction + random_gen(3) - 1) & 7);
 
-                            Global.map.list.list[you].stats[14].value = 5;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 5;
                         }
                         else
                         {
-                            Global.map.list.list[you].stats[14].value--;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                         }
                     }
                     break;
@@ -1827,14 +1827,14 @@ namespace ElflandReloaded
                 case 2:
                     // When terrain blocks the body, the eye (you + 1) is moved to the body's
                     // offset position.
-                    if (Global.map.list.list[you].stats[10].value == 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
                     {
                         Global.map.list.list[you + 1].x = (short)(x + 16);
                         Global.map.list.list[you + 1].y = (short)(y - 16);
                     }
                     break;
                 case 4:
-                    Global.sound_list.play(23);
+                    Global.sound_list.play((short)Sound.EYE3);
                     Global.sound_list.wait();
                     Global.map.list.delete_no_drop((byte)you);
                     short grid_x = 0;
@@ -1866,10 +1866,10 @@ namespace ElflandReloaded
                     dont_drop = true;
                     if (Global.map.list.list[you].animation == 2)
                     {
-                        play_creature_sound(13, you, 12);
+                        play_creature_sound((byte)Sound.BATSND, you, 12);
                     }
 
-                    destination = Global.map.list.list[you].stats[10].value;
+                    destination = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
                     if (destination == 0)
                     {
                         direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y, 16, 8, Global.map.list.list[0].x, Global.map.list.list[0].y, 8, 8);
@@ -1878,11 +1878,11 @@ namespace ElflandReloaded
                             direction = old_direction;
                         }
 
-                        Global.map.list.list[you].stats[14].value += 1;
-                        if (random_gen(75) < Global.map.list.list[you].stats[14].value)
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value += 1;
+                        if (random_gen(75) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                         {
-                            Global.map.list.list[you].stats[14].value = 0;
-                            Global.map.list.list[you].stats[10].value += 1;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                            Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value += 1;
                         }
                     }
                     else
@@ -1914,11 +1914,11 @@ namespace ElflandReloaded
                                     direction = 1;
                                     break;
                             }
-                            Global.map.list.list[you].stats[14].value += 1;
-                            if (random_gen(75) < Global.map.list.list[you].stats[14].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value += 1;
+                            if (random_gen(75) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
-                                Global.map.list.list[you].stats[14].value = 0;
-                                Global.map.list.list[you].stats[10].value += 1;
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value += 1;
                             }
                         }
                         else
@@ -1948,12 +1948,12 @@ namespace ElflandReloaded
                                     direction = 2;
                                     break;
                             }
-                            Global.map.list.list[you].stats[6].value = 0;
-                            Global.map.list.list[you].stats[14].value++;
-                            if (random_gen(100) < Global.map.list.list[you].stats[14].value)
+                            Global.map.list.list[you].stats[(int)Stat.ACCELER].value = 0;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value++;
+                            if (random_gen(100) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
-                                Global.map.list.list[you].stats[14].value = 0;
-                                Global.map.list.list[you].stats[10].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
+                                Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 0;
                             }
                         }
                     }
@@ -1982,7 +1982,7 @@ namespace ElflandReloaded
                 case 0:
                     // Stat 8 holds the dialogue number. A value of 16 makes the elf stand still,
                     // and its dialogue triggers on any contact even while the player is falling.
-                    if (Global.map.list.list[you].stats[8].value != 16)
+                    if (Global.map.list.list[you].stats[(int)Stat.TALK].value != 16)
                     {
                         direction = old_direction;
                     }
@@ -1991,16 +1991,16 @@ namespace ElflandReloaded
                         direction = -1;
                     }
 
-                    if (Global.map.list.list[you].stats[14].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
                     {
-                        Global.map.list.list[you].stats[14].value--;
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
                 case 2:
 
                     // If the own step is blocked while standing, the elf turns around. Adding 4
                     // gives the opposite direction, wrapped by "& 7".
-                    if ((vector_number == 1) && (Global.map.list.list[you].stats[4].value == 0))
+                    if ((vector_number == 1) && (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0))
                     {
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
                     }
@@ -2008,14 +2008,14 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        if (((Global.map.list.list[it].stats[3].value == 0) && (Global.map.list.list[you].stats[7].value == 0)) || ((Global.map.list.list[you].stats[8].value == 16)))
+                        if (((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0)) || ((Global.map.list.list[you].stats[(int)Stat.TALK].value == 16)))
                         {
                             // Stat 14 is a 50-frame cooldown between conversations, counted down
                             // in message 0.
-                            if (Global.map.list.list[you].stats[14].value == 0)
+                            if (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0)
                             {
-                                Global.map.list.list[you].stats[14].value = 50;
-                                switch (Global.map.list.list[you].stats[8].value)
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                                switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                                 {
                                     case 1:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2027,7 +2027,7 @@ namespace ElflandReloaded
                                         Global.talk_window.interaction("");
                                         // Setting stat 8 to 0 makes the message one-time, because
                                         // no case handles 0.
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 2:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2035,7 +2035,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("Try to remember that elves are terrible swimmers.", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 3:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2046,7 +2046,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("trolls are elves' worst enemies! Go talk to the ", 2);
                                         Global.talk_window.add("Grand Elf if you would like to exit the gates.", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 4:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2058,11 +2058,11 @@ namespace ElflandReloaded
                                         Global.talk_window.add("could do me a favor and get some berries for me, ", 2);
                                         Global.talk_window.add("I'd be much obliged.", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[14].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                                         // After the request, the elf switches to case 15 and has
                                         // its cooldown cleared, so the offer starts at the next
                                         // contact.
-                                        Global.map.list.list[you].stats[8].value = 15;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 15;
                                         break;
                                     case 5:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2075,7 +2075,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("time before they break through and threaten ", 2);
                                         Global.talk_window.add("our home.", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 6:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2086,14 +2086,14 @@ namespace ElflandReloaded
                                         Global.talk_window.add("eating a good cherry, but a bunch of grapes is the most ", 2);
                                         Global.talk_window.add("healthy food in all of Elfland!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 7:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
                                         Global.talk_window.add("     Greetings! ", 2);
                                         Global.talk_window.add("Look to the clouds to find your answers!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 8:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2106,7 +2106,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("of berries that have different properties, but I have ", 2);
                                         Global.talk_window.add("not confirmed this information.", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 9:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2191,7 +2191,7 @@ namespace ElflandReloaded
 
                                         }
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
 
                                     case 11:
@@ -2199,14 +2199,14 @@ namespace ElflandReloaded
                                         Global.talk_window.add("     Waaaaaaaaah! ", 2);
                                         Global.talk_window.add("I want my daddy!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 12:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
                                         Global.talk_window.add("     Sniffle, ", 2);
                                         Global.talk_window.add("sniffle. I want my mommy!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 13:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2220,7 +2220,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("worthless to elves, gems are rumored to be sought after by ", 2);
                                         Global.talk_window.add("humans and trolls!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 14:
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2231,7 +2231,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("with me. I guess I shouldn't have hit all of them, but still, ", 2);
                                         Global.talk_window.add("that's no reason to avoid me!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 15:
                                         dialog_icon = Global.map.list.list[it].search(11);
@@ -2251,10 +2251,10 @@ namespace ElflandReloaded
                                             {
                                                 // In cheat mode the last berry is kept, and the
                                                 // score is still added.
-                                                if ((dialog_icon.stats[9].value > 1) || (!Global.cheat_mode))
+                                                if ((dialog_icon.stats[(int)Stat.LIFE].value > 1) || (!Global.cheat_mode))
                                                 {
-                                                    dialog_icon.stats[9].value--;
-                                                    if (dialog_icon.stats[9].value <= 0)
+                                                    dialog_icon.stats[(int)Stat.LIFE].value--;
+                                                    if (dialog_icon.stats[(int)Stat.LIFE].value <= 0)
                                                     {
                                                         Global.map.list.list[it].drop(dialog_icon);
                                                     }
@@ -2269,7 +2269,7 @@ namespace ElflandReloaded
                                                 Global.talk_window.add("sky to the right who can help you and you should ", 2);
                                                 Global.talk_window.add("always look behind the sun. Thanks again!", 2);
                                                 Global.talk_window.interaction("");
-                                                Global.map.list.list[you].stats[8].value = 0;
+                                                Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                             }
                                             else
                                             {
@@ -2278,20 +2278,20 @@ namespace ElflandReloaded
                                                 Global.talk_window.add("please come back when you can ", 2);
                                                 Global.talk_window.add("spare a few berries.", 2);
                                                 Global.talk_window.interaction("");
-                                                Global.map.list.list[you].stats[14].value = 50;
+                                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
                                             }
                                             break;
                                         }
                                         else
                                         {
-                                            Global.map.list.list[you].stats[14].value = 0;
+                                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                                             break;
                                         }
                                     case 16:
                                         add_score(5000);
                                         Global.SetPresence((Microsoft.Xna.Framework.GamerServices.GamerPresenceMode)50);
-                                        Global.sound_list.play(14);
-                                        Global.sound_list.play_music(2);
+                                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                                        Global.sound_list.play_music((short)Music.VICTORY);
                                         Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
 
                                         Global.talk_window.add("     Congratulations, ", 2);
@@ -2311,16 +2311,16 @@ namespace ElflandReloaded
                                         Global.talk_window.add("but you will need even more to surmount the challenges in the ", 2);
                                         Global.talk_window.add("Troll Caves below the village!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         // Ends the game after the final dialogue.
                                         Global.player_dead = true;
                                         if (Global.light_on)
                                         {
-                                            Global.sound_list.play_music(0);
+                                            Global.sound_list.play_music((short)Music.LIGHTMUS);
                                         }
                                         else
                                         {
-                                            Global.sound_list.play_music(1);
+                                            Global.sound_list.play_music((short)Music.DARKMUS);
                                         }
                                         break;
 
@@ -2333,11 +2333,11 @@ namespace ElflandReloaded
                     // Message 3 (started going down) forces a 1-pixel move up next frame and turns
                     // the creature around, so walkers turn at ledges instead of falling. Stat 4 =
                     // 1 stops this from repeating during that move.
-                    if (Global.map.list.list[you].stats[4].value != 1)
+                    if (Global.map.list.list[you].stats[(int)Stat.JUMP].value != 1)
                     {
                         Global.map.list.list[you].forced_direction = 0;
                         Global.map.list.list[you].forced_magnitude = 1;
-                        Global.map.list.list[you].stats[4].value = 1;
+                        Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
                     }
                     break;
@@ -2361,11 +2361,11 @@ namespace ElflandReloaded
                 case 0:
                 case 2:
                 case 3:
-                    if (Global.map.list.list[you].stats[6].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
-                        if ((Global.map.list.list[you].animation == 2) && (Global.map.list.list[you].stats[3].value == 0) && (Global.map.list.list[you].stats[0].value == 0))
+                        if ((Global.map.list.list[you].animation == 2) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
                         {
-                            play_creature_sound(11, you, 20);
+                            play_creature_sound((byte)Sound.HUM, you, 20);
                         }
                     }
                     elf_program(message, you, it);
@@ -2373,10 +2373,10 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        if ((Global.map.list.list[it].stats[3].value == 0) && (Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[you].stats[14].value == 0))
+                        if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[14].value = 50;
-                            switch (Global.map.list.list[you].stats[8].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
                                     Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 1, -1);
@@ -2420,7 +2420,7 @@ namespace ElflandReloaded
                                                     Global.map.put(34, (short)(grid_x + j), grid_y);
                                                 }
                                             }
-                                            Global.map.list.list[you].stats[8].value = 0;
+                                            Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         }
                                         else
                                         {
@@ -2471,8 +2471,8 @@ namespace ElflandReloaded
                                     {
                                         // Moves to case 4 with a 1-frame cooldown, so the next
                                         // contact gives the reward.
-                                        Global.map.list.list[you].stats[8].value = 4;
-                                        Global.map.list.list[you].stats[14].value = 1;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 4;
+                                        Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                                     }
                                     else
                                     {
@@ -2504,7 +2504,7 @@ namespace ElflandReloaded
                                         Global.talk_window.add("I'd rather take my chances down here than with Gorgimer's ", 2);
                                         Global.talk_window.add("pet!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         // The three balloon creatures must be created in this
                                         // order (50, 51, 52). follow_balloon_program finds its
                                         // neighbours by list index.
@@ -2529,18 +2529,18 @@ namespace ElflandReloaded
                 case 0:
                     dont_drop = true;
                     direction = -1;
-                    if (Global.map.list.list[you].stats[14].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
                     {
-                        Global.map.list.list[you].stats[14].value--;
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
                 case 1:
                     if (it == 0)
                     {
-                        if ((Global.map.list.list[it].stats[3].value == 0) && (Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[you].stats[14].value == 0))
+                        if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[14].value = 50;
-                            switch (Global.map.list.list[you].stats[8].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
                                     Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2557,11 +2557,11 @@ namespace ElflandReloaded
                                     Global.talk_window.add("Please accept my blessing of health on you to aid your quest. ", 2);
                                     Global.talk_window.add("Good luck, my elf friend!", 2);
                                     Global.talk_window.interaction("");
-                                    Global.map.list.list[you].stats[8].value = 0;
+                                    Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     // Raises the player's maximum health as well as the current
                                     // health.
-                                    Global.map.list.list[it].stats[9].maximum += Global.player_level;
-                                    Global.map.list.list[it].stats[9].value += Global.player_level;
+                                    Global.map.list.list[it].stats[(int)Stat.LIFE].maximum += Global.player_level;
+                                    Global.map.list.list[it].stats[(int)Stat.LIFE].value += Global.player_level;
                                     add_score(50);
                                     break;
                             }
@@ -2591,12 +2591,12 @@ namespace ElflandReloaded
                     // and at stat 5's maximum otherwise.
                     if (purple_direction == old_direction)
                     {
-                        play_creature_sound(0, you, 16);
-                        Global.map.list.list[you].stats[5].value = 8;
+                        play_creature_sound((byte)Sound.PURPSND, you, 16);
+                        Global.map.list.list[you].stats[(int)Stat.SPEED].value = 8;
                     }
                     else
                     {
-                        Global.map.list.list[you].stats[5].value = Global.map.list.list[you].stats[5].maximum;
+                        Global.map.list.list[you].stats[(int)Stat.SPEED].value = Global.map.list.list[you].stats[(int)Stat.SPEED].maximum;
                     }
                     direction = old_direction;
                     break;
@@ -2622,17 +2622,17 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    if (Global.map.list.list[you].stats[6].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
-                        if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[3].value == 0) && (Global.map.list.list[you].stats[0].value == 0))
+                        if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
                         {
                             if (Global.map.list.list[you].creature_number == 29)
                             {
-                                play_creature_sound(8, you, 48);
+                                play_creature_sound((byte)Sound.SNAKESND, you, 48);
                             }
                             else
                             {
-                                play_creature_sound(12, you, 48);
+                                play_creature_sound((byte)Sound.MOUSESND, you, 48);
                             }
                         }
                     }
@@ -2660,17 +2660,17 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    if (Global.map.list.list[you].stats[6].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
-                        if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[3].value == 0) && (Global.map.list.list[you].stats[0].value == 0))
+                        if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
                         {
-                            play_creature_sound(12, you, 48);
+                            play_creature_sound((byte)Sound.MOUSESND, you, 48);
                         }
                     }
                     direction = old_direction;
-                    if (Global.map.list.list[you].stats[14].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
                     {
-                        Global.map.list.list[you].stats[14].value--;
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
                 case 2:
@@ -2680,16 +2680,16 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        if ((Global.map.list.list[it].stats[3].value == 0) && (Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[you].stats[14].value == 0))
+                        if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[14].value = 50;
-                            switch (Global.map.list.list[you].stats[8].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
                                     if (take_away_object(44, 1, false))
                                     {
-                                        Global.map.list.list[you].stats[8].value = 2;
-                                        Global.map.list.list[you].stats[14].value = 1;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 2;
+                                        Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                                     }
                                     else
                                     {
@@ -2735,14 +2735,14 @@ namespace ElflandReloaded
                 case 0:
                     dont_drop = true;
                     direction = old_direction;
-                    if (Global.map.list.list[you].stats[14].value > 0)
+                    if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
                     {
-                        Global.map.list.list[you].stats[14].value--;
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     // When the squid is going down and the player is not rising, a player
                     // overlapping the squid is pulled down with it. The speed is the squid's speed
                     // + 1, but not above stat 5, plus 4.
-                    if ((direction == 4) && (Global.map.list.list[0].stats[0].value <= Global.map.list.list[0].stats[3].value))
+                    if ((direction == 4) && (Global.map.list.list[0].stats[(int)Stat.JMPFORCE].value <= Global.map.list.list[0].stats[(int)Stat.GRAVITY].value))
                     {
                         player_x = Global.map.list.list[0].x;
                         player_y = Global.map.list.list[0].y;
@@ -2750,9 +2750,9 @@ namespace ElflandReloaded
                         player_y_end = (short)(player_y + 29);
                         if ((player_x < x_end) && (player_y < y_end) && (x < player_x_end) && (y < player_y_end))
                         {
-                            force_direction = (sbyte)(Global.map.list.list[you].stats[6].value);
+                            force_direction = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
                             force_direction++;
-                            if (force_direction > Global.map.list.list[you].stats[5].value)
+                            if (force_direction > Global.map.list.list[you].stats[(int)Stat.SPEED].value)
                             {
                                 force_direction--;
                             }
@@ -2765,11 +2765,11 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        if ((Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[you].stats[14].value == 0))
+                        if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[14].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
 
-                            switch (Global.map.list.list[you].stats[8].value)
+                            switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
                                     Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2778,7 +2778,7 @@ namespace ElflandReloaded
                                     Global.talk_window.add("You must be in trouble! Just ride on top of me and ", 2);
                                     Global.talk_window.add("you'll be dry in no time!", 2);
                                     Global.talk_window.interaction("");
-                                    Global.map.list.list[you].stats[8].value = 0;
+                                    Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     break;
                                 case 2:
                                     Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2786,7 +2786,7 @@ namespace ElflandReloaded
                                     Global.talk_window.add("never seen an elf in these waters before! ", 2);
                                     Global.talk_window.add("Ride on top of me and get out of the water before you hurt yourself!", 2);
                                     Global.talk_window.interaction("");
-                                    Global.map.list.list[you].stats[8].value = 0;
+                                    Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     break;
                             }
                         }
@@ -2827,10 +2827,10 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        if ((Global.map.list.list[you].stats[7].value == 0) && (Global.map.list.list[you].stats[14].value == 0))
+                        if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[14].value = 50;
-                            switch (Global.map.list.list[you].stats[8].value)
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
                                     Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -2840,7 +2840,7 @@ namespace ElflandReloaded
                                     Global.talk_window.add("service to you. Please feel free to ride on my back ", 2);
                                     Global.talk_window.add("anytime you feel inclined!", 2);
                                     Global.talk_window.interaction("");
-                                    Global.map.list.list[you].stats[8].value = 0;
+                                    Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     break;
                             }
                         }
@@ -2853,7 +2853,7 @@ namespace ElflandReloaded
                             if ((vector_number == 2) && (direction == 4))
                             {
                                 Global.map.list.list[i].forced_direction = Global.map.list.list[you].direction;
-                                Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[6].value);
+                                Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
                             }
                         }
                         else
@@ -2863,13 +2863,13 @@ namespace ElflandReloaded
                             if (it == 0)
                             {
                                 Global.map.list.list[it].forced_direction = Global.map.list.list[you].direction;
-                                if ((Global.map.list.list[you].stats[6].value << 1) < 4)
+                                if ((Global.map.list.list[you].stats[(int)Stat.ACCELER].value << 1) < 4)
                                 {
                                     Global.map.list.list[it].forced_magnitude = 4;
                                 }
                                 else
                                 {
-                                    Global.map.list.list[it].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[6].value << 1);
+                                    Global.map.list.list[it].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value << 1);
                                 }
                             }
                         }
@@ -2886,8 +2886,8 @@ namespace ElflandReloaded
             {
                 case 0:
                     // Stat 9 is the missile's remaining lifetime in frames.
-                    Global.map.list.list[you].stats[9].value--;
-                    if (Global.map.list.list[you].stats[9].value <= 0)
+                    Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
+                    if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -2900,7 +2900,7 @@ namespace ElflandReloaded
                     if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
                     {
                         Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
-                        Global.sound_list.play(6);
+                        Global.sound_list.play((short)Sound.SPLAT);
                         damage_creature(Global.map.list.list[you].x, Global.map.list.list[you].y, it, 1);
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -2919,8 +2919,8 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    Global.map.list.list[you].stats[9].value--;
-                    if (Global.map.list.list[you].stats[9].value <= 0)
+                    Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
+                    if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -2932,7 +2932,7 @@ namespace ElflandReloaded
                     if (it == 0)
                     {
                         Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
-                        Global.sound_list.play(6);
+                        Global.sound_list.play((short)Sound.SPLAT);
                         something_damage_player(1);
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -2953,8 +2953,8 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    Global.map.list.list[you].stats[9].value--;
-                    if (Global.map.list.list[you].stats[9].value <= 0)
+                    Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
+                    if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -2980,7 +2980,7 @@ namespace ElflandReloaded
                     if (it == 0)
                     {
                         Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
-                        Global.sound_list.play(6);
+                        Global.sound_list.play((short)Sound.SPLAT);
                         something_damage_player(3);
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -3007,7 +3007,7 @@ namespace ElflandReloaded
                     if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
                     {
                         Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
-                        Global.sound_list.play(6);
+                        Global.sound_list.play((short)Sound.SPLAT);
                         damage_creature(Global.map.list.list[you].x, Global.map.list.list[you].y, it, 2);
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -3031,8 +3031,8 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    Global.map.list.list[you].stats[9].value--;
-                    if (Global.map.list.list[you].stats[9].value <= 0)
+                    Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
+                    if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
                         Global.map.list.delete_no_drop((byte)you);
                     }
@@ -3047,7 +3047,7 @@ namespace ElflandReloaded
                         for (j = 0; j < Global.map.list.total_creatures; j++)
                         {
                             creature_number = Global.map.list.list[j].creature_number;
-                            if ((j != 0) && (creature_number >= 0) && (Data.creature[creature_number].kind == 0) && (Global.map.list.list[j].stats[7].value == 0))
+                            if ((j != 0) && (creature_number >= 0) && (Data.creature[creature_number].kind == 0) && (Global.map.list.list[j].stats[(int)Stat.STUN].value == 0))
                             {
                                 if (creature_target >= 0)
                                 {
@@ -3117,7 +3117,7 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        add_score(Global.map.list.list[you].stats[15].value);
+                        add_score(Global.map.list.list[you].stats[(int)Stat.SCORE].value);
                         p = Global.map.list.list[it].search(Global.map.list.list[you].creature_number);
                         if (p == null)
                         {
@@ -3126,11 +3126,11 @@ namespace ElflandReloaded
                                 HaltHelp.restore_halt();
                             }
                             Global.map.list.list[it].get(p);
-                            p.stats[9].value = p.stats[14].value;
+                            p.stats[(int)Stat.LIFE].value = p.stats[(int)Stat.MISC].value;
                         }
                         else
                         {
-                            p.stats[9].value += p.stats[14].value;
+                            p.stats[(int)Stat.LIFE].value += p.stats[(int)Stat.MISC].value;
                             Global.map.list.delete_no_drop((byte)you);
                         }
                     }
@@ -3153,7 +3153,7 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        Global.sound_list.play(14);
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[0].creature_number = 4;
                         Global.talk_window.start(Global.map.list.list[0].creature_number, Global.map.list.list[0].direction, 0, -1);
                         Global.talk_window.add("     You ", 2);
@@ -3209,7 +3209,7 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        switch (Global.map.list.list[you].stats[8].value)
+                        switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                         {
                             case 1:
                                 Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
@@ -3244,11 +3244,11 @@ namespace ElflandReloaded
                                 teleport_x = Global.map.list.list[0].x;
                                 teleport_y = (short)(Global.map.list.list[0].y + 80);
                                 new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
-                                Global.sound_list.play(26);
+                                Global.sound_list.play((short)Sound.TELESND);
                                 Global.sound_list.wait();
                                 Global.map.list.list[you].animation = 1;
                                 Global.map.list.list[you].shape_number = (short)(Data.creature[Global.map.list.list[you].creature_number].shape_number + Global.map.list.list[you].animation);
-                                Global.map.list.list[you].stats[8].value = 2;
+                                Global.map.list.list[you].stats[(int)Stat.TALK].value = 2;
                                 break;
                             case 2:
                                 if (Global.map.list.list[0].creature_number == 4)
@@ -3290,9 +3290,9 @@ namespace ElflandReloaded
                                         teleport_x = 928;
                                         teleport_y = 376;
                                         new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
-                                        Global.sound_list.play(26);
+                                        Global.sound_list.play((short)Sound.TELESND);
                                         Global.sound_list.wait();
-                                        Global.map.list.list[you].stats[8].value = 0;
+                                        Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     }
                                     else
                                     {
@@ -3306,7 +3306,7 @@ namespace ElflandReloaded
                                         teleport_x = Global.map.list.list[0].x;
                                         teleport_y = (short)(Global.map.list.list[0].y + 80);
                                         new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
-                                        Global.sound_list.play(26);
+                                        Global.sound_list.play((short)Sound.TELESND);
                                         Global.sound_list.wait();
                                     }
 
@@ -3324,7 +3324,7 @@ namespace ElflandReloaded
                                     teleport_x = Global.map.list.list[0].x;
                                     teleport_y = (short)(Global.map.list.list[0].y + 80);
                                     new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
-                                    Global.sound_list.play(26);
+                                    Global.sound_list.play((short)Sound.TELESND);
                                     Global.sound_list.wait();
                                     Global.map.list.list[you].animation = 1;
                                     Global.map.list.list[you].shape_number = (short)(Data.creature[Global.map.list.list[you].creature_number].shape_number + Global.map.list.list[you].animation);
@@ -3355,7 +3355,7 @@ namespace ElflandReloaded
                         {
                             Global.game_over_popup = false;
                             Global.player_dead = true;
-                            Global.sound_list.play(3);
+                            Global.sound_list.play((short)Sound.ATTCKSND);
                             break;
                         }
                     }
@@ -3405,23 +3405,23 @@ namespace ElflandReloaded
                     // Whenever not airborne, the spring starts a new jump of strength 4 and stays
                     // still for that frame. In the air the strength rises by 4 per frame, up to
                     // 16.
-                    if ((Global.map.list.list[you].stats[4].value == 0) || (Global.map.list.list[you].stats[3].value == 0))
+                    if ((Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0) || (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0))
                     {
-                        Global.sound_list.play(7);
-                        Global.map.list.list[you].stats[4].value = 1;
+                        Global.sound_list.play((short)Sound.SPRNGSND);
+                        Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
                         direction = -1;
-                        Global.map.list.list[you].stats[0].value = 4;
-                        Global.map.list.list[you].flags[1] = true;
+                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = 4;
+                        Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                     }
                     else
                     {
-                        delta = Global.map.list.list[you].stats[0].value;
+                        delta = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
                         delta += 4;
                         if (delta > 16)
                         {
                             delta = 16;
                         }
-                        Global.map.list.list[you].stats[0].value = delta;
+                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = delta;
                     }
                     break;
                 case 2:
@@ -3486,10 +3486,10 @@ namespace ElflandReloaded
                     missile_accelerate = true;
                     // Moves back and forth: after more than stat 9 frames in one direction it
                     // reverses.
-                    Global.map.list.list[you].stats[10].value++;
-                    if (Global.map.list.list[you].stats[10].value > Global.map.list.list[you].stats[9].value)
+                    Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value++;
+                    if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value > Global.map.list.list[you].stats[(int)Stat.LIFE].value)
                     {
-                        Global.map.list.list[you].stats[10].value = 0;
+                        Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 0;
                         direction = (sbyte)((old_direction + 4) & 7);
                     }
                     else
@@ -3506,7 +3506,7 @@ namespace ElflandReloaded
                         if ((vector_number == 2) && (direction == 4))
                         {
                             Global.map.list.list[i].forced_direction = Global.map.list.list[you].direction;
-                            Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[6].value);
+                            Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
                         }
                     }
                     else
@@ -3514,13 +3514,13 @@ namespace ElflandReloaded
                         if (it == 0)
                         {
                             Global.map.list.list[it].forced_direction = Global.map.list.list[you].direction;
-                            if ((Global.map.list.list[you].stats[6].value << 1) < 4)
+                            if ((Global.map.list.list[you].stats[(int)Stat.ACCELER].value << 1) < 4)
                             {
                                 Global.map.list.list[it].forced_magnitude = 4;
                             }
                             else
                             {
-                                Global.map.list.list[it].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[6].value << 1);
+                                Global.map.list.list[it].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value << 1);
                             }
                         }
                     }
@@ -3539,28 +3539,28 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    // While the player is standing on it (flags[1]), or while it is below y 464,
+                    // While the player is standing on it (flags[(int)Flag.DUCK]), or while it is below y 464,
                     // the board rises until y 164, where it stops. Otherwise it sinks. Stat 10
                     // repeats the sound every 11 frames.
-                    if ((Global.map.list.list[you].flags[1]) || (Global.map.list.list[you].y > 464))
+                    if ((Global.map.list.list[you].flags[(int)Flag.DUCK]) || (Global.map.list.list[you].y > 464))
                     {
-                        if (Global.map.list.list[you].stats[10].value == 0)
+                        if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
                         {
-                            Global.map.list.list[you].stats[10].value = 10;
-                            Global.sound_list.play(27);
+                            Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 10;
+                            Global.sound_list.play((short)Sound.BALLSND);
                         }
                         else
                         {
-                            Global.map.list.list[you].stats[10].value--;
+                            Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value--;
                         }
                         if (Global.map.list.list[you].y > 164)
                         {
-                            Global.map.list.list[you].flags[1] = false;
+                            Global.map.list.list[you].flags[(int)Flag.DUCK] = false;
                             direction = 0;
                         }
                         else
                         {
-                            Global.map.list.list[you].flags[1] = false;
+                            Global.map.list.list[you].flags[(int)Flag.DUCK] = false;
                             direction = -1;
                         }
                     }
@@ -3573,7 +3573,7 @@ namespace ElflandReloaded
                 case 1:
                     if ((i == 0) && (vector_number == 2) && (direction == 4))
                     {
-                        Global.map.list.list[you].flags[1] = true;
+                        Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                         collision_dont_go_past_old_xy = false;
                         pushed_back = true;
                     }
@@ -3619,18 +3619,18 @@ namespace ElflandReloaded
                     }
                     if (stop_balloon)
                     {
-                        Global.map.list.list[you].stats[14].value = 0;
+                        Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                         direction = Global.map.list.list[you + 1].direction;
                     }
                     else
                     {
-                        if (Global.map.list.list[you].stats[14].value == 1)
+                        if (Global.map.list.list[you].stats[(int)Stat.MISC].value == 1)
                         {
                             direction = -1;
                         }
                         else
                         {
-                            Global.map.list.list[you].stats[14].value = 1;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                             direction = Global.map.list.list[you + 1].direction;
                         }
                     }
@@ -3687,9 +3687,9 @@ namespace ElflandReloaded
                         // Buttons stored next to each other in the list form a chain that must be
                         // pressed in list order. A button only activates if the one before it is
                         // already pressed.
-                        if ((Global.map.list.list[you].stats[14].value == 0) && ((!is_a_button((short)(you - 1))) || (Global.map.list.list[you - 1].stats[14].value == 1)))
+                        if ((Global.map.list.list[you].stats[(int)Stat.MISC].value == 0) && ((!is_a_button((short)(you - 1))) || (Global.map.list.list[you - 1].stats[(int)Stat.MISC].value == 1)))
                         {
-                            Global.sound_list.play(15);
+                            Global.sound_list.play((short)Sound.CORRECT);
                             switch (Global.map.list.list[you].creature_number)
                             {
                                 case 53:
@@ -3708,7 +3708,7 @@ namespace ElflandReloaded
                                     Global.map.list.add_generic(62, (ushort)(button_x), (ushort)(button_y));
                                     break;
                             }
-                            Global.map.list.list[you].stats[14].value = 1;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                             // The last button in the chain opens the column of tile 59 downward
                             // from the first one found.
                             if ((!is_a_button((short)(you + 1))) && (Global.map.find(59, ref button_x, ref button_y)))
@@ -3720,15 +3720,15 @@ namespace ElflandReloaded
                                 } while (Global.map.grid[button_x, button_y] == 59);
                             }
                         }
-                        else if ((Global.map.list.list[you].stats[14].value != 1) || ((is_a_button((short)(you + 1))) && (Global.map.list.list[you + 1].stats[14].value != 0)))
+                        else if ((Global.map.list.list[you].stats[(int)Stat.MISC].value != 1) || ((is_a_button((short)(you + 1))) && (Global.map.list.list[you + 1].stats[(int)Stat.MISC].value != 0)))
                         {
-                            Global.sound_list.play(16);
+                            Global.sound_list.play((short)Sound.WRONG);
                             for (new_shoot = you; is_a_button((short)(new_shoot + 1)); new_shoot++)
                             {
                             }
                             for (; is_a_button(new_shoot); new_shoot--)
                             {
-                                Global.map.list.list[new_shoot].stats[14].value = 0;
+                                Global.map.list.list[new_shoot].stats[(int)Stat.MISC].value = 0;
                             }
                             switch (Global.map.list.list[you].creature_number)
                             {
@@ -3809,7 +3809,7 @@ namespace ElflandReloaded
                             case 70:
                             case 71:
                                 Global.map.list.add_generic(18, (ushort)x, (ushort)y);
-                                Global.sound_list.play(6);
+                                Global.sound_list.play((short)Sound.SPLAT);
                                 break;
                         }
                         Global.map.list.delete_no_drop((byte)it);
@@ -3896,7 +3896,7 @@ namespace ElflandReloaded
                     // The gate opens for the player only while standing on the ground and carrying
                     // item 24. It rewrites the lowest tile of the gate column, and the wall check
                     // still blocks for this frame.
-                    if ((it == 0) && (Global.map.list.list[it].stats[3].value == 0) && (Global.map.list.list[it].search(24) != null))
+                    if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[it].search(24) != null))
                     {
                         new_terrain = terrain_y;
                         while (Global.map.grid[terrain_x, new_terrain + 1] == 9)
@@ -3983,7 +3983,7 @@ namespace ElflandReloaded
                                 case 70:
                                 case 71:
                                     Global.map.list.add_generic(18, (ushort)(x), (ushort)(y));
-                                    Global.sound_list.play(6);
+                                    Global.sound_list.play((short)Sound.SPLAT);
                                     break;
                             }
                             Global.map.list.delete_no_drop((byte)it);
@@ -4053,7 +4053,7 @@ namespace ElflandReloaded
                                 case 70:
                                 case 71:
                                     Global.map.list.add_generic(18, (ushort)x, (ushort)y);
-                                    Global.sound_list.play(6);
+                                    Global.sound_list.play((short)Sound.SPLAT);
                                     break;
                             }
                             Global.map.list.delete_no_drop((byte)it);
@@ -4075,14 +4075,14 @@ namespace ElflandReloaded
                     }
                     break;
                 case 1:
-                    if (Global.map.list.list[it].stats[5].value > 1)
+                    if (Global.map.list.list[it].stats[(int)Stat.SPEED].value > 1)
                     {
                         // In water the speed is capped at half of stat 5, minus 1. The cap only
                         // applies when stat 5 is above 1.
-                        half_stride = (short)(Global.map.list.list[i].stats[5].value >> 1);
-                        if (Global.map.list.list[it].stats[6].value > half_stride - 1)
+                        half_stride = (short)(Global.map.list.list[i].stats[(int)Stat.SPEED].value >> 1);
+                        if (Global.map.list.list[it].stats[(int)Stat.ACCELER].value > half_stride - 1)
                         {
-                            Global.map.list.list[it].stats[6].value = (short)(half_stride - 1);
+                            Global.map.list.list[it].stats[(int)Stat.ACCELER].value = (short)(half_stride - 1);
                         }
                     }
                     if (what == 2)
@@ -4093,26 +4093,26 @@ namespace ElflandReloaded
                     {
                         // Jumps in water are weakened (strength at most 15) and falling is slowed
                         // (speed at most strength + 5).
-                        if (Global.map.list.list[it].stats[0].value > 15)
+                        if (Global.map.list.list[it].stats[(int)Stat.JMPFORCE].value > 15)
                         {
-                            Global.map.list.list[it].stats[0].value = 15;
+                            Global.map.list.list[it].stats[(int)Stat.JMPFORCE].value = 15;
                         }
-                        if (Global.map.list.list[it].stats[3].value > Global.map.list.list[it].stats[0].value + 5)
+                        if (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value > Global.map.list.list[it].stats[(int)Stat.JMPFORCE].value + 5)
                         {
-                            Global.map.list.list[it].stats[3].value = (short)(Global.map.list.list[it].stats[0].value + 5);
+                            Global.map.list.list[it].stats[(int)Stat.GRAVITY].value = (short)(Global.map.list.list[it].stats[(int)Stat.JMPFORCE].value + 5);
                         }
                     }
                     // A splash is made when landing in the top water tile at speed 2 or more.
                     if ((Global.map.grid[terrain_x, terrain_y - 1] != 23) && (vector_number == 2) && (direction == 4) && (magnitude >= 2))
                     {
-                        Global.sound_list.play(9);
+                        Global.sound_list.play((short)Sound.WATSPLSH);
                         Global.map.list.add_generic(31, (ushort)(Global.map.list.list[it].x), (ushort)((terrain_y << 4) - 13));
                     }
                     // A player resting in water takes damage and gives off bubbles whenever
                     // invulnerability has run out.
-                    if ((it == 0) && (Global.map.list.list[it].stats[3].value == 0))
+                    if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0))
                     {
-                        if (Global.map.list.list[it].stats[12].value == 0)
+                        if (Global.map.list.list[it].stats[(int)Stat.RECOVER].value == 0)
                         {
                             if (Global.dir_move[Global.map.list.list[it].direction] == 0)
                             {
@@ -4133,7 +4133,7 @@ namespace ElflandReloaded
                                     (ushort)(Global.map.list.list[it].y + 6 - 1));
                             }
                             something_damage_player(1);
-                            Global.sound_list.play(24);
+                            Global.sound_list.play((short)Sound.GURGLE);
                         }
                         else
                         {
@@ -4165,9 +4165,9 @@ namespace ElflandReloaded
                     if ((it == 0) && (!Global.light_on))
                     {
                         Global.ega.dark_to_light();
-                        Global.sound_list.play_music(0);
+                        Global.sound_list.play_music((short)Music.LIGHTMUS);
                         Global.light_on = true;
-                        Global.map.list.list[it].flags[0] = false;
+                        Global.map.list.list[it].flags[(int)Flag.NOLIGHT] = false;
                     }
                     break;
             }
@@ -4181,9 +4181,9 @@ namespace ElflandReloaded
                     if ((it == 0) && (Global.light_on))
                     {
                         Global.ega.light_to_dark();
-                        Global.sound_list.play_music(1);
+                        Global.sound_list.play_music((short)Music.DARKMUS);
                         Global.light_on = false;
-                        Global.map.list.list[it].flags[0] = true;
+                        Global.map.list.list[it].flags[(int)Flag.NOLIGHT] = true;
                     }
                     break;
             }
@@ -4216,7 +4216,7 @@ namespace ElflandReloaded
             switch (message)
             {
                 case 0:
-                    if ((it == 0) && (Global.map.list.list[it].stats[3].value == 0))
+                    if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0))
                     {
                         // Doors 45 and 46 need keys 39 and 40. Any other door type uses key 0. The
                         // bottom of the door column is opened if a key is used, or if the tile
@@ -4287,7 +4287,7 @@ namespace ElflandReloaded
                         }
                         if (open_inside)
                         {
-                            Global.sound_list.play(15);
+                            Global.sound_list.play((short)Sound.CORRECT);
                         }
                     }
                     break;
@@ -4311,7 +4311,7 @@ namespace ElflandReloaded
                         }
                         if (open_inside)
                         {
-                            Global.sound_list.play(15);
+                            Global.sound_list.play((short)Sound.CORRECT);
                         }
                     }
                     break;
@@ -4338,7 +4338,7 @@ namespace ElflandReloaded
                                 break;
                             case 14:
                                 Global.map.list.add_generic(18, (ushort)x, (ushort)y);
-                                Global.sound_list.play(22);
+                                Global.sound_list.play((short)Sound.EXPLOSIO);
                                 // A bomb missile (14) destroys this tile and the bombable tiles
                                 // directly above and below it.
                                 Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
@@ -4384,7 +4384,7 @@ namespace ElflandReloaded
                             case 71:
                                 Global.map.list.add_generic(18, (ushort)(x), (ushort)(y));
                                 Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
-                                Global.sound_list.play(22);
+                                Global.sound_list.play((short)Sound.EXPLOSIO);
                                 // Each hit weakens the force field by one step: 51 → 56 → 57 → 58
                                 // → open.
                                 switch (Global.map.grid[terrain_x, terrain_y])
@@ -4417,7 +4417,7 @@ namespace ElflandReloaded
             // inventory or merges it into an existing stack. Quantities above 1 are multiplied by
             // player level.
             short new_shoot = Global.map.list.add_generic((byte)item_number, 0, 0);
-            add_score(Global.map.list.list[new_shoot].stats[15].value);
+            add_score(Global.map.list.list[new_shoot].stats[(int)Stat.SCORE].value);
             p = Global.map.list.list[it].search(Global.map.list.list[new_shoot].creature_number);
             if (p == null)
             {
@@ -4426,24 +4426,24 @@ namespace ElflandReloaded
                     HaltHelp.restore_halt();
                 }
                 Global.map.list.list[it].get(p);
-                if (p.stats[14].value > 1)
+                if (p.stats[(int)Stat.MISC].value > 1)
                 {
-                    p.stats[9].value = (short)(p.stats[14].value * Global.player_level);
+                    p.stats[(int)Stat.LIFE].value = (short)(p.stats[(int)Stat.MISC].value * Global.player_level);
                 }
                 else
                 {
-                    p.stats[9].value = p.stats[14].value;
+                    p.stats[(int)Stat.LIFE].value = p.stats[(int)Stat.MISC].value;
                 }
             }
             else
             {
-                if (p.stats[14].value > 1)
+                if (p.stats[(int)Stat.MISC].value > 1)
                 {
-                    p.stats[9].value += (short)(p.stats[14].value * Global.player_level);
+                    p.stats[(int)Stat.LIFE].value += (short)(p.stats[(int)Stat.MISC].value * Global.player_level);
                 }
                 else
                 {
-                    p.stats[9].value += p.stats[14].value;
+                    p.stats[(int)Stat.LIFE].value += p.stats[(int)Stat.MISC].value;
                 }
                 Global.map.list.delete_no_drop((byte)new_shoot);
             }
@@ -4553,9 +4553,9 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        add_score(Data.creature[22].stats[15]);
-                        Global.sound_list.play(14);
-                        Global.map.list.list[it].stats[9].add(Global.player_level);
+                        add_score(Data.creature[22].stats[(int)Stat.SCORE]);
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].add(Global.player_level);
                         restore_terrain(67);
                     }
                     break;
@@ -4569,9 +4569,9 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        add_score(Data.creature[41].stats[15]);
-                        Global.sound_list.play(14);
-                        Global.map.list.list[it].stats[9].add((short)(Global.player_level << 1));
+                        add_score(Data.creature[41].stats[(int)Stat.SCORE]);
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].add((short)(Global.player_level << 1));
                         restore_terrain(71);
                     }
                     break;
@@ -4599,10 +4599,10 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        add_score(Data.creature[43].stats[15]);
-                        Global.sound_list.play(14);
-                        Global.map.list.list[it].stats[9].maximum += Global.player_level;
-                        Global.map.list.list[it].stats[9].value += Global.player_level;
+                        add_score(Data.creature[43].stats[(int)Stat.SCORE]);
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].maximum += Global.player_level;
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].value += Global.player_level;
                         restore_terrain(72);
                     }
                     break;
@@ -4616,9 +4616,9 @@ namespace ElflandReloaded
                 case 1:
                     if (it == 0)
                     {
-                        add_score(Data.creature[23].stats[15]);
-                        Global.sound_list.play(14);
-                        Global.map.list.list[it].stats[9].value = Global.map.list.list[it].stats[9].maximum;
+                        add_score(Data.creature[23].stats[(int)Stat.SCORE]);
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].value = Global.map.list.list[it].stats[(int)Stat.LIFE].maximum;
                         restore_terrain(68);
                     }
                     break;
@@ -4633,8 +4633,8 @@ namespace ElflandReloaded
                     if (it == 0)
                     {
                         add_score(100);
-                        Global.sound_list.play(14);
-                        Global.map.list.list[it].stats[9].value = Global.map.list.list[it].stats[9].maximum;
+                        Global.sound_list.play((short)Sound.ALLRIGHT);
+                        Global.map.list.list[it].stats[(int)Stat.LIFE].value = Global.map.list.list[it].stats[(int)Stat.LIFE].maximum;
                         Global.map.put(78, terrain_x, terrain_y);
                     }
                     break;
@@ -4657,7 +4657,7 @@ namespace ElflandReloaded
                         if (new_shoot >= 0)
                         {
                             Global.map.list.list[new_shoot].direction = 6;
-                            Global.map.list.list[new_shoot].stats[8].value = 16;
+                            Global.map.list.list[new_shoot].stats[(int)Stat.TALK].value = 16;
                             while (Global.map.continue_find(79, ref grid_x, ref grid_y))
                             {
                                 Global.map.put(1, grid_x, grid_y);

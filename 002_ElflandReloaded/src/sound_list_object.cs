@@ -85,11 +85,11 @@ namespace ElflandReloaded
             if (Global.options.music_volume > 0)
             {
                 Song song = ElflandReloaded.Instance.LightSong;
-                if (number == 1)
+                if (number == (short)Music.DARKMUS)
                 {
                     song = ElflandReloaded.Instance.DarkSong;
                 }
-                else if (number == 2)
+                else if (number == (short)Music.VICTORY)
                 {
                     song = ElflandReloaded.Instance.WinSong;
                 }

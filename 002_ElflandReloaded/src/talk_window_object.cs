@@ -549,7 +549,7 @@ Keys.Subtract
                         // before the counter reaches 0, because 0 means a fresh press.
                         if (up_time <= 1)
                         {
-                            Global.sound_list.play(1);
+                            Global.sound_list.play((short)Sound.MUNCH);
                             if (up_time == 0)
                                 up_time = 11;
                             else
@@ -598,7 +598,7 @@ Keys.Subtract
 
                         if (down_time <= 1)
                         {
-                            Global.sound_list.play(1);
+                            Global.sound_list.play((short)Sound.MUNCH);
                             if (down_time == 0)
                                 down_time = 11;
                             else
@@ -699,14 +699,14 @@ Keys.Subtract
                             }
                             else
                             {
-                                Global.sound_list.play(3);
+                                Global.sound_list.play((short)Sound.ATTCKSND);
                             }
                             current_page--;
                             if (current_page < 0)
                             {
                                 current_page = 0;
                                 finished = true;
-                                Global.sound_list.play(3);
+                                Global.sound_list.play((short)Sound.ATTCKSND);
                                 forced_exit = true;
                             }
                         }
@@ -736,7 +736,7 @@ Keys.Subtract
                             }
                             else
                             {
-                                Global.sound_list.play(1);
+                                Global.sound_list.play((short)Sound.MUNCH);
                             }
                             if (top_line > previous_top_line)
                             {
@@ -753,7 +753,7 @@ Keys.Subtract
                     // suppresses the closing sound chosen after the loop.
                     if (Global.IsTrialOver() || Global.keyboard.key((int)Keys.Enter) || (Global.options.joystick_on && Global.joystick.read_quit_button()) || (Global.inventory_page && Global.options.joystick_on && Global.joystick.inventory_back_button()))
                     {
-                        Global.sound_list.play(3);
+                        Global.sound_list.play((short)Sound.ATTCKSND);
                         forced_exit = true;
                         finished = true;
                     }
@@ -1120,11 +1120,11 @@ Keys.Subtract
                 // any other choice.
                 if (choice == endResult)
                 {
-                    Global.sound_list.play(3);
+                    Global.sound_list.play((short)Sound.ATTCKSND);
                 }
                 else
                 {
-                    Global.sound_list.play(2);
+                    Global.sound_list.play((short)Sound.JUMPSND);
                 }
             }
 
@@ -1207,13 +1207,13 @@ Keys.Subtract
             {
                 if (Data.creature[creature_number].kind == (sbyte)Cons.CREATURE_VALUE)
                 {
-                    // Character portraits animate back and forth between frame 0 and stats[2]-1.
+                    // Character portraits animate back and forth between frame 0 and stats[(int)Stat.WALKSHP]-1.
                     // At each end the frame steps back by 2, so the end frame is shown once per
                     // sweep.
                     if (animation_forward)
                     {
                         animation++;
-                        if (animation >= Data.creature[creature_number].stats[2])
+                        if (animation >= Data.creature[creature_number].stats[(int)Stat.WALKSHP])
                         {
                             animation -= 2;
                             animation_forward = false;
@@ -1477,7 +1477,7 @@ Keys.Subtract
                     if (animation_forward)
                     {
                         animation++;
-                        if (animation >= Data.creature[creature_number].stats[2])
+                        if (animation >= Data.creature[creature_number].stats[(int)Stat.WALKSHP])
                         {
                             animation -= 2;
                             animation_forward = false;
