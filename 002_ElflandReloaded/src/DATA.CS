@@ -16,24 +16,24 @@ namespace ElflandReloaded {
       public static instrument_type[] instrument;
 
       static Data() {
-         terrain = new terrain_type[256];
-         for (int t = 0; t < 256; t++) {
+         terrain = new terrain_type[(int)Max.MAXIMUM_TERRAIN];
+         for (int t = 0; t < (int)Max.MAXIMUM_TERRAIN; t++) {
             terrain[t] = new terrain_type();
          }
-         creature = new creature_type[256];
-         for (int c = 0; c < 256; c++) {
+         creature = new creature_type[(int)Max.MAXIMUM_CREATURE];
+         for (int c = 0; c < (int)Max.MAXIMUM_CREATURE; c++) {
             creature[c] = new creature_type();
          }
-         sounds = new sounds_type[256];
-         for (int e = 0; e < 256; e++) {
+         sounds = new sounds_type[(int)Max.MAXIMUM_SOUNDS];
+         for (int e = 0; e < (int)Max.MAXIMUM_SOUNDS; e++) {
             sounds[e] = new sounds_type();
           }
-         music = new music_type[64];
-         for (int m = 0; m < 64; m++) {
+         music = new music_type[(int)Max.MAXIMUM_MUSIC];
+         for (int m = 0; m < (int)Max.MAXIMUM_MUSIC; m++) {
             music[m] = new music_type();
          }
-         instrument = new instrument_type[16];
-         for (int i = 0; i < 16; i++) {
+         instrument = new instrument_type[(int)Max.MAXIMUM_INSTRUMENTS];
+         for (int i = 0; i < (int)Max.MAXIMUM_INSTRUMENTS; i++) {
             instrument[i] = new instrument_type();
          }
       }
@@ -42,7 +42,7 @@ namespace ElflandReloaded {
          file_object f = new file_object();
          try {
             if (f.init_read(TERRAIN_FILE_NAME)) {
-               for (short t = 0; t < 256; t++) {
+               for (short t = 0; t < (short)Max.MAXIMUM_TERRAIN; t++) {
                   terrain[t].shape_number = f.reader.ReadInt16();
                   terrain[t].animation_shapes = f.reader.ReadSByte();
                   terrain[t].shape_set = f.reader.ReadSByte();
@@ -53,12 +53,12 @@ namespace ElflandReloaded {
                f.close();
             }
             if (f.init_read(CREATURE_FILE_NAME)) {
-               for (short c = 0; c < 256; c++) {
+               for (short c = 0; c < (short)Max.MAXIMUM_CREATURE; c++) {
                   creature[c].shape_number = f.reader.ReadInt16();
-                  for (short s = 0; s < 16; s++) {
+                  for (short s = 0; s < (short)Max.MAXIMUM_STATS; s++) {
                      creature[c].stats[s] = f.reader.ReadInt16();
                   }
-                  for (short fl = 0; fl < 8; fl++) {
+                  for (short fl = 0; fl < (short)Max.MAXIMUM_FLAGS; fl++) {
                      creature[c].flags[fl] = f.reader.ReadBoolean();
                   }
                   creature[c].kind = f.reader.ReadSByte();
@@ -67,7 +67,7 @@ namespace ElflandReloaded {
                f.close();
             }
             if (f.init_read(SOUNDS_FILE_NAME)) {
-               for (short e = 0; e < 256; e++) {
+               for (short e = 0; e < (short)Max.MAXIMUM_SOUNDS; e++) {
                   sounds[e].size = f.reader.ReadInt16();
                   sounds[e].voice = null;
                   if (sounds[e].size != 0) {
@@ -82,7 +82,7 @@ namespace ElflandReloaded {
                f.close();
             }
             if (f.init_read(MUSIC_FILE_NAME)) {
-               for (short m = 0; m < 64; m++) {
+               for (short m = 0; m < (short)Max.MAXIMUM_MUSIC; m++) {
                   music[m].size = f.reader.ReadInt16();
                   music[m].voice = null;
                   if (music[m].size != 0) {
@@ -97,8 +97,8 @@ namespace ElflandReloaded {
                f.close();
             }
             if (f.init_read(INSTRUMENT_FILE_NAME)) {
-               for (short i = 0; i < 16; i++) {
-                  instrument[i].data = f.reader.ReadBytes(16);
+               for (short i = 0; i < (short)Max.MAXIMUM_INSTRUMENTS; i++) {
+                  instrument[i].data = f.reader.ReadBytes((int)Max.INSTRUMENT_LENGTH);
                }
                f.close();
             }
@@ -122,9 +122,8 @@ namespace ElflandReloaded {
                r = Data.terrain[q].shape_number;
                n = Data.terrain[q].animation_shapes;
 
-               bool shape_not_changed;
-               ChangeType ct = (ChangeType)Data.terrain[q].shape_set;
-               switch (ct) {
+               bool background_found;
+               switch ((ChangeType)Data.terrain[q].shape_set) {
                   case ChangeType.OBJECT_SET:
                      k = 0;
                      do {
@@ -149,7 +148,7 @@ namespace ElflandReloaded {
                               o = 0;
                               break;
                         }
-                        shape_not_changed = true;
+                        background_found = true;
                         switch ((Terrain)Global.map.grid[i + l, j + o]) {
                            case Terrain.WALL:
                            case Terrain.BACKGRND:
@@ -166,10 +165,10 @@ namespace ElflandReloaded {
                               Global.map.shape_grid[i,j] = (short)(r + (n << 1) + n);
                               break;
                            default:
-                              shape_not_changed = false;
+                              background_found = false;
                               break;
                         }  // end switch
-                     } while (shape_not_changed == false && k != 4);
+                     } while (background_found == false && k != 4);
                      break;
 
                   case ChangeType.BOUNDARY_SET:
@@ -196,9 +195,9 @@ namespace ElflandReloaded {
 
                   case ChangeType.HILL_SET:
                      if (Global.map.grid[i - 1, j + 1] == (short)Terrain.WATER) {
-                        Global.map.shape_grid[i, j] = (short)(r + n * 9);
+                        Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.HILL_LEFT_OPEN);
                      } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.WATER) {
-                        Global.map.shape_grid[i, j] = (short)(r + n * 10);
+                        Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.HILL_RIGHT_OPEN);
                      } else {
                         l = 0;
                         if (Global.map.grid[i, j - 1] < (short)Terrain.HILLL0 ||
@@ -222,35 +221,35 @@ namespace ElflandReloaded {
                         o = 0;
                         switch (l) {
                            case 1:
-                              o = 1;
+                              o = (short)ChangeType.UP;
                               break;
 
                            case 2:
-                              o = 3;
+                              o = (short)ChangeType.RIGHT;
                               break;
 
                            case 3:
-                              o = 2;
+                              o = (short)ChangeType.UP_RIGHT;
                               break;
 
                            case 4:
-                              o = 5;
+                              o = (short)ChangeType.DOWN;
                               break;
 
                            case 6:
-                              o = 4;
+                              o = (short)ChangeType.DOWN_RIGHT;
                               break;
 
                            case 8:
-                              o = 7;
+                              o = (short)ChangeType.LEFT;
                               break;
 
                            case 9:
-                              o = 8;
+                              o = (short)ChangeType.UP_LEFT;
                               break;
 
                            case 12:
-                              o = 6;
+                              o = (short)ChangeType.DOWN_LEFT;
                               break;
                         }  // end switch
                         Global.map.shape_grid[i, j] = (short)(r + n * o);
@@ -282,18 +281,18 @@ namespace ElflandReloaded {
                               Global.map.shape_grid[k, j - m] = r;
                            }
                            if (m == 1) {
-                              Global.map.shape_grid[o, j - m] = (short)(r + n * 12);
-                              Global.map.shape_grid[p, j - m] = (short)(r + n * 13);
+                              Global.map.shape_grid[o, j - m] = (short)(r + n * (short)ChangeType.TRUNK_START_SIDE_LEFT);
+                              Global.map.shape_grid[p, j - m] = (short)(r + n * (short)ChangeType.TRUNK_START_SIDE_RIGHT);
                            } else {
-                              Global.map.shape_grid[o, j - m] = (short)(r + n * 14);
-                              Global.map.shape_grid[p, j - m] = (short)(r + n * 15);
+                              Global.map.shape_grid[o, j - m] = (short)(r + n * (short)ChangeType.TRUNK_SIDE_LEFT);
+                              Global.map.shape_grid[p, j - m] = (short)(r + n * (short)ChangeType.TRUNK_SIDE_RIGHT);
                            }
                            o++;
                            p--;
                            m++;
                         }  // end while
                         if ((p - o) == 0) {
-                           Global.map.shape_grid[o, j - m] = (short)(r + n * 16);
+                           Global.map.shape_grid[o, j - m] = (short)(r + n * (short)ChangeType.TRUNK_TOP);
                         }
                      }
                      break;
@@ -314,45 +313,45 @@ namespace ElflandReloaded {
                      if (Global.map.grid[i, j - 1] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
                             Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i, j - 1] = (short)(r + (n << 1));
+                           Global.map.shape_grid[i, j - 1] = (short)(r + n * (short)ChangeType.UP_RIGHT);
                         } else if (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
                                    Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i, j - 1] = (short)(r + n * 8);
+                           Global.map.shape_grid[i, j - 1] = (short)(r + n * (short)ChangeType.UP_LEFT);
                         } else {
-                           Global.map.shape_grid[i, j - 1] = (short)(r + n);
+                           Global.map.shape_grid[i, j - 1] = (short)(r + n * (short)ChangeType.UP);
                         }
                      }
                      if (Global.map.grid[i, j + 1] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j + 1] == (short)Terrain.LEAVES ||
                             Global.map.grid[i - 1, j + 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i, j + 1] = (short)(r + n * 4);
+                           Global.map.shape_grid[i, j + 1] = (short)(r + n * (short)ChangeType.DOWN_RIGHT);
                         } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.LEAVES ||
                                    Global.map.grid[i + 1, j + 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i, j + 1] = (short)(r + n * 6);
+                           Global.map.shape_grid[i, j + 1] = (short)(r + n * (short)ChangeType.DOWN_LEFT);
                         } else {
-                           Global.map.shape_grid[i, j + 1] = (short)(r + n * 5);
+                           Global.map.shape_grid[i, j + 1] = (short)(r + n * (short)ChangeType.DOWN);
                         }
                      }
                      if (Global.map.grid[i - 1, j] == (short)Terrain.SKY) {
                         if (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
                             Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i - 1, j] = (short)(r + n * 6);
+                           Global.map.shape_grid[i - 1, j] = (short)(r + n * (short)ChangeType.DOWN_LEFT);
                         } else if (Global.map.grid[i - 1, j + 1] == (short)Terrain.LEAVES ||
                                    Global.map.grid[i - 1, j + 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i - 1, j] = (short)(r + n * 8);
+                           Global.map.shape_grid[i - 1, j] = (short)(r + n * (short)ChangeType.UP_LEFT);
                         } else {
-                           Global.map.shape_grid[i - 1, j] = (short)(r + n * 7);
+                           Global.map.shape_grid[i - 1, j] = (short)(r + n * (short)ChangeType.LEFT);
                         }
                      }
                      if (Global.map.grid[i + 1, j] == (short)Terrain.SKY) {
                         if (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
                             Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i + 1, j] = (short)(r + n * 4);
+                           Global.map.shape_grid[i + 1, j] = (short)(r + n * (short)ChangeType.DOWN_RIGHT);
                         } else if (Global.map.grid[i + 1, j + 1] == (short)Terrain.LEAVES ||
                                    Global.map.grid[i + 1, j + 1] == (short)Terrain.TRUNK) {
-                           Global.map.shape_grid[i + 1, j] = (short)(r + (n << 1));
+                           Global.map.shape_grid[i + 1, j] = (short)(r + n * (short)ChangeType.UP_RIGHT);
                         } else {
-                           Global.map.shape_grid[i + 1, j] = (short)(r + n * 3);
+                           Global.map.shape_grid[i + 1, j] = (short)(r + n * (short)ChangeType.RIGHT);
                         }
                      }
                      break;
@@ -371,40 +370,40 @@ namespace ElflandReloaded {
                n = Data.terrain[q].animation_shapes;
                switch ((ChangeType)Data.terrain[q].shape_set) {
                   case ChangeType.HORIZONTAL_ENDS:
-                     Global.map.shape_grid[i, j] = (short)(r + n);
+                     Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.LEFT_END);
                      do {
                         i++;
                      } while (i < Global.map.x_size && Global.map.grid[i, j] == q);
                      i--;
-                     Global.map.shape_grid[i, j] = (short)(r + (n << 1));
+                     Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.RIGHT_END);
                      break;
 
                   case ChangeType.TREE_TRUNK:
                      l = r;
                      if (Global.map.grid[i, j + 1] == (short)Terrain.GROUND ||
                          Global.map.grid[i, j + 1] == (short)Terrain.TOPGATE) {
-                        l = (short)(r + n);
-                        Global.map.shape_grid[i, j] = (short)(r + n * 10);
+                        l = (short)(r + n * (short)ChangeType.TRUNK_GRASS);
+                        Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_GRASS_LEFT);
                      } else {
                         if (Global.map.grid[i - 1, j] == (short)Terrain.SKY &&
                            (Global.map.grid[i - 1, j - 1] == (short)Terrain.LEAVES ||
                            Global.map.grid[i - 1, j - 1] == (short)Terrain.TRUNK)) {
-                           Global.map.shape_grid[i, j] = (short)(r + n * 6);
+                           Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_START_LEAVES_LEFT);
                         } else {
                            switch ((Terrain)Global.map.grid[i - 1, j]) {
                               case Terrain.LEAVES:
                               case Terrain.FLASHO:
                               case Terrain.GEMO:
                               case Terrain.CHERRYO:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 4);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_LEAVES_LEFT);
                                  break;
 
                               case Terrain.BRANCH:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 8);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_BRANCH_LEFT);
                                  break;
 
                               default:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 2);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_SKY_LEFT);
                                  break;
                            }  // end switch
                         }
@@ -418,27 +417,27 @@ namespace ElflandReloaded {
                      if (Global.map.grid[i, j] != q) i--;
                      if (Global.map.grid[i, j + 1] == (short)Terrain.GROUND ||
                         Global.map.grid[i, j + 1] == (short)Terrain.TOPGATE) {
-                        Global.map.shape_grid[i, j] = (short)(r + n * 11);
+                        Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_GRASS_RIGHT);
                      } else {
                         if (Global.map.grid[i + 1, j] == (short)Terrain.SKY &&
                            (Global.map.grid[i + 1, j - 1] == (short)Terrain.LEAVES ||
                            Global.map.grid[i + 1, j - 1] == (short)Terrain.TRUNK)) {
-                           Global.map.shape_grid[i, j] = (short)(r + n * 7);
+                           Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_START_LEAVES_RIGHT);
                         } else {
                            switch ((Terrain)Global.map.grid[i + 1, j]) {
                               case Terrain.LEAVES:
                               case Terrain.FLASHO:
                               case Terrain.GEMO:
                               case Terrain.CHERRYO:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 5);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_LEAVES_RIGHT);
                                  break;
 
                               case Terrain.BRANCH:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 9);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_BRANCH_RIGHT);
                                  break;
 
                               default:
-                                 Global.map.shape_grid[i, j] = (short)(r + n * 3);
+                                 Global.map.shape_grid[i, j] = (short)(r + n * (short)ChangeType.TRUNK_SKY_RIGHT);
                                  break;
                            }  // end switch
                         }
@@ -457,7 +456,7 @@ namespace ElflandReloaded {
       public static long pc_sound_delay;
 
       static PCSound() {
-         pc_cutoff_value = 0;
+         pc_cutoff_value = (short)PCSoundCons.DEFAULT_PC_CUTOFF_VALUE;
       }
 
       public static void change_to_pc_sound(short number) {
@@ -535,15 +534,14 @@ namespace ElflandReloaded {
             }
             i = (short)(m + 1);
          } while (i < l);
-      }  // end pc_sound
+      }  // end change_to_pc_sound
 
       public static void play_pc_sound(short number) {
 
          // play a square wave "PC" sound
 
-         short i = Data.sounds[number].size;
          short j = 6;
-         short k = (short)(i - 1);
+         short k = (short)(Data.sounds[number].size - 1);
          do {
             byte height = Data.sounds[number].voice[j];
             j++;
@@ -558,16 +556,14 @@ namespace ElflandReloaded {
 
          // play part of "PC" sound
 
-         short z = Data.sounds[number].size;
          short j;
          if (start <= 6) {
             j = 6;
          } else {
             j = (short)start;
          }
-         short l;
          short k = (short)(j + length);
-         l = (short)(z - 1);
+         short l = (short)(Data.sounds[number].size - 1);
          do {
             byte height = Data.sounds[number].voice[j];
             j++;
@@ -585,7 +581,7 @@ namespace ElflandReloaded {
       }  // end partial_pc_sound
 
       public static void change_all_to_pc_sound() {
-         for (short i = 0; i < 256; i++) {
+         for (short i = 0; i < (short)Max.MAXIMUM_SOUNDS; i++) {
             if (Data.sounds[i].size > 0) {
                change_to_pc_sound(i);
             }

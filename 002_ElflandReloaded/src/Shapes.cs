@@ -23,8 +23,8 @@ namespace ElflandReloaded
     {
       // The second argument is the shape count read from each file: 205 terrain shapes and 408
       // creature shapes.
-      terrain_shape.init(TERRAIN_SHAPE_FILE_NAME, 205);
-      creature_shape.init(CREATURE_SHAPE_FILE_NAME, 408);
+      terrain_shape.init(TERRAIN_SHAPE_FILE_NAME, (short)ShapesCons.TERRAIN_SHAPE_NUMBER);
+      creature_shape.init(CREATURE_SHAPE_FILE_NAME, (short)ShapesCons.CREATURE_SHAPE_NUMBER);
 
       // Every creature shape except the last gets a shadow.
       for (short c = 0; c < creature_shape.number_shapes - 1; c++)

@@ -13,8 +13,8 @@ namespace ElflandReloaded
         public sbyte direction;              //what direction the creature is facing
         public creature_type()
         {
-            stats = new short[16];
-            flags = new bool[8];
+            stats = new short[(int)Max.MAXIMUM_STATS];
+            flags = new bool[(int)Max.MAXIMUM_FLAGS];
         }
     }
 }

@@ -13,12 +13,12 @@ namespace ElflandReloaded
         public ega_object()
         {
             // from cover of the game.
-            colors = new byte[16] {
+            colors = new byte[(int)EgaCons.NUMBER_OF_COLORS] {
                 0, 1, 2, 3, 4, 5, 6, 7, 16, 17, 18, 19, 20, 21, 22, 23
             };
             // A sixteen-entry palette indexed by color number; get_rgb_color does no range check,
             // so indexes above 15 throw.
-            ega_default_colors = new Color[16];
+            ega_default_colors = new Color[(int)EgaCons.NUMBER_OF_COLORS];
             ega_default_colors[0] = new Color(0, 0, 0);
             ega_default_colors[1] = new Color(0, 0, 170);
             ega_default_colors[2] = new Color(0, 170, 0);
@@ -266,8 +266,8 @@ namespace ElflandReloaded
                 Viewport viewport = ElflandReloaded.Instance.GraphicsDevice.Viewport;
                 viewport.X = 0;
                 viewport.Y = 0;
-                viewport.Width = 1280;
-                viewport.Height = 720;
+                viewport.Width = Global.ScreenWidth;
+                viewport.Height = Global.ScreenHeight;
                 ElflandReloaded.Instance.GraphicsDevice.Viewport = viewport;
 
                 inFrame = false;

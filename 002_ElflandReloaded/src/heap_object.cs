@@ -1,4 +1,4 @@
-/*  the primitive heap and options */
+/*  the primitive heap */
 
 namespace ElflandReloaded
 {

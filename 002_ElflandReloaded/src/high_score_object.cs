@@ -127,7 +127,7 @@ namespace ElflandReloaded
     public short check_add(long score_value)
     {
       //...........................................................................
-      //  Returns 0 if not big enough.  Otherwise score itself
+      //  Returns 0 if not big enough.  Otherwise the 1-based rank
       //...........................................................................
       short c = -1;
       // The scan stops at the first entry strictly below the new value, or at index 9. A tie
@@ -199,12 +199,12 @@ namespace ElflandReloaded
         }
         while (Draw.measure_string(total_string).X < 950);
 
-        // The highlighted rank uses colour 5. With no highlight (below 1), the 1st, 3rd, 5th and
-        // other odd ranks use colour 5 to stripe the table.
+        // The highlighted rank is a highlighted centred line. With no highlight (below 1), the 1st,
+        // 3rd, 5th and other odd ranks are highlighted to stripe the table.
         if (c + 1 == highlighted_score || (highlighted_score < 1 && (c & 1) == 0))
-          Global.talk_window.add(total_string, 5);
+          Global.talk_window.add(total_string, (sbyte)TalkCons.HIGHLIGHT_CENTER);
         else
-          Global.talk_window.add(total_string, 4);
+          Global.talk_window.add(total_string, (sbyte)TalkCons.CENTER);
       }
     }
   }

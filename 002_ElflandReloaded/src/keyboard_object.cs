@@ -10,11 +10,11 @@ namespace ElflandReloaded {
 		
 		public keyboard_object() {
 			// Holds 128 flags; init clears all of them and also empties the shared key buffer.
-			key_on = new bool[128];
+			key_on = new bool[(int)KeyCons.MAX_KEYS];
 		}
 
 		public bool init() {
-			for (short i = 0; i < 128; i++) {
+			for (short i = 0; i < (short)KeyCons.MAX_KEYS; i++) {
 				key_on[i] = false;
 			}
 			Global.keyBuffer.Clear();
@@ -24,32 +24,18 @@ namespace ElflandReloaded {
 		/// Casts the byte straight to Keys, so only key codes up to 255 can be asked for.
 		/// </summary>
 		public bool key(byte key_number) {
-			var res = false;
             var input = ElflandReloaded.Instance.Input;
-            System.Threading.Monitor.Enter(input);
-            try
+            lock (input)
             {
-    			res = ElflandReloaded.Instance.Input.GetKeyPressed((Keys) key_number);
+    			return ElflandReloaded.Instance.Input.GetKeyPressed((Keys) key_number);
             }
-            finally
-            {
-                System.Threading.Monitor.Exit(input);
-            }
-            return res;
 		}
 		public bool key_held(byte key_number) {
-            var res =false;
             var input = ElflandReloaded.Instance.Input;
-            System.Threading.Monitor.Enter(input);
-            try
+            lock (input)
             {
-                res = ElflandReloaded.Instance.Input.GetKeyHeld((Keys)key_number);
+                return ElflandReloaded.Instance.Input.GetKeyHeld((Keys)key_number);
             }
-            finally
-            {
-                System.Threading.Monitor.Exit(input);
-            }
-            return res;
         }
 		public void restore() {
         }

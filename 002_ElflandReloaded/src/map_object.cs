@@ -46,7 +46,7 @@ namespace ElflandReloaded
             {
                 for (short x = 0; x < x_size; x++)
                 {
-                    shape_grid[x, y] = Data.terrain[0].shape_number;
+                    shape_grid[x, y] = Data.terrain[(int)Terrain.WALL].shape_number;
                 }
             }
         }

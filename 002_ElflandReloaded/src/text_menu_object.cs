@@ -9,7 +9,7 @@ namespace ElflandReloaded
         public string[] menu_strings; //25 strings
         public text_menu_object()
         {
-            menu_strings = new string[25];
+            menu_strings = new string[(int)TextMenuCons.MAXIMUM_NUMBER_STRINGS];
         }
 
         public bool init(byte x_start, byte y_start)
@@ -40,7 +40,7 @@ namespace ElflandReloaded
 
             if (c < 0 || c >= number_strings)
             {
-                return -1;
+                return (sbyte)TextMenuCons.NO_STRING;
             }
             else if (x_position >= x && x_position < x + menu_strings[c].Length)
             {
@@ -48,7 +48,7 @@ namespace ElflandReloaded
             }
             else
             {
-                return -1;
+                return (sbyte)TextMenuCons.NO_STRING;
             }
         }
 
