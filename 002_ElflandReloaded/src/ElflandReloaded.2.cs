@@ -69,7 +69,7 @@ namespace ElflandReloaded
     [DllImport("libSDL2-2.0.so.0")]
     private static extern int SDL_GL_MakeCurrent(IntPtr window, IntPtr context);
 
-    private static readonly FieldInfo uiThreadId = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
+    private static readonly FieldInfo mainThreadIdField = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
       .GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static);
     private IntPtr glContext;
 
@@ -80,7 +80,7 @@ namespace ElflandReloaded
     public void TakeDevice()
     {
       SDL_GL_MakeCurrent(this.Window.Handle, this.glContext);
-      uiThreadId.SetValue(null, Thread.CurrentThread.ManagedThreadId);
+      mainThreadIdField.SetValue(null, Thread.CurrentThread.ManagedThreadId);
     }
 
     public void ReleaseDevice()

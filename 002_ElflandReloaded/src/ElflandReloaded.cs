@@ -60,8 +60,7 @@ namespace ElflandReloaded
 
 		public bool exists(string file_name)
 		{
-			file_object file_temp = new file_object();
-			return file_temp.exists(file_name);
+			return new file_object().exists(file_name);
 		}
 
 		/// <summary>
@@ -214,22 +213,22 @@ namespace ElflandReloaded
 
 		public map_change_object()
 		{
-			save_game_name = new string[8];
-			save_game_start_map = new string[8];
-			maps = new string[11];
-			maps_start_light = new bool[11];
-			map_visited = new bool[11];
+			save_game_name = new string[(int)MapChangeCons.NUMBER_SAVE_GAMES];
+			save_game_start_map = new string[(int)MapChangeCons.NUMBER_SAVE_GAMES];
+			maps = new string[(int)MapChangeCons.NUMBER_MAPS];
+			maps_start_light = new bool[(int)MapChangeCons.NUMBER_MAPS];
+			map_visited = new bool[(int)MapChangeCons.NUMBER_MAPS];
 			extension = ".MAP";
 		}
 
 		/// <summary>
 		/// Queues a map change for change() to carry out. The request is refused, returning false,
-		/// when the player is to be kept and the first creature on the current map has creature
-		/// number 21.
+		/// when the player is to be kept and the first creature on the current map is creature
+		/// DEATH.
 		/// </summary>
 		public bool init(string name, sbyte message, Int16 x, Int16 y, bool keep_player_value)
 		{
-			if ((keep_player_value == false) || (Global.map.list.list[0].creature_number != 21))
+			if ((keep_player_value == false) || (Global.map.list.list[0].creature_number != (short)Creature.DEATH))
 			{
 				map_name = name;
 				player_x = x;
@@ -256,7 +255,7 @@ namespace ElflandReloaded
 			{
 				i++;
 			}
-			while (!((i == 11) || (maps[i] == map_name)));
+			while (!((i == (Int16)MapChangeCons.NUMBER_MAPS) || (maps[i] == map_name)));
 			player_x = -1;
 			switch (i)
 			{
@@ -309,8 +308,8 @@ namespace ElflandReloaded
 			// Each start point is moved up 8 pixels before use.
 			if (player_x != -1)
 			{
-				player_x = player_x;
-				player_y += -8;
+				player_x += (Int16)MapChangeCons.PLAYER_DELTA_X;
+				player_y += (Int16)MapChangeCons.PLAYER_DELTA_Y;
 			}
 		}
 
@@ -323,26 +322,26 @@ namespace ElflandReloaded
 		{
 			if (player_x < 16)
 			{
-				direction = 3;
+				direction = (sbyte)MapChangeCons.MAP_LEFT;
 			}
 			if (player_y < 16)
 			{
-				direction = 0;
+				direction = (sbyte)MapChangeCons.MAP_UP;
 			}
 			if (player_x + 16 > (Global.map.x_size - 1) * 16)
 			{
-				direction = 1;
+				direction = (sbyte)MapChangeCons.MAP_RIGHT;
 			}
 			if (player_y + 24 > (Global.map.y_size - 1) * 16)
 			{
-				direction = 2;
+				direction = (sbyte)MapChangeCons.MAP_DOWN;
 			}
 			Int16 i = -1;
 			do
 			{
 				i++;
 			}
-			while (!((i == 11) || (maps[i] == map_name)));
+			while (!((i == (Int16)MapChangeCons.NUMBER_MAPS) || (maps[i] == map_name)));
 			Int16 j = -1;
 
 			// This table links the maps. Map 0 and unknown names have no exits, so j stays -1 and
@@ -350,13 +349,13 @@ namespace ElflandReloaded
 			switch (i)
 			{
 				case 1:
-					if (direction == 3)
+					if (direction == (sbyte)MapChangeCons.MAP_LEFT)
 					{
 						j = 2;
 					}
 					break;
 				case 2:
-					if (direction == 1)
+					if (direction == (sbyte)MapChangeCons.MAP_RIGHT)
 					{
 						j = 1;
 					}
@@ -366,7 +365,7 @@ namespace ElflandReloaded
 					}
 					break;
 				case 3:
-					if (direction == 1)
+					if (direction == (sbyte)MapChangeCons.MAP_RIGHT)
 					{
 						j = 2;
 					}
@@ -376,11 +375,11 @@ namespace ElflandReloaded
 					}
 					break;
 				case 4:
-					if (direction == 1)
+					if (direction == (sbyte)MapChangeCons.MAP_RIGHT)
 					{
 						j = 3;
 					}
-					else if (direction == 2)
+					else if (direction == (sbyte)MapChangeCons.MAP_DOWN)
 					{
 						j = 5;
 					}
@@ -390,11 +389,11 @@ namespace ElflandReloaded
 					}
 					break;
 				case 5:
-					if (direction == 0)
+					if (direction == (sbyte)MapChangeCons.MAP_UP)
 					{
 						j = 4;
 					}
-					else if (direction == 3)
+					else if (direction == (sbyte)MapChangeCons.MAP_LEFT)
 					{
 						j = 8;
 					}
@@ -404,7 +403,7 @@ namespace ElflandReloaded
 					}
 					break;
 				case 6:
-					if (direction == 3)
+					if (direction == (sbyte)MapChangeCons.MAP_LEFT)
 					{
 						j = 5;
 					}
@@ -417,11 +416,11 @@ namespace ElflandReloaded
 					j = 6;
 					break;
 				case 8:
-					if (direction == 0)
+					if (direction == (sbyte)MapChangeCons.MAP_UP)
 					{
 						j = 10;
 					}
-					else if (direction == 1)
+					else if (direction == (sbyte)MapChangeCons.MAP_RIGHT)
 					{
 						j = 5;
 					}
@@ -434,7 +433,7 @@ namespace ElflandReloaded
 					j = 8;
 					break;
 				case 10:
-					if (direction == 2)
+					if (direction == (sbyte)MapChangeCons.MAP_DOWN)
 					{
 						j = 8;
 					}
@@ -458,7 +457,7 @@ namespace ElflandReloaded
 		{
 			creature_list_node_object temp_node = null;
 			Int16 i;
-			string temp, logic_str;
+			string temp, load_file_name;
 			file_object file_temp = new file_object();
 
 			// Holds the old map name, because map_name may be replaced below and the old map still
@@ -479,8 +478,8 @@ namespace ElflandReloaded
 					break;
 			}
 
-			// Message 3 restores a saved position, so it goes ahead even though player_x is -1.
-			if ((player_x != -1) || (player_message == 3))
+			// PLAYER_ALREADY_THERE restores a saved position, so it goes ahead with player_x at -1.
+			if ((player_x != -1) || (player_message == (sbyte)MapChangeCons.PLAYER_ALREADY_THERE))
 			{
 				if (keep_player)
 				{
@@ -506,29 +505,29 @@ namespace ElflandReloaded
 				// extension, then the original .MAP file.
 				if (file_temp.init_read(map_name + ".TMP"))
 				{
-					logic_str = map_name + ".TMP";
+					load_file_name = map_name + ".TMP";
 					file_temp.close();
 				}
 				else
 				{
 					if (file_temp.init_read(map_name + extension))
 					{
-						logic_str = map_name + extension;
+						load_file_name = map_name + extension;
 						file_temp.close();
 					}
 					else
 					{
-						logic_str = map_name + ".MAP";
+						load_file_name = map_name + ".MAP";
 						file_temp.close();
 					}
 				}
 				Global.error.restore();
-				if (Global.map.load(logic_str))
+				if (Global.map.load(load_file_name))
 				{
 					Change.change_terrain();
 					// When entering a map through its start or a teleport, the light is switched
 					// to that map's starting light.
-					if ((player_message == 2) || (player_message == 4))
+					if ((player_message == (sbyte)MapChangeCons.PLAYER_AT_MAP_START) || (player_message == (sbyte)MapChangeCons.PLAYER_CHEAT_TELEPORT))
 					{
 						i = -1;
 						do
@@ -557,20 +556,20 @@ namespace ElflandReloaded
 					}
 					// After crossing a boundary, the direction value picks which coordinate is
 					// moved to the matching edge of the new map. The other coordinate is kept.
-					if (player_message == 1)
+					if (player_message == (sbyte)MapChangeCons.PLAYER_AT_BOUNDARY)
 					{
 						switch ((MapChangeCons)direction)
 						{
-							case MapChangeCons.PLAYER_AT_MAP_START:
+							case MapChangeCons.MAP_DOWN:
 								player_y = 16;
 								break;
-							case MapChangeCons.PLAYER_ALREADY_THERE:
+							case MapChangeCons.MAP_LEFT:
 								player_x = (Int16)((Global.map.x_size - 1 << 4) - 16);
 								break;
-							case MapChangeCons.PLAYER_AT_XY:
+							case MapChangeCons.MAP_UP:
 								player_y = (Int16)((Global.map.y_size - 1 << 4) - 24);
 								break;
-							case MapChangeCons.PLAYER_AT_BOUNDARY:
+							case MapChangeCons.MAP_RIGHT:
 								player_x = 16;
 								break;
 						}
@@ -599,7 +598,7 @@ namespace ElflandReloaded
 						temp_node.y = player_y;
 						Global.map.list.add_specific_front(temp_node);
 					}
-					else if (player_message == 3)
+					else if (player_message == (sbyte)MapChangeCons.PLAYER_ALREADY_THERE)
 					{
 						// For a restored game, the player already stored in the loaded map gives
 						// the position.
@@ -632,7 +631,7 @@ namespace ElflandReloaded
 			Int16 i;
 			file_object file_temp = new file_object();
 
-			for (i = 0; i < 11; i++)
+			for (i = 0; i < (Int16)MapChangeCons.NUMBER_MAPS; i++)
 			{
 				map_visited[i] = false;
 				file_temp.init_delete(maps[i] + ".TMP");
@@ -640,11 +639,11 @@ namespace ElflandReloaded
 			Global.error.restore();
 			extension = ".MAP";
 
-			init(start_map, 2, -1, -1, false);
+			init(start_map, (sbyte)MapChangeCons.PLAYER_AT_MAP_START, -1, -1, false);
 			change();
 
-			// The scaling is done after change(), so list[0] is the newly placed player. Stats 9
-			// and 10 grow with the chosen player level.
+			// The scaling is done after change(), so list[0] is the newly placed player. LIFE is
+			// multiplied by the player level and BEHAVIOR is set to it.
 			Global.map.list.list[0].stats[(int)Stat.LIFE].maximum = (Int16)(Global.map.list.list[0].stats[(int)Stat.LIFE].maximum * Global.player_level);
 			Global.map.list.list[0].stats[(int)Stat.LIFE].value = (Int16)(Global.map.list.list[0].stats[(int)Stat.LIFE].value * Global.player_level);
 			Global.map.list.list[0].stats[(int)Stat.BEHAVIOR].value = Global.player_level;
@@ -668,7 +667,7 @@ namespace ElflandReloaded
 			Int16 i;
 			file_object file_temp = new file_object();
 
-			for (i = 0; i < 11; i++)
+			for (i = 0; i < (Int16)MapChangeCons.NUMBER_MAPS; i++)
 			{
 				map_visited[i] = false;
 				file_temp.init_delete(maps[i] + ".TMP");
@@ -677,7 +676,7 @@ namespace ElflandReloaded
 			temp = number_game.ToString(CultureInfo.InvariantCulture);
 			extension = "." + temp;
 
-			init(save_game_start_map[number_game], 3, -1, -1, false);
+			init(save_game_start_map[number_game], (sbyte)MapChangeCons.PLAYER_ALREADY_THERE, -1, -1, false);
 			change();
 
 			// The player name, kind and light are rebuilt from the stat and flags stored in the
@@ -742,7 +741,7 @@ namespace ElflandReloaded
 			map_visited[i] = true;
 			i = 0;
 
-			for (; i < 11; i++)
+			for (; i < (Int16)MapChangeCons.NUMBER_MAPS; i++)
 			{
 				// Old slot files are deleted, except when saving back into the slot that is
 				// currently loaded, whose files are still needed as a source.
@@ -795,7 +794,7 @@ namespace ElflandReloaded
 			Global.error.restore();
 			// Map loads in the loop replaced the current map, so the player's map is reloaded from
 			// the slot.
-			init(map_name, 3, -1, -1, false);
+			init(map_name, (sbyte)MapChangeCons.PLAYER_ALREADY_THERE, -1, -1, false);
 			change();
 			return return_value;
 		}
@@ -812,7 +811,7 @@ namespace ElflandReloaded
 			{
 				try
 				{
-					for (Int32 i = 0; i < 8; i++)
+					for (Int32 i = 0; i < (int)MapChangeCons.NUMBER_SAVE_GAMES; i++)
 					{
 						save_game_name[i] = file_temp.reader.ReadString();
 						save_game_start_map[i] = file_temp.reader.ReadString();
@@ -844,7 +843,7 @@ namespace ElflandReloaded
 			{
 				try
 				{
-					for (Int32 i = 0; i < 8; i++)
+					for (Int32 i = 0; i < (int)MapChangeCons.NUMBER_SAVE_GAMES; i++)
 					{
 						file_temp.writer.Write(save_game_name[i]);
 						file_temp.writer.Write(save_game_start_map[i]);
@@ -871,7 +870,7 @@ namespace ElflandReloaded
 		public bool init_game_info()
 		{
 			Int16 i = 0;
-			for (; i < 11; i++)
+			for (; i < (Int16)MapChangeCons.NUMBER_MAPS; i++)
 			{
 				map_visited[i] = false;
 			}
@@ -898,7 +897,7 @@ namespace ElflandReloaded
 			maps_start_light[9] = true;
 			maps_start_light[10] = true;
 			i = 0;
-			for (; i < 8; i++)
+			for (; i < (Int16)MapChangeCons.NUMBER_SAVE_GAMES; i++)
 			{
 				string temp = (i + 1).ToString(CultureInfo.InvariantCulture);
 				save_game_name[i] = "Unused " + temp;
@@ -1178,7 +1177,7 @@ namespace ElflandReloaded
 									break;
 								// No input gives -1.
 								default:
-									direction_value = -1;
+									direction_value = (sbyte)JoystickCons.JOYSTICK_NO_DIRECTION;
 									break;
 							}
 						}
@@ -1351,9 +1350,7 @@ namespace ElflandReloaded
 
 		public void print_integer(Int64 what, UInt16 x, UInt16 y)
 		{
-			string str;
-			str = what.ToString(CultureInfo.InvariantCulture);
-			print_string(str, x, y);
+			print_string(what.ToString(CultureInfo.InvariantCulture), x, y);
 		}
 
 		public void print_boolean(bool what, UInt16 x, UInt16 y)

@@ -46,7 +46,7 @@ namespace ElflandReloaded
 			// Repeats the offer until the player picks Exit or the unlock succeeds, in which case
 			// IsTrialMode turns false.
 			while(!done && Global.IsTrialMode()) {
-				Global.talk_window.start(32, 0, 4, -1);
+				Global.talk_window.start((short)Creature.ELFLAND, 0, (sbyte)TalkCons.BTG_SPLASH_WINDOW, -1);
 				// A forced call comes from the trial-over path and changes only the heading.
 				if(forced) {
 					Global.talk_window.add("The trial is over. Unlock the first volume of Elfland to:", 6);
@@ -81,7 +81,7 @@ namespace ElflandReloaded
 		// ASK THE PLAYER A QUESTION
 		public static bool continue_query()
 		{
-			Global.talk_window.start(32, 0, 1, -1);
+			Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 			Global.talk_window.add("", 2);
 			Global.talk_window.add("Game in progress!", 6);
 			Global.talk_window.add("Continue and destroy current game?", 4);
@@ -93,19 +93,19 @@ namespace ElflandReloaded
 			return m == "Yes";
 		}
 
-		// RETURN 1 OR 2
+		// RETURN EXIT_TO_DOS OR PLAY_MAP
 		public static int main_menu()
 		{
 			// The first time the menu runs with no config file, offer the zoom setting and write
 			// ELFLAND1.CFG, so the prompt does not appear on later launches.
-			if(!zoom_menu_once && !Global.options.exists("ELFLAND1.CFG")) {
+			if(!zoom_menu_once && !Global.options.exists(options_object.OPTIONS_FILE_NAME)) {
 				// Starts the first-run zoom at 80%, the bottom of the cycle below.
 				Global.options.safe_scale = 0.8f;
 				Global.options.update_safe_offset();
 				bool done = false;
 				string m = null;
 				while(!done) {
-					Global.talk_window.start(32, 0, 1, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 					Global.talk_window.add("", 2);
 					Global.talk_window.add("Select Zoom", 6);
 					Global.talk_window.add("", 2);
@@ -138,7 +138,7 @@ namespace ElflandReloaded
 						m = "Zoom: " + (int)System.Math.Round(Global.options.safe_scale * 100) + "%";
 					}
 				}
-				Global.options.save("ELFLAND1.CFG");
+				Global.options.save(options_object.OPTIONS_FILE_NAME);
 			}
 			// Set even when a config file already exists, so the prompt is offered at most once
 			// per run.
@@ -149,7 +149,7 @@ namespace ElflandReloaded
 			}
 			// The outcome of the menu loop. 0 keeps looping, 1 means exit the game, and 2 means go
 			// back into play.
-			short happy = 0;
+			short menu_result = 0;
 			do {
 				// Once the trial is over, the normal menu is skipped and the forced-exit branch
 				// runs on the same pass.
@@ -157,7 +157,7 @@ namespace ElflandReloaded
 					menu = "ForcedExit";
 				} else {
 					Global.SetPresence(Microsoft.Xna.Framework.GamerServices.GamerPresenceMode.AtMenu);
-					Global.talk_window.start(32, 0, 1, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 					Global.talk_window.add("Gorgimer's Castle", 6);
 					Global.talk_window.add("", 2);
 					if(Global.currently_in_game) {
@@ -195,15 +195,15 @@ namespace ElflandReloaded
 					menu = Global.talk_window.interaction(menu);
 				}
 				if(menu == "Continue Game") {
-					happy = 2;
+					menu_result = (short)MainMenuCons.PLAY_MAP;
 				}
 				else if(menu == "Save Game") {
-					Global.talk_window.start(32, 0, 1, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 					Global.talk_window.add("", 2);
 					Global.talk_window.add("Select a save game position", 6);
 					Global.talk_window.add("", 2);
 					short i;
-					for(i=0; i<8; i++) {
+					for(i=0; i<(short)MapChangeCons.NUMBER_SAVE_GAMES; i++) {
 						Global.talk_window.add(Global.map_change.save_game_name[i], 3);
 					}
 					Global.talk_window.add("", 2);
@@ -221,7 +221,7 @@ namespace ElflandReloaded
 							// unlock shows the same prompt again.
 							while (!done && Global.IsTrialMode())
 							{
-								Global.talk_window.start(32, 0, 1, -1);
+								Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 								Global.talk_window.add("", 2);
 								Global.talk_window.add("You cannot save games in trial mode!", 6);
 								Global.talk_window.add("Unlock the game to save your progress.", 6);
@@ -310,7 +310,7 @@ namespace ElflandReloaded
 									good = false;
 								}
 								if(!good) {
-									Global.talk_window.start(32, 0, 0, -1);
+									Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 									Global.talk_window.add("", 2);
 									Global.talk_window.add("Name of save game must be unique!", 6);
 									Global.talk_window.interaction("");
@@ -321,7 +321,7 @@ namespace ElflandReloaded
 							// fails it is not put back; only Global.error.restore() runs.
 							Global.map_change.save_game_name[i] = a;
 							if(!Global.map_change.save_game(i)) {
-								Global.talk_window.start(32, 0, 0, -1);
+								Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 								Global.talk_window.add("", 2);
 								Global.talk_window.add("Unable to save game!", 6);
 								Global.talk_window.interaction("");
@@ -345,10 +345,10 @@ namespace ElflandReloaded
 						// difficulty is chosen.
 						short m = 0;
 
-						bool iDontKnow = false;
+						bool cancelled = false;
 						do {
 							Global.SetPresence(Microsoft.Xna.Framework.GamerServices.GamerPresenceMode.CustomizingPlayer);
-							Global.talk_window.start(0, 2, 1, -1);
+							Global.talk_window.start((short)Creature.ELFIE, 2, window_types.multiple_choice, -1);
 							Global.talk_window.add("", 2);
 							Global.talk_window.add("Select an elf", 6);
 							Global.talk_window.add("", 2);
@@ -357,7 +357,7 @@ namespace ElflandReloaded
 							Global.talk_window.add("", 2);
 							Global.talk_window.add("Cancel Start New Game", 7);
 							String g = Global.talk_window.interaction("Elfie");
-							// Any other answer, including Cancel, sets iDontKnow, which ends the
+							// Any other answer, including Cancel, sets cancelled, which ends the
 							// loop without going on to difficulty.
 							if (g == "Elfie" || g == "Elfita")
 							{
@@ -373,13 +373,13 @@ namespace ElflandReloaded
 							}
 							else
 							{
-								iDontKnow = true;
+								cancelled = true;
 							}
-						} while (!offtopic && !iDontKnow);
+						} while (!offtopic && !cancelled);
 
 						if (offtopic) {
 							offtopic = false;
-							Global.talk_window.start(32, 0, 1, -1);
+							Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 							Global.talk_window.add("", 2);
 							Global.talk_window.add("Set level of difficulty", 6);
 							Global.talk_window.add("", 2);
@@ -398,13 +398,13 @@ namespace ElflandReloaded
 							if(p == "Easy") {
 								// The stored level number runs opposite to difficulty: Easy is 3,
 								// Normal is 2 and Hard is 1.
-								Global.player_level = 3;
+								Global.player_level = (short)Cons.VERY_EASY_DIFFICULTY;
 							}
 							else if(p == "Normal") {
-								Global.player_level = 2;
+								Global.player_level = (short)Cons.EASY_DIFFICULTY;
 							}
 							else if(p == "Hard") {
-								Global.player_level = 1;
+								Global.player_level = (short)Cons.NORMAL_DIFFICULTY;
 							}
 							else if(p == "Cancel Start New Game") {
 								offtopic = true;
@@ -413,12 +413,12 @@ namespace ElflandReloaded
 								if(m == 0) {
 									Global.player_dead = false;
 									Global.player_name = "Elfie";
-									Global.player_kind = 0;
+									Global.player_kind = (byte)Creature.ELFIE;
 								}
 								else {
 									Global.player_dead = false;
 									Global.player_name = "Elfita";
-									Global.player_kind = 1;
+									Global.player_kind = (byte)Creature.ELFITA;
 								}
 
 								// Cheat mode and the game-over popup are cleared only after the
@@ -427,7 +427,7 @@ namespace ElflandReloaded
 									Global.SetPresence(Microsoft.Xna.Framework.GamerServices.GamerPresenceMode.ExplorationMode);
 									Global.cheat_mode = false;
 									Global.game_over_popup = false;
-									happy = 2;
+									menu_result = (short)MainMenuCons.PLAY_MAP;
 								}
 								else {
 									//RESTORE PREVIOUS DEFAULTS BECAUSE THE NEW GAME FAILED
@@ -436,7 +436,7 @@ namespace ElflandReloaded
 									Global.player_name = oldName;
 									Global.player_kind = oldKind;
 
-									Global.talk_window.start(32, 0, 0, -1);
+									Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 									Global.talk_window.add("", 2);
 									Global.talk_window.add("Unable to start a new game!", 6);
 									Global.talk_window.interaction("");
@@ -452,20 +452,20 @@ namespace ElflandReloaded
 					}
 				}
 				else if(menu == "Restore Game") {
-					bool offtopic;
+					bool cancelled;
 					// Same confirmation rule as Start New Game.
 					if( Global.currently_in_game && !Global.cheat_mode ) {
-						offtopic = !continue_query();
+						cancelled = !continue_query();
 					} else {
-						offtopic = false;
+						cancelled = false;
 					}
-					if(!offtopic) {
-						Global.talk_window.start(32, 0, 1, -1);
+					if(!cancelled) {
+						Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 						Global.talk_window.add("", 2);
 						Global.talk_window.add("Select a game position to restore", 6);
 						Global.talk_window.add("", 2);
 						short i;
-						for(i=0; i<8; i++) {
+						for(i=0; i<(short)MapChangeCons.NUMBER_SAVE_GAMES; i++) {
 							Global.talk_window.add(Global.map_change.save_game_name[i], 3);
 						}
 						Global.talk_window.add("", 2);
@@ -486,10 +486,10 @@ namespace ElflandReloaded
 								if(Global.map_change.restore_game(i)) {
 									Global.cheat_mode = false;
 									Global.game_over_popup = false;
-									happy = 2;
+									menu_result = (short)MainMenuCons.PLAY_MAP;
 								}
 								else {
-									Global.talk_window.start(32, 0, 0, -1);
+									Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 									Global.talk_window.add("", 2);
 									Global.talk_window.add("Unable to restore game!", 6);
 									Global.talk_window.interaction("");
@@ -497,7 +497,7 @@ namespace ElflandReloaded
 								}
 							}
 							else {
-								Global.talk_window.start(32, 0, 0, -1);
+								Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 								Global.talk_window.add("", 2);
 								Global.talk_window.add("Unable to restore game!", 6);
 								Global.talk_window.interaction("");
@@ -508,7 +508,7 @@ namespace ElflandReloaded
 				else if(menu == "Options") {
 					bool done = false;
 					while(!done) {
-						Global.talk_window.start(32, 0, 1, -1);
+						Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 						Global.talk_window.add("", 2);
 						Global.talk_window.add("Options", 6);
 						Global.talk_window.add("", 2);
@@ -591,8 +591,8 @@ namespace ElflandReloaded
 							else if(Global.options.sound_volume <= 0.05f) {
 								Global.options.sound_volume = 0.0f;
 							}
-							Xna.Sounder.SetVolume("Default", Global.options.sound_volume);
-							// Plays sample 22 as an audible preview of the new sound volume.
+							Xna.Sounder.SetVolume(sound_list_object.SOUND_CATEGORY, Global.options.sound_volume);
+							// Plays EXPLOSIO as an audible preview of the new sound volume.
 							Global.sound_list.play((short)Sound.EXPLOSIO);
 							options_save = "Sound Volume: " + (int)System.Math.Round(Global.options.sound_volume * 100) + "%";
 						}
@@ -611,10 +611,10 @@ namespace ElflandReloaded
 
 					// Options are written to the config file each time this submenu closes,
 					// whether or not anything changed.
-					Global.options.save("ELFLAND1.CFG");
+					Global.options.save(options_object.OPTIONS_FILE_NAME);
 				}
 				else if(menu == "How to Play") {
-					Global.talk_window.start(32, 0, 0, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 					if(Global.options.joystick_on) {
 						Global.talk_window.add("Xbox 360 controller", 6);
 						Global.talk_window.add("@LeftThumbstick@ @DPad@ @RightThumbstick@ - Move left, move right and drop from ledges", 2);
@@ -803,7 +803,7 @@ namespace ElflandReloaded
 					Global.talk_window.interaction("");
 				}
 				else if(menu == "Cheat Mode") {
-					Global.talk_window.start(32, 0, 0, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 					Global.talk_window.add("Cheat Mode", 6);
 					Global.talk_window.add("     You ", 2);
 					Global.talk_window.add("can enter cheat mode at anytime by simultaneously ", 2);
@@ -869,7 +869,7 @@ namespace ElflandReloaded
 					Global.talk_window.interaction("");
 				}
 				else if(menu == "Hints") {
-					Global.talk_window.start(32, 0, 0, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 
 					Global.talk_window.add("Hints", 6);
 					Global.talk_window.add("", 2);
@@ -1138,7 +1138,7 @@ namespace ElflandReloaded
 					Global.talk_window.interaction("");
 				}
 				else if(menu == "High Scores") {
-					Global.talk_window.start(32, 0, 0, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 
 					Global.talk_window.add("Hard Difficulty High Score List", 6);
 					Global.talk_window.add("", 2);
@@ -1171,7 +1171,7 @@ namespace ElflandReloaded
 				}
 				else if(menu == "Credits") {
 					Global.SetPresence(Microsoft.Xna.Framework.GamerServices.GamerPresenceMode.WatchingCredits);
-					Global.talk_window.start(32, 0, 0, -1);
+					Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 					Global.talk_window.add("Credits", 6);
 					Global.talk_window.add("", 2);
 
@@ -1245,20 +1245,19 @@ namespace ElflandReloaded
 					Global.talk_window.interaction("");
 				}
 				else if(menu == "Exit") {
-					// Here the flag is true when the player agrees to leave. In a game without
-					// cheat mode, answering Yes to destroying the game exits; with no game
-					// running, or in cheat mode, it exits at once.
-					bool offtopic;
+					// In a game without cheat mode, answering Yes to destroying the game exits; with
+					// no game running, or in cheat mode, it exits at once.
+					bool exit_confirmed;
 					if( Global.currently_in_game && !Global.cheat_mode ) {
-						offtopic = continue_query();
+						exit_confirmed = continue_query();
 					} else {
-						offtopic = true;
+						exit_confirmed = true;
 					}
-					if(offtopic) {
+					if(exit_confirmed) {
 						// The unlock offer is shown only in trial mode, since splash_screen
 						// returns at once otherwise.
 						splash_screen(false);
-						happy = 1;
+						menu_result = (short)MainMenuCons.EXIT_TO_DOS;
 					}
 				}
 				else if(menu == "ForcedExit") {
@@ -1266,11 +1265,11 @@ namespace ElflandReloaded
 					// shows the normal menu if the game gets unlocked.
 					Global.trialOver = false;
 					splash_screen(true);
-					happy = 1;
+					menu_result = (short)MainMenuCons.EXIT_TO_DOS;
 				}
-			} while(happy == 0);
+			} while(menu_result == 0);
 
-			return happy;
+			return menu_result;
 		}
 
 		/// <summary>
@@ -1295,7 +1294,7 @@ namespace ElflandReloaded
 				"");
 
 			//trim to 30 characters
-			Global.saveGameName = Global.saveGameName.Substring(0, System.Math.Min(Global.saveGameName.Length, 30));
+			Global.saveGameName = Global.saveGameName.Substring(0, System.Math.Min(Global.saveGameName.Length, (int)MapChangeCons.SAVE_GAME_LENGTH));
 			
 			// This must stay the last statement, because the save loop reads Global.saveGameName
 			// as soon as this flag turns true.
