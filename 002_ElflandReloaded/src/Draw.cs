@@ -54,7 +54,7 @@ namespace ElflandReloaded {
             if ((max >= 0) && (number > max))
                 number = max;
             var s = number.ToString(CultureInfo.InvariantCulture);
-            Draw.draw_centered_outline_text_in_main(s, x - 8, y, Global.ega.get_rgb_color((byte) 10)); 
+            Draw.draw_centered_outline_text_in_main(s, x - 8, y, Global.ega.get_rgb_color(10)); 
         }
         /// <summary>
         /// Draws one carried item if list[0] holds it and returns false if not, so the caller skips
@@ -65,7 +65,7 @@ namespace ElflandReloaded {
             if(node != null) {
                 var x = (short) (Shapes.creature_shape.shape[Data.creature[item].shape_number].x_size - 1);
     		    var y = (short) (Shapes.creature_shape.shape[Data.creature[item].shape_number].y_size - 1); 
-			    // Moves on one animation frame per call, wrapping at stats[(int)Stat.TOTALSHP].value, so frames
+			    // Moves on one animation frame per call, wrapping at the node's TOTALSHP value, so frames
 			    // change each time the HUD is drawn.
 			    node.animation++;
 			    if (node.animation >= node.stats[(int)Stat.TOTALSHP].value)
@@ -94,37 +94,37 @@ namespace ElflandReloaded {
 			// The top row holds weapons 11, 12, 10, 9 and the lower row other items; each drawn
 			// item adds an extra 8-pixel gap.
 			short draw_x = (short) (x + (short)Start.WEAPON_START_X), draw_y	= (short)(y + (short)Start.WEAPON_START_Y + 4);
-			if (inventory(ref draw_x, draw_y, x, y, 11, true, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.FLASHOBJ, true, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 12, true, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.MEGAOBJ, true, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 10, true, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.SEEKOBJ, true, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 9, true, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.BOMBOBJ, true, shape))
 				draw_x += 8;	
 			draw_x = (short) (x + (short)Start.OTHER_START_X); 
 			draw_y	= (short) (y + (short)Start.OTHER_START_Y + 4);
-			if (inventory(ref draw_x, draw_y, x, y, 13, true, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.GEMOBJ, true, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 39, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.WHITEKEY, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 40, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.PURPKEY, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 45, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.ROPE, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 46, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.BOARD, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 47, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.BALLOON, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 44, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.CHEESE, false, shape))
 				draw_x += 8;	
-			if (inventory(ref draw_x, draw_y, x, y, 72, false, shape))
+			if (inventory(ref draw_x, draw_y, x, y, (short)Creature.CRYSTAL, false, shape))
 				draw_x += 8;	
 			draw_x = (short) (x + (short)Start.SCORE_START_X);
 			draw_y = (short) (y + (short)Start.SCORE_START_Y);
-			// The score spans two fields; maximum counts whole units of 20000, and 20000L keeps
+			// The score spans two fields; maximum counts whole units of 20000, and the long cast keeps
 			// the product in long.
-			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * 20000L;
+			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * (long)Cons.WRAP_AROUND_SCORE;
 			print_center_number((short) (draw_x + 19), draw_y, -1, score);
 		}
 		/// <summary>
@@ -140,9 +140,9 @@ namespace ElflandReloaded {
             else
                 Global.info.shape[16].put_text((ushort) (draw_x - 8), (ushort) (y + 2), 10);
             ElflandReloaded.Instance.SpriteBatch.Draw(Texture.GetCreature(Texture.CreatureImage.Score), new Vector2((draw_x + 280 - Global.ega.x_offset - 8) * 4, (y + 2 - Global.ega.y_offset - 16) * 4) * Global.options.safe_scale, null, Global.light_color(Global.ega.get_rgb_color(10)), 0f, Vector2.Zero, Global.options.safe_scale, SpriteEffects.None, 0f);
-			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * 20000L;
+			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * (long)Cons.WRAP_AROUND_SCORE;
 		    Draw.print_center_number((short) (draw_x + 302), (short) (y + 2 + 8), -1, score);	
-			var draw_y = (short) (2 + (int) y + 8);
+			var draw_y = (short) (2 + y + 8);
 			short i = 0;
 			// Each heart covers 2*player_level points. A full heart is shown if more than one
 			// level is left, else a half heart, else an empty one; shapes 13 and 14 mark the last
@@ -178,59 +178,57 @@ namespace ElflandReloaded {
 			draw_x = (short) (x + 40 + 6);
 			draw_y = (short) (y + 2 + 4);
 			short weapon = Global.map.list.list[0].stats[(int)Stat.WEAPON].value;
-			var is_weapon = Global.map.list.list[0].search(11);
-            var is_missile = Global.map.list.list[0].search(10);
-            var is_med_staff = Global.map.list.list[0].search(9);
-            var is_fire_sword = Global.map.list.list[0].search(12);
+			var flash_node = Global.map.list.list[0].search((short)Creature.FLASHOBJ);
+            var seek_node = Global.map.list.list[0].search((short)Creature.SEEKOBJ);
+            var bomb_node = Global.map.list.list[0].search((short)Creature.BOMBOBJ);
+            var mega_node = Global.map.list.list[0].search((short)Creature.MEGAOBJ);
 			var find = false;
 			i = 0;
 			// Starts one before the current weapon so the first pass checks the current one, then
 			// cycles 0..3 until a weapon the player holds is found; at most four tries.
 			var temp_weapon = weapon;
 			temp_weapon--;
-			short local;
 			do {
 				i++;
 				temp_weapon++;
-				if (temp_weapon >= 4)
+				if (temp_weapon >= (short)Cons.NUMBER_WEAPONS)
 					temp_weapon = 0;
-				local = temp_weapon;
-				switch (local) { 
-				    case 0:
-					    if (is_weapon != null)
+				switch (temp_weapon) { 
+				    case (short)Cons.FLASH_WEAPON:
+					    if (flash_node != null)
 						    find = true;
 					    break;
-				    case 2:
-					    if (is_missile != null)
+				    case (short)Cons.SEEK_WEAPON:
+					    if (seek_node != null)
 						    find = true;
 					    break;
-				    case 3:
-					    if (is_med_staff != null)
+				    case (short)Cons.BOMB_WEAPON:
+					    if (bomb_node != null)
 						    find = true;
 					    break;
-				    case 1:
-					    if (is_fire_sword != null)
+				    case (short)Cons.MEGA_WEAPON:
+					    if (mega_node != null)
 						    find = true;
 					    break;
 				} /* end of switch */
-			} while (!find && (i != 4));
+			} while (!find && (i != (short)Cons.NUMBER_WEAPONS));
 			weapon = temp_weapon;
 			if (!find)
 				weapon = -1;	/*to not draw weapon called inventory*/
 			else
 				Global.map.list.list[0].stats[(int)Stat.WEAPON].value = weapon; /*in case compass gives weapon that has run out*/
 			switch (weapon) {
-			    case 0:
-				    inventory(ref draw_x, draw_y, x, y, 11, true, null);
+			    case (short)Cons.FLASH_WEAPON:
+				    inventory(ref draw_x, draw_y, x, y, (short)Creature.FLASHOBJ, true, null);
 				    break;
-			    case 2:
-				    inventory(ref draw_x, draw_y, x, y, 10, true, null);
+			    case (short)Cons.SEEK_WEAPON:
+				    inventory(ref draw_x, draw_y, x, y, (short)Creature.SEEKOBJ, true, null);
 				    break;
-			    case 3:
-				    inventory(ref draw_x, draw_y, x, y, 9, true, null);
+			    case (short)Cons.BOMB_WEAPON:
+				    inventory(ref draw_x, draw_y, x, y, (short)Creature.BOMBOBJ, true, null);
 				    break;
-			    case 1:
-				    inventory(ref draw_x, draw_y, x, y, 12, true, null);
+			    case (short)Cons.MEGA_WEAPON:
+				    inventory(ref draw_x, draw_y, x, y, (short)Creature.MEGAOBJ, true, null);
 				    break;
 			}
 		}
@@ -267,7 +265,7 @@ namespace ElflandReloaded {
             Global.info.create_alpha_meshes();
 			    
 			for (i = 0; i < Global.info.number_shapes; i++) {
-				var n = 515 + i;
+				var n = (int)Texture.CreatureImage.Number0 + i;
 				Global.info.shape[i].texture = Texture.GetCreature(n);
 				Global.info.shape[i].pixels = Texture.GetCreaturePixels(n);
 			}

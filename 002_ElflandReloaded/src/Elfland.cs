@@ -6,7 +6,7 @@ using Xna;
 
 namespace ElflandReloaded {
     /// <summary>
-    /// Somewhat refactored class, provides the main entry point into game logic.
+    /// Provides the main entry point into game logic.
     /// </summary>
     public static class Elf1 {
         public const string TITLE_SCREEN_MAP = "TITLE";
@@ -29,11 +29,11 @@ namespace ElflandReloaded {
 
             bool close_loop = false, close_inner_loop;
             bool skip_move;
-	    short who_won;
-	    string ash;
+	    short rank;
+	    string rank_text;
 	    short player_x = 0, player_y = 0;
 	    high_score_object high_score = null;
-	    bool lost_randomization;
+	    bool record_score;
 
 
 	    close_loop=false;
@@ -91,7 +91,7 @@ namespace ElflandReloaded {
                                 || player_y+24 > Global.map.y_size-1<<4)
 			    {
 				if (Global.map_change.init(Global.map_change.map_name,
-                                    (sbyte)1, player_x, player_y, true))
+                                    (sbyte)MapChangeCons.PLAYER_AT_BOUNDARY, player_x, player_y, true))
 				{
 				    Global.map_change.change();
 				    // After a map change the next frame skips one movement step, so creatures are
@@ -104,7 +104,7 @@ namespace ElflandReloaded {
 			if (Global.cheat_mode && Global.cheat_mode_teleport >= 0)
 			{
 			    if (Global.map_change.init(Global.map_change.map_name,
-							(sbyte)4, 
+							(sbyte)MapChangeCons.PLAYER_CHEAT_TELEPORT, 
 							player_x,
 							player_y, true))
 			    {
@@ -146,7 +146,7 @@ namespace ElflandReloaded {
 				if (!Global.game_over_popup && Global.bring_up_inventory)
 				{
 				    Global.inventory_page=true;
-				    Global.talk_window.start(32, 0, 0, -1);
+				    Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 				    Global.talk_window.add("Inventory", 6);
 				    Global.talk_window.add("",2);
 				    Global.talk_window.add("Berries", 4);
@@ -164,10 +164,10 @@ namespace ElflandReloaded {
 
 				    Global.inventory_page=false;
 				}
-                                // Any main menu result other than 2 ends both loops. Line 362 uses
-                                // the same test to decide whether to start another game.
+                                // Any main menu result other than PLAY_MAP ends both loops. The outer
+                                // loop's test below decides the same way whether to start another game.
                                 if (Global.bring_up_main_menu &&
-                                    MainMenu.main_menu() != 2
+                                    MainMenu.main_menu() != (int)MainMenuCons.PLAY_MAP
                                     )
                                     {
 				    close_inner_loop=true;
@@ -192,37 +192,37 @@ namespace ElflandReloaded {
 		    if (!Global.cheat_mode)
                         {
 			switch (Global.player_level) {
-                        case 1:
+                        case (short)Cons.NORMAL_DIFFICULTY:
 			    high_score=Global.normal_high;
 			    break;
 
-                        case 2:
+                        case (short)Cons.EASY_DIFFICULTY:
 			    high_score=Global.easy_high;
 			    break;
 
-                        case 3:
+                        case (short)Cons.VERY_EASY_DIFFICULTY:
 			    high_score=Global.very_easy_high;
 			    break;
 			}
 
-			lost_randomization=true;
+			record_score=true;
 
-			// The score combines stats[(int)Stat.SCORE].maximum times 20000 with its value, computed in long so
+			// The score combines the SCORE maximum times WRAP_AROUND_SCORE with its value, computed in long so
 			// the product does not overflow short.
-			if (high_score.check_add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*20000L)>0)
+			if (high_score.check_add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*(long)Cons.WRAP_AROUND_SCORE)>0)
 			{
 			    // In trial mode the score is kept out of the table unless the player unlocks the
 			    // game during the prompt.
 			    if (Global.IsTrialMode())
 			    {
-				lost_randomization=false;
-				bool trying = false;
+				record_score=false;
+				bool continue_without_saving = false;
     
 				// The prompt repeats until the player chooses to continue or the game stops being
 				// in trial mode.
-				while (!trying && Global.IsTrialMode())
+				while (!continue_without_saving && Global.IsTrialMode())
 				{
-				    Global.talk_window.start(32, 0, 1, -1);
+				    Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 				    Global.talk_window.add("",2);
 				    Global.talk_window.add("You cannot save high scores in trial mode!",6);
 				    Global.talk_window.add("Unlock the game to record your high score.",6);
@@ -236,26 +236,26 @@ namespace ElflandReloaded {
 				    }
 				    else if (trial_reminder == "Continue Without Saving")
 				    {
-					trying=true;
+					continue_without_saving=true;
 				    }
 				}
 
 				if (!Global.IsTrialMode())
-				    lost_randomization=true;
+				    record_score=true;
 			    }
 			}
 
-			// who_won is the 1-based rank returned by add(); 0 means the score did not place, and
+			// rank is the 1-based place returned by add(); 0 means the score did not place, and
 			// nothing further is shown.
-			if (lost_randomization)
-					who_won=high_score.add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*20000L);
+			if (record_score)
+					rank=high_score.add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*(long)Cons.WRAP_AROUND_SCORE);
 			else
-				who_won=0;
+				rank=0;
 
 
-			if (who_won>0)
+			if (rank>0)
 			{
-			    ash=who_won.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			    rank_text=rank.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
 			    // The flag is volatile because GetHighScoreName sets it on the Guide callback
 			    // thread while this loop polls it.
@@ -283,7 +283,7 @@ namespace ElflandReloaded {
 				try {
 				    Microsoft.Xna.Framework.GamerServices.Guide.BeginShowKeyboardInput(ElflandReloaded.Instance.Input.ActivePlayerIndex.Value, // active controlling player
 											 "Congratulations!", // title
-											 "You are #" + ash + " on the high score list!", // description
+											 "You are #" + rank_text + " on the high score list!", // description
 											 Global.highScoreName, // starting text
 											 GetHighScoreName,
 											 null);
@@ -333,30 +333,30 @@ namespace ElflandReloaded {
 			    if (Global.highScoreName == "")
 				Global.highScoreName = lastUsedName;
 
-                            high_score.name[(int)(who_won-1)] = Global.highScoreName;
+                            high_score.name[rank-1] = Global.highScoreName;
 
-                            Global.lastHighScoreString = high_score.name[(int)(who_won-1)] + " " + high_score.score[(int)(who_won-1)] + " ";
+                            Global.lastHighScoreString = high_score.name[rank-1] + " " + high_score.score[rank-1] + " ";
 
 
-			    Global.talk_window.start(32, 0, 0, -1);
+			    Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.text, -1);
 
 			    switch (Global.player_level) {
-                            case 1:
+                            case (short)Cons.NORMAL_DIFFICULTY:
 				Global.talk_window.add("Hard Difficulty High Score List",6);
 				Global.lastHighScoreString+="on Hard";
 				break;
-                            case 2:
+                            case (short)Cons.EASY_DIFFICULTY:
 				Global.talk_window.add("Normal Difficulty High Score List",6);
 				Global.lastHighScoreString+="on Normal";
 				break;
-                            case 3:
+                            case (short)Cons.VERY_EASY_DIFFICULTY:
 				Global.talk_window.add("Easy Difficulty High Score List",6);
 				Global.lastHighScoreString+="on Easy";
 				break;
 			    }
 			    Global.talk_window.add("",2);
 
-			    high_score.draw(who_won);
+			    high_score.draw(rank);
 
 			    Global.talk_window.interaction("");
 
@@ -367,17 +367,17 @@ namespace ElflandReloaded {
 			// The table is saved after every death, whether a new entry was added or not.
 			// player_level 1, 2 and 3 map to the NOR, EAS and VER files.
 			switch (Global.player_level) {
-                        case 1:
+                        case (short)Cons.NORMAL_DIFFICULTY:
 			    Global.normal_high=high_score;
 			    Global.normal_high.save("ELFLAND1.NOR");
 			    break;
 
-                        case 2:
+                        case (short)Cons.EASY_DIFFICULTY:
 			    Global.easy_high=high_score;
 			    Global.easy_high.save("ELFLAND1.EAS");
 			    break;
 
-                        case 3:
+                        case (short)Cons.VERY_EASY_DIFFICULTY:
 			    Global.very_easy_high=high_score;
 			    Global.very_easy_high.save("ELFLAND1.VER");
 			    break;
@@ -389,7 +389,7 @@ namespace ElflandReloaded {
 		    Global.game_over_popup=false;
 		}
 
-                if ((!close_loop) && (MainMenu.main_menu()!=2))
+                if ((!close_loop) && (MainMenu.main_menu()!=(int)MainMenuCons.PLAY_MAP))
                     {
 		    close_loop=true;
 		}
@@ -403,7 +403,7 @@ namespace ElflandReloaded {
 	    Global.highScoreName = Microsoft.Xna.Framework.GamerServices.Guide.EndShowKeyboardInput(result);
 	    if (Global.highScoreName == null)
 		Global.highScoreName = "";
-	    // Removes every character outside printable ASCII, and line 377 then trims the name to at
+	    // Removes every character outside printable ASCII, and the next line trims the name to at
 	    // most 25 characters.
 	    Global.highScoreName = System.Text.RegularExpressions.Regex.Replace(Global.highScoreName, "[^a-zA-Z0-9 \\!\\@\\#\\$\\%\\^\\&\\*\\(\\)\\{\\}\\[\\]\\:\\'\\;\\\"\\/\\?\\.\\>\\,\\<\\~\\`\\-\\\\_\\=\\+\\|]*", "");
 	    Global.highScoreName = Global.highScoreName.Substring(0, System.Math.Min(Global.highScoreName.Length, 25));
@@ -462,11 +462,11 @@ namespace ElflandReloaded {
 	    bool play_the_music;
 	    int frames = 10;
 
-	    Global.map_change.init(TITLE_SCREEN_MAP, 2, -1, -1, false);
+	    Global.map_change.init(TITLE_SCREEN_MAP, (sbyte)MapChangeCons.PLAYER_AT_MAP_START, -1, -1, false);
 	    Global.map_change.change();
 	    // Slot 0 becomes creature 17 with draw turned off, so no player figure appears on the
 	    // title map.
-	    Global.map.list.list[0].creature_number = 17; // Don't draw the figure
+	    Global.map.list.list[0].creature_number = (short)Creature.CLOUDMAN; // Don't draw the figure
 	    Global.map.list.list[0].draw=false;
 
 	    Global.title_page=true;
@@ -606,7 +606,7 @@ namespace ElflandReloaded {
 	    Global.very_easy_high.load("ELFLAND1.VER");
 
 
-	    if (MainMenu.main_menu() == 2)
+	    if (MainMenu.main_menu() == (int)MainMenuCons.PLAY_MAP)
             {
 		Global.title_page=false;
 		main_loop();
@@ -655,7 +655,7 @@ namespace ElflandReloaded {
 				Global.initialized = true; // set it so that controls can show stuff if needed
 
 				// insert the terrain into ega card
-				Global.ega.set_offset_bytes(23, 256);
+				Global.ega.set_offset_bytes((byte)EgaCons.EGA_START_OFFSET_BYTES, (ushort)EgaCons.EGA_START_LINES);
                 map_object.ega_terrain_pointer = (short)Global.ega.ega_pointer;
                 Shapes.terrain_shape.insert_ega();
 
@@ -842,7 +842,7 @@ namespace ElflandReloaded {
 
         public menu_object()
         {
-            menu_strings = new string[25];
+            menu_strings = new string[(int)MenuCons.MAXIMUM_NUMBER_STRINGS];
             // font is static, so each new menu reloads the font that all menus share.
             font = new text_object();
             font.init("FONT.EGA");
@@ -922,12 +922,8 @@ namespace ElflandReloaded {
         public short shape_number;      // 0 is bottom
                                  // 1 is top etc
         public bool animation_forward; // backwards or forwards, backwards starts at shape = 0
-        public sbyte animation;         // which index in order_drawing_list
-        public sbyte direction;         // 1 dir=8=N 2=dir=9=E 3=dir=10=S 4=dir=11=W
-                                 // 0 is no direction
-                                 // +8 is shooting
-                                 // at the beginning of the program, shooting=0
-                                 // +4 means up
+        public sbyte animation;         // animation frame offset from shape_number
+        public sbyte direction;         // Cons direction 0 (UP) to 7 (UP_LEFT), clockwise
         public bool draw;               // draw or not..
 
         public short x, y;              // current x, y
@@ -937,20 +933,20 @@ namespace ElflandReloaded {
 
         public creature_list_node_object()
         {
-        	stats = new stats_object[16];
-    		for (int i = 0; i < 16; i++)
+        	stats = new stats_object[(int)Max.MAXIMUM_STATS];
+    		for (int i = 0; i < (int)Max.MAXIMUM_STATS; i++)
     		    stats[i] = new stats_object();
 
-            flags = new bool[8];
+            flags = new bool[(int)Max.MAXIMUM_FLAGS];
         }
 
 	public bool init(short creature_number_value, short x_pos, short y_pos)
 	{
 		creature_number=creature_number_value;
 
-		for (short r=0; r<16; r++)
+		for (short r=0; r<(int)Max.MAXIMUM_STATS; r++)
 			stats[r].init(Data.creature[creature_number].stats[r]);
-		for (short r=0; r<8; r++)
+		for (short r=0; r<(int)Max.MAXIMUM_FLAGS; r++)
 				flags[r]=Data.creature[creature_number].flags[r];
 
 
@@ -959,11 +955,8 @@ namespace ElflandReloaded {
 
 		shape_number=Data.creature[creature_number].shape_number;
 		animation_forward=true; // backwards or forwards
-		animation=0;            // index in order_drawing_list
-		direction=Data.creature[creature_number].direction;  // 1 = up, +4 moves /facing /downwards
-								// 0 is no direction
-								// +8 is shooting
-								// at the beginning of the program, shooting=0
+		animation=0;            // animation frame offset from shape_number
+		direction=Data.creature[creature_number].direction;  // Cons direction 0 (UP) to 7 (UP_LEFT), clockwise
 		draw=true; // don't draw creatures that blocked out
 
 
@@ -984,9 +977,9 @@ namespace ElflandReloaded {
 	/// </summary>
 	public void re_init()
 	{
-		for (short r=0; r<16; r++)
+		for (short r=0; r<(int)Max.MAXIMUM_STATS; r++)
 			stats[r].init(Data.creature[creature_number].stats[r]);
-		for (short r=0; r<8; r++)
+		for (short r=0; r<(int)Max.MAXIMUM_FLAGS; r++)
 		{
 			flags[r]=Data.creature[creature_number].flags[r];
 
@@ -996,11 +989,8 @@ namespace ElflandReloaded {
 
 			shape_number=Data.creature[creature_number].shape_number;
 			animation_forward=true; // backwards or forwards
-			animation=0;            // index in order_drawing_list
-			direction=Data.creature[creature_number].direction;  // 1 = up, +4 moves /facing /downwards
-									// 0 is no direction
-									// +8 is shooting
-									// at the beginning of the program, shooting=0
+			animation=0;            // animation frame offset from shape_number
+			direction=Data.creature[creature_number].direction;  // Cons direction 0 (UP) to 7 (UP_LEFT), clockwise
 			draw=true; // don't draw creatures that blocked out
 		}
 	}
@@ -1022,17 +1012,17 @@ namespace ElflandReloaded {
 			inventory=creature.being_carried; // first in inventory
 		else
 		{
-			creature_list_node_object location=inventory;
-			creature_list_node_object location2=inventory;
+			creature_list_node_object previous=inventory;
+			creature_list_node_object current=inventory;
 
-			while (location2 != creature && location2 != null)
+			while (current != creature && current != null)
 			{
-				location=location2;
-				location2=location2.being_carried;
+				previous=current;
+				current=current.being_carried;
 			}
 
-			if (location2 != null && location2==creature)
-				location.being_carried=location2.being_carried; // found creature at the end
+			if (current != null && current==creature)
+				previous.being_carried=current.being_carried; // found creature at the end
 		}
 
 		creature=null;
@@ -1063,19 +1053,17 @@ namespace ElflandReloaded {
 	/// </summary>
 	public bool save()
 	{
-		byte quit=0,newcomer=1,newcomer2=2;
+		byte quit=0,inventory_marker=1,carried_marker=2;
 
 		short stat_value;
 
 		bool flag;
 
-		sbyte flag_number = -1; // silly compiler
-
-		// 3 newcomers
+		sbyte end_marker = -1;
 
 		Global.map_file.writer.Write(creature_number);
 
-		for (sbyte c=0; c<16; c++) // write out the stats
+		for (sbyte c=0; c<(int)Max.MAXIMUM_STATS; c++) // write out the stats
 		{
 			stat_value=Data.creature[creature_number].stats[c];
 			// A stat is written only if any of value, maximum, delta or time differs from a fresh
@@ -1094,9 +1082,9 @@ namespace ElflandReloaded {
 		}
 		// The -1 byte ends the stat records; load() reads bytes until it gets a negative one, so a
 		// stat index is never negative here.
-		Global.map_file.writer.Write(flag_number);
+		Global.map_file.writer.Write(end_marker);
 
-		for (sbyte c=0; c<8; c++) // write out the flags
+		for (sbyte c=0; c<(int)Max.MAXIMUM_FLAGS; c++) // write out the flags
 		{
 			flag=Data.creature[creature_number].flags[c];
 			// Only the indices of flags that differ from the template are written; load() inverts
@@ -1106,7 +1094,7 @@ namespace ElflandReloaded {
 				Global.map_file.writer.Write(c);
 			}
 		}
-		Global.map_file.writer.Write(flag_number);
+		Global.map_file.writer.Write(end_marker);
 
 		// write out the other data
 
@@ -1125,12 +1113,12 @@ namespace ElflandReloaded {
 
 		if (inventory!=null)
 		{
-			Global.map_file.writer.Write(newcomer);
+			Global.map_file.writer.Write(inventory_marker);
 			inventory.save();
 		}
 		if (being_carried!=null)
 		{
-			Global.map_file.writer.Write(newcomer2);
+			Global.map_file.writer.Write(carried_marker);
 			being_carried.save();
 		}
 
@@ -1158,7 +1146,7 @@ namespace ElflandReloaded {
 
 		creature_number=Global.map_file.reader.ReadInt16();
 
-		for (short c=0; c<16; c++)  // ==== better get fresh ones.. although that would work too.. ===
+		for (short c=0; c<(int)Max.MAXIMUM_STATS; c++)  // ==== better get fresh ones.. although that would work too.. ===
 			stats[c].init(Data.creature[creature_number].stats[c]);
 
 		// assign stats
@@ -1178,7 +1166,7 @@ namespace ElflandReloaded {
 		}
 		while (word>=0);
 
-		for (short c=0; c<8; c++)
+		for (short c=0; c<(int)Max.MAXIMUM_FLAGS; c++)
 			flags[c]=Data.creature[creature_number].flags[c];
 
 		do
@@ -1252,19 +1240,19 @@ namespace ElflandReloaded {
 	}
 
 	/// <summary>
-	/// A depth-first search for the first node of creature_type inside this node's inventory and
+	/// A depth-first search for the first node of wanted_number inside this node's inventory and
 	/// the inventories of its contents. It does not test this node itself.
 	/// </summary>
-	public creature_list_node_object search(short creature_type) // to find object in actual node or enclosed in objects
+	public creature_list_node_object search(short wanted_number) // to find object in actual node or enclosed in objects
 	{
 		if (inventory!=null)
 		{
 			creature_list_node_object result;
 			creature_list_node_object temp;
 
-			for (temp=inventory; temp!=null && temp.creature_number!=creature_type; )
+			for (temp=inventory; temp!=null && temp.creature_number!=wanted_number; )
 			{
-				result=temp.search(creature_type);  // temp is not null here!
+				result=temp.search(wanted_number);  // temp is not null here!
 				if (result!=null)
 					temp=result; // for the loop to quit too as result was found
 				else
@@ -1286,8 +1274,8 @@ namespace ElflandReloaded {
         public creature_list_node_object[] list;
         public creature_list_object()
         {
-        	list = new creature_list_node_object[256];
-    		for (int i = 0; i < 256; i++)
+        	list = new creature_list_node_object[(int)ListCons.MAXIMUM_CREATURE_LIST];
+    		for (int i = 0; i < (int)ListCons.MAXIMUM_CREATURE_LIST; i++)
     		    list[i] = new creature_list_node_object();
         }
 
@@ -1309,7 +1297,7 @@ namespace ElflandReloaded {
 	public short add_generic(byte creature_number, ushort x, ushort y)
 	{
 		// The list is fixed at 256 slots; a full list returns -1 and the creature is not added.
-		if (total_creatures<256)
+		if (total_creatures<(int)ListCons.MAXIMUM_CREATURE_LIST)
 		{
 			list[total_creatures] = new creature_list_node_object();
 
@@ -1330,7 +1318,7 @@ namespace ElflandReloaded {
 	public short add_specific(creature_list_node_object creature)
 	{
 		short _return;
-		if (total_creatures<256)
+		if (total_creatures<(int)ListCons.MAXIMUM_CREATURE_LIST)
 		{
 			list[total_creatures] = creature;
 
@@ -1359,7 +1347,7 @@ namespace ElflandReloaded {
 
 		// Shifting starts from the top so no entry is overwritten. Every index shifts by one, so
 		// any stored slot numbers, including slot 0 used for the player, become stale.
-		if (total_creatures<256)
+		if (total_creatures<(int)ListCons.MAXIMUM_CREATURE_LIST)
 		{
 			for (c=(short)(total_creatures-1); c>=0; c--)
 				list[c+1]=list[c];
@@ -1385,7 +1373,7 @@ namespace ElflandReloaded {
 	public short add_specific_front(creature_list_node_object creature)
 	{
 		short c;
-		if (total_creatures<256)
+		if (total_creatures<(int)ListCons.MAXIMUM_CREATURE_LIST)
 		{
 			for (c=(short)(total_creatures-1); c>=0; c--)
 				list[c+1]=list[c];
@@ -1541,7 +1529,7 @@ namespace ElflandReloaded {
 
 		// read the number of non_blank creatures in list and delete the rest
 		short c = Global.map_file.reader.ReadInt16();
-		total_creatures=(short)c;
+		total_creatures=c;
 
 		for (c=0; c<total_creatures; c++) // load all the creatures they were in the file
 		{

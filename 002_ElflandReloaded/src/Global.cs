@@ -13,7 +13,7 @@ namespace ElflandReloaded
     {
         public const int SplashLoadCountMax = 663;
 
-        // make these 1280 x 720;
+        // 1280 x 720
         public const int ScreenWidth = 1280;
         public const int ScreenHeight = 720;
 
@@ -212,7 +212,7 @@ namespace ElflandReloaded
                         if (gamer == null || !gamer.Privileges.AllowPurchaseContent)
                         {
                             // Fail, no signed in gamer or not allowed to purchase content.
-                            talk_window.start(32, 0, 1, -1);
+                            talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
                             talk_window.add("", 2);
                             talk_window.add("Cannot unlock game!", 6);
                             talk_window.add("", 2);
@@ -300,7 +300,7 @@ namespace ElflandReloaded
                         if (gamer == null || !gamer.Privileges.AllowPurchaseContent)
                         {
                             // Fail, no signed in gamer or not allowed to purchase content.
-                            talk_window.start(32, 0, 1, -1);
+                            talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
                             talk_window.add("", 2);
                             talk_window.add("Cannot tell a friend!", 6);
                             talk_window.add("", 2);
@@ -462,9 +462,9 @@ namespace ElflandReloaded
 
             title_page = false;
             player_dead = false;
-            player_level = 1;
+            player_level = (short)Cons.NORMAL_DIFFICULTY;
             player_name = "Elfie";
-            player_kind = 0;
+            player_kind = (short)Creature.ELFIE;
 
             cheat_mode = false;
             cheat_mode_teleport = -1;
@@ -516,7 +516,6 @@ namespace ElflandReloaded
             dir_move[7] = 0;
         }
 
-        // qdos kbrd.c
         public static bool keypressed()
         {
             bool result;

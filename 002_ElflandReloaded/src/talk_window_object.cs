@@ -142,7 +142,7 @@ Keys.Subtract
 
         public static void init_talk_window()
         {
-            Global.talk_window.init(TALK_FONT, 1, 1, 38, 21);
+            Global.talk_window.init(TALK_FONT, (short)TalkCons.TALK_X_START, (short)TalkCons.TALK_Y_START, (short)TalkCons.TALK_X_END, (short)TalkCons.TALK_Y_END);
             // EGA palette indices for font types 0 to 3. find_font maps question types to 0, 1 and
             // 2, and the help prompts use 3.
             font_colors[0] = 10;
@@ -166,7 +166,7 @@ Keys.Subtract
 
             // The font file must hold 107 shapes, because the frame and pointers use indices up to
             // 106.
-            if (font.init(font_file_name, 107))
+            if (font.init(font_file_name, (short)TalkCons.FONT_SHAPE_NUMBER))
             {
                 for (var c = 0; c < font.number_shapes; c++)
                 {
@@ -178,7 +178,7 @@ Keys.Subtract
                 {
                     // Each font shape gets a texture from the creature atlas starting at index
                     // 408. This is done after the alpha meshes are made.
-                    int f = 408 + c;
+                    int f = (int)Texture.CreatureImage.FontSpace + c;
                     font.shape[c].texture = Texture.GetCreature(f);
                     font.shape[c].pixels = Texture.GetCreaturePixels(f);
                 }
@@ -292,8 +292,8 @@ Keys.Subtract
             switch (question_value)
             {
                 case question_types.multiple_choice:
-                // Code 5 uses font 1, the same as multiple choice lines.
-                case 5:
+                // HIGHLIGHT_CENTER uses font 1, the same as multiple choice lines.
+                case (sbyte)TalkCons.HIGHLIGHT_CENTER:
                     return 1;
                 case question_types.typed_reply:
                 case question_types.title:
@@ -492,10 +492,10 @@ Keys.Subtract
                     switch (current_line)
                     {
                         case 3:
-                            creature_number = 0;
+                            creature_number = (short)Creature.ELFIE;
                             break;
                         case 4:
-                            creature_number = 1;
+                            creature_number = (short)Creature.ELFITA;
                             break;
                     }
                 }
@@ -770,8 +770,8 @@ Keys.Subtract
                     // sees one consistent key state.
                     lock (input = ElflandReloaded.Instance.Input)
                     {
-                        const string shiftVariants1 = ")!@#$%^&*(";
-                        const string normalVariants1 = "0123456789";
+                        const string shiftDigits = ")!@#$%^&*(";
+                        const string normalDigits = "0123456789";
                         var inputInstance = ElflandReloaded.Instance.Input;
                         var temp = "";
                         var shiftDown = false;
@@ -820,83 +820,83 @@ Keys.Subtract
                                     }
                                     else if (key == Keys.D0)
                                     {
-                                        temp += shiftDown ? shiftVariants1[0] : normalVariants1[0];
+                                        temp += shiftDown ? shiftDigits[0] : normalDigits[0];
                                     }
                                     else if (key == Keys.D1)
                                     {
-                                        temp += shiftDown ? shiftVariants1[1] : normalVariants1[1];
+                                        temp += shiftDown ? shiftDigits[1] : normalDigits[1];
                                     }
                                     else if (key == Keys.D2)
                                     {
-                                        temp += shiftDown ? shiftVariants1[2] : normalVariants1[2];
+                                        temp += shiftDown ? shiftDigits[2] : normalDigits[2];
                                     }
                                     else if (key == Keys.D3)
                                     {
-                                        temp += shiftDown ? shiftVariants1[3] : normalVariants1[3];
+                                        temp += shiftDown ? shiftDigits[3] : normalDigits[3];
                                     }
                                     else if (key == Keys.D4)
                                     {
-                                        temp += shiftDown ? shiftVariants1[4] : normalVariants1[4];
+                                        temp += shiftDown ? shiftDigits[4] : normalDigits[4];
                                     }
                                     else if (key == Keys.D5)
                                     {
-                                        temp += shiftDown ? shiftVariants1[5] : normalVariants1[5];
+                                        temp += shiftDown ? shiftDigits[5] : normalDigits[5];
                                     }
                                     else if (key == Keys.D6)
                                     {
-                                        temp += shiftDown ? shiftVariants1[6] : normalVariants1[6];
+                                        temp += shiftDown ? shiftDigits[6] : normalDigits[6];
                                     }
                                     else if (key == Keys.D7)
                                     {
-                                        temp += shiftDown ? shiftVariants1[7] : normalVariants1[7];
+                                        temp += shiftDown ? shiftDigits[7] : normalDigits[7];
                                     }
                                     else if (key == Keys.D8)
                                     {
-                                        temp += shiftDown ? shiftVariants1[8] : normalVariants1[8];
+                                        temp += shiftDown ? shiftDigits[8] : normalDigits[8];
                                     }
                                     else if (key == Keys.D9)
                                     {
-                                        temp += shiftDown ? shiftVariants1[9] : normalVariants1[9];
+                                        temp += shiftDown ? shiftDigits[9] : normalDigits[9];
                                     }
                                     else if (key == Keys.NumPad0)
                                     {
-                                        if (numLock) temp += normalVariants1[0];
+                                        if (numLock) temp += normalDigits[0];
                                     }
                                     else if (key == Keys.NumPad1)
                                     {
-                                        if (numLock) temp += normalVariants1[1];
+                                        if (numLock) temp += normalDigits[1];
                                     }
                                     else if (key == Keys.NumPad2)
                                     {
-                                        if (numLock) temp += normalVariants1[2];
+                                        if (numLock) temp += normalDigits[2];
                                     }
                                     else if (key == Keys.NumPad3)
                                     {
-                                        if (numLock) temp += normalVariants1[3];
+                                        if (numLock) temp += normalDigits[3];
                                     }
                                     else if (key == Keys.NumPad4)
                                     {
-                                        if (numLock) temp += normalVariants1[4];
+                                        if (numLock) temp += normalDigits[4];
                                     }
                                     else if (key == Keys.NumPad5)
                                     {
-                                        if (numLock) temp += normalVariants1[5];
+                                        if (numLock) temp += normalDigits[5];
                                     }
                                     else if (key == Keys.NumPad6)
                                     {
-                                        if (numLock) temp += normalVariants1[6];
+                                        if (numLock) temp += normalDigits[6];
                                     }
                                     else if (key == Keys.NumPad7)
                                     {
-                                        if (numLock) temp += normalVariants1[7];
+                                        if (numLock) temp += normalDigits[7];
                                     }
                                     else if (key == Keys.NumPad8)
                                     {
-                                        if (numLock) temp += normalVariants1[8];
+                                        if (numLock) temp += normalDigits[8];
                                     }
                                     else if (key == Keys.NumPad9)
                                     {
-                                        if (numLock) temp += normalVariants1[9];
+                                        if (numLock) temp += normalDigits[9];
                                     }
                                     else if (key == Keys.A)
                                     {
@@ -1116,7 +1116,7 @@ Keys.Subtract
             Global.joystick.wait_for_press_before_hold();
             if (!forced_exit)
             {
-                // A normal exit plays sound 3 when the cancel result was chosen and sound 2 for
+                // A normal exit plays ATTCKSND when the cancel result was chosen and JUMPSND for
                 // any other choice.
                 if (choice == endResult)
                 {
@@ -1184,30 +1184,30 @@ Keys.Subtract
             // The frame is built from font shapes 96 to 106: the corners, the edges repeated along
             // each side, and a fill across the inside. Shapes 105 and 106 are the selection
             // pointers.
-            font.shape[104].put_mem_overlay((ushort)x_pixel_start, (ushort)y_pixel_start);
-            font.shape[98].put_mem_overlay((ushort)x_pixel_end, (ushort)y_pixel_start);
-            font.shape[102].put_mem_overlay((ushort)x_pixel_start, (ushort)y_pixel_end);
-            font.shape[100].put_mem_overlay((ushort)x_pixel_end, (ushort)y_pixel_end);
+            font.shape[(int)TalkCons.UP_LEFT_EDGE].put_mem_overlay((ushort)x_pixel_start, (ushort)y_pixel_start);
+            font.shape[(int)TalkCons.UP_RIGHT_EDGE].put_mem_overlay((ushort)x_pixel_end, (ushort)y_pixel_start);
+            font.shape[(int)TalkCons.DOWN_LEFT_EDGE].put_mem_overlay((ushort)x_pixel_start, (ushort)y_pixel_end);
+            font.shape[(int)TalkCons.DOWN_RIGHT_EDGE].put_mem_overlay((ushort)x_pixel_end, (ushort)y_pixel_end);
 
             for (c = (short)(x_start + 1); c < x_end; c++)
             {
-                font.shape[97].put_mem_overlay((ushort)((c << 3) + x), (ushort)y_pixel_start);
-                font.shape[101].put_mem_overlay((ushort)((c << 3) + x), (ushort)y_pixel_end);
+                font.shape[(int)TalkCons.UP_EDGE].put_mem_overlay((ushort)((c << 3) + x), (ushort)y_pixel_start);
+                font.shape[(int)TalkCons.DOWN_EDGE].put_mem_overlay((ushort)((c << 3) + x), (ushort)y_pixel_end);
             }
 
             for (c = (short)(y_start + 1); c < y_end; c++)
             {
-                font.shape[103].put_mem_overlay((ushort)x_pixel_start, (ushort)((c << 3) + y));
-                font.shape[99].put_mem_overlay((ushort)x_pixel_end, (ushort)((c << 3) + y));
+                font.shape[(int)TalkCons.LEFT_EDGE].put_mem_overlay((ushort)x_pixel_start, (ushort)((c << 3) + y));
+                font.shape[(int)TalkCons.RIGHT_EDGE].put_mem_overlay((ushort)x_pixel_end, (ushort)((c << 3) + y));
             }
 
-            font.shape[96].put_mem_normal_repeat((ushort)(((x_start + 1) << 3) + x), (ushort)(((y_start + 1) << 3) + y), (ushort)(x_end - (x_start + 1)), (ushort)(y_end - (y_start + 1)));
+            font.shape[(int)TalkCons.BLANK].put_mem_normal_repeat((ushort)(((x_start + 1) << 3) + x), (ushort)(((y_start + 1) << 3) + y), (ushort)(x_end - (x_start + 1)), (ushort)(y_end - (y_start + 1)));
 
             if (creature_number >= 0)
             {
                 if (Data.creature[creature_number].kind == (sbyte)Cons.CREATURE_VALUE)
                 {
-                    // Character portraits animate back and forth between frame 0 and stats[(int)Stat.WALKSHP]-1.
+                    // Character portraits animate back and forth between frame 0 and WALKSHP - 1.
                     // At each end the frame steps back by 2, so the end frame is shown once per
                     // sweep.
                     if (animation_forward)
@@ -1229,7 +1229,7 @@ Keys.Subtract
                         }
                     }
 
-                    // The shape index adds a block of num_anim_frames frames for each facing that
+                    // The shape index adds a block of stats[TOTALSHP] frames for each facing that
                     // dir_move gives for direction.
                     shape_num = (short)(Data.creature[creature_number].shape_number + animation + (Data.creature[creature_number].stats[(int)Stat.TOTALSHP] * Global.dir_move[direction]));
                 }
@@ -1372,7 +1372,7 @@ Keys.Subtract
                 y_pointer++;
                 // Question codes above 2 are centred, the rest left-aligned. The selected line in
                 // menus and long replies uses font 1.
-                if (current_head.question > 2)
+                if (current_head.question > question_types.text)
                 {
                     if ((window_type == window_types.long_reply || window_type == window_types.multiple_choice) && c == current_line)
                     {
@@ -1395,15 +1395,15 @@ Keys.Subtract
                     // around x_pixel_start + 149.
                     string_size.X = (string_size.X / 8.0f) + 12;
 
-                    font.shape[105].put_mem_overlay((ushort)(x_pixel_start + 149 - string_size.X), (ushort)((y_pointer << 3) + y));
-                    font.shape[106].put_mem_overlay((ushort)(x_pixel_start + 149 + string_size.X), (ushort)((y_pointer << 3) + y));
+                    font.shape[(int)TalkCons.LEFT_POINTER].put_mem_overlay((ushort)(x_pixel_start + 149 - string_size.X), (ushort)((y_pointer << 3) + y));
+                    font.shape[(int)TalkCons.RIGHT_POINTER].put_mem_overlay((ushort)(x_pixel_start + 149 + string_size.X), (ushort)((y_pointer << 3) + y));
                 }
                 current_head = current_head.next;
             } while (y_pointer < y_end - 3 - ((window_type < window_types.reply) ? 0 : 1) && current_head != null);
 
             if (Global.inventory_page)
             {
-                Draw.draw_inventory(x, y, font.shape[96]);
+                Draw.draw_inventory(x, y, font.shape[(int)TalkCons.BLANK]);
             }
 
             if (show_screen_shots)
@@ -1466,8 +1466,8 @@ Keys.Subtract
             x_pixel_end = (short)((x_end << 3) + x);
             for (c = (short)(y_start + 1); c < y_end; c++)
             {
-                font.shape[103].put_mem_overlay((ushort)x_pixel_start, (ushort)((c << 3) + y));
-                font.shape[99].put_mem_overlay((ushort)x_pixel_end, (ushort)((c << 3) + y));
+                font.shape[(int)TalkCons.LEFT_EDGE].put_mem_overlay((ushort)x_pixel_start, (ushort)((c << 3) + y));
+                font.shape[(int)TalkCons.RIGHT_EDGE].put_mem_overlay((ushort)x_pixel_end, (ushort)((c << 3) + y));
             }
 
             if (creature_number >= 0)
@@ -1516,7 +1516,7 @@ Keys.Subtract
                 // before it is drawn, so the old frame does not show through.
                 creature_x = (short)((x_end - x_start >> 1) + x_start - (Shapes.creature_shape.shape[shape_num].x_size >> 1));
 
-                font.shape[96].put_mem_normal_repeat((ushort)((creature_x << 3) + x), (ushort)(y_pixel_start + 8), (ushort)(Shapes.creature_shape.shape[shape_num].x_size + 1), Shapes.creature_shape.shape[shape_num].y_size);
+                font.shape[(int)TalkCons.BLANK].put_mem_normal_repeat((ushort)((creature_x << 3) + x), (ushort)(y_pixel_start + 8), (ushort)(Shapes.creature_shape.shape[shape_num].x_size + 1), Shapes.creature_shape.shape[shape_num].y_size);
 
                 Shapes.creature_shape.shape[shape_num].put_mem_overlay((ushort)((x_pixel_end - x_pixel_start >> 1) + x_pixel_start - (Shapes.creature_shape.shape[shape_num].x_size - 1 << 2)), (ushort)(y_pixel_start + 8));
             }
@@ -1541,14 +1541,14 @@ Keys.Subtract
                 y_pointer++;
                 if (window_type == window_types.long_reply && c == current_line)
                 {
-                    font.shape[96].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
+                    font.shape[(int)TalkCons.BLANK].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
                     center_string(current_head.text, 1, x_pixel_start, x_pixel_end, (short)((y_pointer << 3) + y));
                 }
                 // The line that was selected before is repainted in font 0 when the selection has
                 // moved.
                 if (window_type == window_types.multiple_choice && c == old_current_line && current_line != old_current_line)
                 {
-                    font.shape[96].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
+                    font.shape[(int)TalkCons.BLANK].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
                     center_string(current_head.text, 0, x_pixel_start, x_pixel_end, (short)((y_pointer << 3) + y));
                 }
 
@@ -1556,19 +1556,19 @@ Keys.Subtract
                 {
                     if (current_line != old_current_line)
                     {
-                        font.shape[96].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
+                        font.shape[(int)TalkCons.BLANK].put_mem_normal_repeat((ushort)((x_start + 1 << 3) + x), (ushort)((y_pointer << 3) + y), (ushort)(x_end - (x_start + 1)), 1);
                         center_string(current_head.text, 1, x_pixel_start, x_pixel_end, (short)((y_pointer << 3) + y));
                     }
 
-                    font.shape[105].put_mem_overlay((ushort)x_pixel_start, (ushort)((y_pointer << 3) + y));
-                    font.shape[106].put_mem_overlay((ushort)x_pixel_end, (ushort)((y_pointer << 3) + y));
+                    font.shape[(int)TalkCons.LEFT_POINTER].put_mem_overlay((ushort)x_pixel_start, (ushort)((y_pointer << 3) + y));
+                    font.shape[(int)TalkCons.RIGHT_POINTER].put_mem_overlay((ushort)x_pixel_end, (ushort)((y_pointer << 3) + y));
                 }
                 current_head = current_head.next;
             } while (y_pointer < y_end - 3 - ((window_type < window_types.reply) ? 0 : 1) && current_head != null);
 
             if (Global.inventory_page)
             {
-                Draw.draw_inventory(x, y, font.shape[96]);
+                Draw.draw_inventory(x, y, font.shape[(int)TalkCons.BLANK]);
             }
 
             Global.elf_timer.wait();
