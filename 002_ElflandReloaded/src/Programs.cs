@@ -22,8 +22,8 @@ namespace ElflandReloaded
         /// Both tables are indexed directly by a creature number or a grid byte, so they need one
         /// entry per possible byte value.
         /// </summary>
-        public static creature_program[] creature_programs = new creature_program[256];
-        public static terrain_program[] terrain_programs = new terrain_program[256];
+        public static creature_program[] creature_programs = new creature_program[(int)Max.MAXIMUM_CREATURE];
+        public static terrain_program[] terrain_programs = new terrain_program[(int)Max.MAXIMUM_TERRAIN];
         /// <summary>
         /// The statics from here down are scratch state for the creature that move_all_creatures is
         /// currently processing. Handlers read and write them directly, so a handler only behaves
@@ -84,21 +84,21 @@ namespace ElflandReloaded
             byte where_delta_y;
             short k;
             short creature_number;
-            short x3;
-            short y3;
+            short pass_start_x;
+            short pass_start_y;
             short creature_old_shape_number;
             short other_shape_number;
             short old_x;
             short old_y;
-            short creature_direction;
+            short base_shape_number;
             byte saved_magnitude = 0;
             sbyte saved_direction = 0;
-            short creature_skip_collision_logic;
-            short wait_time;
-            short new_animation;
-            bool movement_changed;
-            bool shape_width_offset;
-            bool are_offscreen_checks_needed;
+            short walk_frames;
+            short row_stride;
+            short new_speed;
+            bool position_settled;
+            bool pass_finished;
+            bool fully_processed;
 
             // The loop walks from the last index down to 0, so the player at index 0 is always
             // handled last in the frame. The loop variable is the static i, which is why handlers
@@ -108,9 +108,9 @@ namespace ElflandReloaded
                 what = Global.map.list.list[i].creature_number;
                 if (what >= 0)
                 {
-                    short creature_index;
-                    short sfx_delta_x;
-                    short sfx_delta_y;
+                    short other_kind;
+                    short before_push_x;
+                    short before_push_y;
                     creature_shape_number = Global.map.list.list[i].shape_number;
                     creature_kind = Data.creature[what].kind;
                     x = Global.map.list.list[i].x;
@@ -120,23 +120,23 @@ namespace ElflandReloaded
                     x_end = (short)(x + (Shapes.creature_shape.shape[creature_shape_number].x_size << 3));
                     y_end = (short)(y + (Shapes.creature_shape.shape[creature_shape_number].y_size << 3));
 
-                    if (creature_kind == 1)
+                    if (creature_kind == (sbyte)Cons.OBJECT_VALUE)
                     {
-                        are_offscreen_checks_needed = false;
+                        fully_processed = false;
                     }
-                    else if (creature_kind == 2)
+                    else if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
-                        are_offscreen_checks_needed = true;
+                        fully_processed = true;
                     }
                     else
                     {
                         // Only creatures whose box overlaps the screen, with a 16-pixel margin and
                         // a 352 by 232 window from the screen origin, get full processing.
                         // Creatures further away only have their timers counted down below.
-                        are_offscreen_checks_needed = ((x_end > Global.screen_x - 16) && (y_end > Global.screen_y - 16) && (x < Global.screen_x + 352) && (y < Global.screen_y + 232));
+                        fully_processed = ((x_end > Global.screen_x - 16) && (y_end > Global.screen_y - 16) && (x < Global.screen_x + 352) && (y < Global.screen_y + 232));
                         // Off-screen creatures still tick stats 12, 11 and 7. This keeps their
                         // cooldowns and revive timers running while they are not visible.
-                        if (!are_offscreen_checks_needed)
+                        if (!fully_processed)
                         {
                             if (Global.map.list.list[i].stats[(int)Stat.RECOVER].value > 0)
                             {
@@ -160,7 +160,7 @@ namespace ElflandReloaded
                         }
                     }
 
-                    if (are_offscreen_checks_needed)
+                    if (fully_processed)
                     {
                         // Resets the per-creature scratch state before the think handler runs. The
                         // handler reports its intent through direction, magnitude, dont_drop,
@@ -168,7 +168,7 @@ namespace ElflandReloaded
                         dont_drop = false;
                         missile_accelerate = false;
                         teleported = false;
-                        vector_number = 0;
+                        vector_number = (byte)Cons.FORCED_VECTOR;
                         // A direction of -1 means "not moving this frame". If the handler leaves
                         // it at -1, the animation stays on old_direction's frame row.
                         direction = -1;
@@ -191,7 +191,7 @@ namespace ElflandReloaded
                         // ends.
                         if (Global.map.list.list[i].stats[(int)Stat.STUN].value == 0)
                         {
-                            creature_programs[what](0, i, -1);
+                            creature_programs[what]((sbyte)ProgramCons.MOVE_MESSAGE, i, -1);
                         }
                         else
                         {
@@ -204,13 +204,13 @@ namespace ElflandReloaded
 
                         // Base shape index for this creature type. Every frame below is an offset
                         // from it.
-                        creature_direction = Data.creature[what].shape_number;
+                        base_shape_number = Data.creature[what].shape_number;
                         // Stat 2 is the frame count of the walking animation. Stat 1 is the stride
                         // between the frame rows of the two facing directions.
-                        creature_skip_collision_logic = Global.map.list.list[i].stats[(int)Stat.WALKSHP].value;
-                        wait_time = Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value;
+                        walk_frames = Global.map.list.list[i].stats[(int)Stat.WALKSHP].value;
+                        row_stride = Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value;
                         animation = Global.map.list.list[i].animation;
-                        if (creature_kind == 2)
+                        if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                         {
                             if (direction >= 0)
                             {
@@ -244,11 +244,11 @@ namespace ElflandReloaded
                                 magnitude = 0;
                             }
 
-                            // Missile frames loop from 0 to wait_time-1, and that frame count also
-                            // serves as the row stride. Example: with wait_time 4 and dir_move 1,
+                            // Missile frames loop from 0 to row_stride-1, so the frame count is also
+                            // the row stride. Example: with row_stride 4 and dir_move 1,
                             // the shape is the base + 4 + frame.
                             animation++;
-                            if (animation >= wait_time)
+                            if (animation >= row_stride)
                             {
                                 animation = 0;
                             }
@@ -256,17 +256,17 @@ namespace ElflandReloaded
 
                             if (direction >= 0)
                             {
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + (wait_time * Global.dir_move[direction]) + animation);
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + (row_stride * Global.dir_move[direction]) + animation);
                             }
                             else
                             {
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + (wait_time * Global.dir_move[old_direction]) + animation);
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + (row_stride * Global.dir_move[old_direction]) + animation);
                             }
                         }
                         else if (Global.map.list.list[i].flags[(int)Flag.ATTACK])
                         {
-                            Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
-                            Global.map.list.list[i].shape_number = (short)(creature_direction + creature_skip_collision_logic + (wait_time * Global.dir_move[old_direction]));
+                            Global.map.list.list[i].animation = (sbyte)(walk_frames >> 1);
+                            Global.map.list.list[i].shape_number = (short)(base_shape_number + walk_frames + (row_stride * Global.dir_move[old_direction]));
                             if (direction >= 0)
                             {
                                 // Stats 3 and 0 are both zero only while standing on the ground.
@@ -274,31 +274,31 @@ namespace ElflandReloaded
                                 // row.
                                 if ((Global.dir_move[old_direction] != Global.dir_move[direction]) || ((Global.map.list.list[i].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[i].stats[(int)Stat.JMPFORCE].value == 0)))
                                 {
-                                    new_animation = 0;
+                                    new_speed = 0;
                                 }
                                 else
                                 {
-                                    new_animation = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
-                                    new_animation++;
-                                    if (new_animation > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
+                                    new_speed = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
+                                    new_speed++;
+                                    if (new_speed > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
                                     {
-                                        new_animation = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
+                                        new_speed = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
                                     }
                                 }
-                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_animation;
-                                magnitude = (byte)(new_animation);
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_speed;
+                                magnitude = (byte)(new_speed);
                             }
                         }
                         else if (Global.map.list.list[i].flags[(int)Flag.DUCK])
                         {
-                            Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
+                            Global.map.list.list[i].animation = (sbyte)(walk_frames >> 1);
                             if (Global.map.list.list[i].flags[(int)Flag.CANATTCK])
                             {
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + creature_skip_collision_logic + 1 + (wait_time * Global.dir_move[old_direction]));
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + walk_frames + 1 + (row_stride * Global.dir_move[old_direction]));
                             }
                             else
                             {
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + creature_skip_collision_logic + (wait_time * Global.dir_move[old_direction]));
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + walk_frames + (row_stride * Global.dir_move[old_direction]));
                             }
                         }
                         else if (direction >= 0)
@@ -308,20 +308,20 @@ namespace ElflandReloaded
                             if (Global.dir_move[old_direction] != Global.dir_move[direction])
                             {
                                 Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
-                                Global.map.list.list[i].animation = (sbyte)(creature_skip_collision_logic >> 1);
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + (creature_skip_collision_logic >> 1) + (wait_time * Global.dir_move[direction]));
+                                Global.map.list.list[i].animation = (sbyte)(walk_frames >> 1);
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + (walk_frames >> 1) + (row_stride * Global.dir_move[direction]));
                             }
                             else
                             {
                                 // Walking speed grows by 1 per frame up to stat 5.
-                                new_animation = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
-                                new_animation++;
-                                if (new_animation > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
+                                new_speed = Global.map.list.list[i].stats[(int)Stat.ACCELER].value;
+                                new_speed++;
+                                if (new_speed > Global.map.list.list[i].stats[(int)Stat.SPEED].value)
                                 {
-                                    new_animation = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
+                                    new_speed = Global.map.list.list[i].stats[(int)Stat.SPEED].value;
                                 }
-                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_animation;
-                                magnitude = (byte)(new_animation);
+                                Global.map.list.list[i].stats[(int)Stat.ACCELER].value = new_speed;
+                                magnitude = (byte)(new_speed);
                                 // The walk animation plays forward and then backward. Example:
                                 // with 4 frames the sequence is 0,1,2,3,2,1,0,1,... because
                                 // stepping past the last frame jumps to count-2 and stepping below
@@ -329,10 +329,10 @@ namespace ElflandReloaded
                                 if (Global.map.list.list[i].animation_forward)
                                 {
                                     animation++;
-                                    if (animation >= creature_skip_collision_logic)
+                                    if (animation >= walk_frames)
                                     {
                                         Global.map.list.list[i].animation_forward = false;
-                                        animation = (short)(creature_skip_collision_logic - 2);
+                                        animation = (short)(walk_frames - 2);
                                     }
                                 }
                                 else
@@ -344,7 +344,7 @@ namespace ElflandReloaded
                                         animation = 1;
                                     }
                                 }
-                                Global.map.list.list[i].shape_number = (short)(creature_direction + (wait_time * Global.dir_move[direction]) + animation);
+                                Global.map.list.list[i].shape_number = (short)(base_shape_number + (row_stride * Global.dir_move[direction]) + animation);
                                 Global.map.list.list[i].animation = ((sbyte)(animation));
                             }
                         }
@@ -353,7 +353,7 @@ namespace ElflandReloaded
                             // When idle the speed is reset and the middle frame of the walk cycle
                             // is shown.
                             Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
-                            Global.map.list.list[i].shape_number = (short)(creature_direction + (creature_skip_collision_logic >> 1) + (wait_time * Global.dir_move[old_direction]));
+                            Global.map.list.list[i].shape_number = (short)(base_shape_number + (walk_frames >> 1) + (row_stride * Global.dir_move[old_direction]));
                         }
 
                         // old_direction only follows real movement, so a creature that stops keeps
@@ -368,7 +368,7 @@ namespace ElflandReloaded
                         // own direction and magnitude are saved to be restored for pass 1. New
                         // missiles (stat 9 within one of its maximum, stat 9 being their remaining
                         // lifetime) are also launched along forced_direction.
-                        if (((Global.map.list.list[i].forced_direction >= 0) && (Global.map.list.list[i].forced_magnitude > 0)) || ((creature_kind == 2) && (Global.map.list.list[i].stats[(int)Stat.LIFE].value >= Global.map.list.list[i].stats[(int)Stat.LIFE].maximum - 1)))
+                        if (((Global.map.list.list[i].forced_direction >= 0) && (Global.map.list.list[i].forced_magnitude > 0)) || ((creature_kind == (sbyte)Cons.MISSILE_VALUE) && (Global.map.list.list[i].stats[(int)Stat.LIFE].value >= Global.map.list.list[i].stats[(int)Stat.LIFE].maximum - 1)))
                         {
                             saved_direction = direction;
                             saved_magnitude = magnitude;
@@ -396,35 +396,35 @@ namespace ElflandReloaded
                         do
                         {
                             // Each pass starts from the position stored by the previous pass.
-                            x3 = Global.map.list.list[i].x;
-                            y3 = Global.map.list.list[i].y;
+                            pass_start_x = Global.map.list.list[i].x;
+                            pass_start_y = Global.map.list.list[i].y;
 
                             if (direction >= 0)
                             {
-                                x = (short)(x3 + (Global.dir_x[direction] * magnitude));
-                                y = (short)(y3 + (Global.dir_y[direction] * magnitude));
+                                x = (short)(pass_start_x + (Global.dir_x[direction] * magnitude));
+                                y = (short)(pass_start_y + (Global.dir_y[direction] * magnitude));
                             }
                             else
                             {
-                                x = x3;
-                                y = y3;
+                                x = pass_start_x;
+                                y = pass_start_y;
                             }
                             creature_old_shape_number = Global.map.list.list[i].shape_number;
                             creature_x_size = Shapes.creature_shape.shape[creature_old_shape_number].x_size;
                             creature_y_size = Shapes.creature_shape.shape[creature_old_shape_number].y_size;
-                            shape_width_offset = false;
+                            pass_finished = false;
                             // Repeats the terrain and creature tests until a creature push-back
                             // leaves the position unchanged.
                             do
                             {
-                                movement_changed = true;
+                                position_settled = true;
                                 // Repeats the terrain scan while any tile handler pushes the box
                                 // back, so the adjusted position is tested again against every
                                 // tile.
                                 do
                                 {
-                                    old_x_end = (short)(x3 + (creature_x_size << 3));
-                                    old_y_end = (short)(y3 + (creature_y_size << 3));
+                                    old_x_end = (short)(pass_start_x + (creature_x_size << 3));
+                                    old_y_end = (short)(pass_start_y + (creature_y_size << 3));
                                     x_end = (short)(x + (creature_x_size << 3));
                                     y_end = (short)(y + (creature_y_size << 3));
                                     // where_delta is the number of 16-pixel tiles the box spans,
@@ -538,11 +538,11 @@ namespace ElflandReloaded
                                             terrain_programs[Global.map.grid[terrain_x, terrain_y]](0, i);
                                         } while ((terrain_y < where_y_end) && (!pushed_back));
                                     } while ((terrain_x < where_x_end) && (!pushed_back));
-                                    // shape_width_offset records that terrain blocked this pass.
-                                    // It later triggers message 2, and ends the frame's passes.
+                                    // pass_finished records that terrain blocked this pass.
+                                    // It later triggers message 2.
                                     if (pushed_back)
                                     {
-                                        shape_width_offset = true;
+                                        pass_finished = true;
                                     }
                                 } while (pushed_back);
 
@@ -552,14 +552,14 @@ namespace ElflandReloaded
                                 for (j = 0; j < Global.map.list.total_creatures; j++)
                                 {
                                     creature_number = Global.map.list.list[j].creature_number;
-                                    creature_index = 0;
+                                    other_kind = 0;
                                     if (creature_number >= 0)
                                     {
-                                        creature_index = Data.creature[creature_number].kind;
+                                        other_kind = Data.creature[creature_number].kind;
                                     }
                                     if ((i != j) && (creature_number >= 0))
                                     {
-                                        if ((i == 0) || (j == 0) || ((creature_kind == 2) && (creature_index == 0)) || ((creature_kind == 0) && (creature_index == 2)))
+                                        if ((i == 0) || (j == 0) || ((creature_kind == (sbyte)Cons.MISSILE_VALUE) && (other_kind == (sbyte)Cons.CREATURE_VALUE)) || ((creature_kind == (sbyte)Cons.CREATURE_VALUE) && (other_kind == (sbyte)Cons.MISSILE_VALUE)))
                                         {
                                             collision_dont_go_past_old_xy = true;
                                             creature_x = Global.map.list.list[j].x;
@@ -589,10 +589,10 @@ namespace ElflandReloaded
                                                     // Both sides get message 1, with the other index as
                                                     // "it". The second call is skipped if the first
                                                     // handler removed the other creature.
-                                                    creature_programs[what](1, i, j);
+                                                    creature_programs[what]((sbyte)ProgramCons.COLLISION_MESSAGE, i, j);
                                                     if (Global.map.list.list[j].creature_number >= 0)
                                                     {
-                                                        creature_programs[Global.map.list.list[j].creature_number](1, j, i);
+                                                        creature_programs[Global.map.list.list[j].creature_number]((sbyte)ProgramCons.COLLISION_MESSAGE, j, i);
                                                     }
                                                     Global.map.list.list[i].x = old_x;
                                                     Global.map.list.list[i].y = old_y;
@@ -600,21 +600,21 @@ namespace ElflandReloaded
                                                     {
                                                         // On the creature's own pass, blocking also cancels
                                                         // its built-up speed.
-                                                        if (vector_number == 1)
+                                                        if (vector_number == (byte)Cons.MOVE_VECTOR)
                                                         {
                                                             Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                                         }
                                                         if (direction >= 0)
                                                         {
-                                                            sfx_delta_x = x;
-                                                            sfx_delta_y = y;
+                                                            before_push_x = x;
+                                                            before_push_y = y;
                                                             // Steps back one unit at a time along the direction
                                                             // until the shapes no longer overlap. It does not go
                                                             // past the pass's starting point unless a handler
                                                             // cleared collision_dont_go_past_old_xy.
                                                             do
                                                             {
-                                                                if ((x != x3) || (y != y3) || !collision_dont_go_past_old_xy)
+                                                                if ((x != pass_start_x) || (y != pass_start_y) || !collision_dont_go_past_old_xy)
                                                                 {
                                                                     x -= Global.dir_x[direction];
                                                                     x_end -= Global.dir_x[direction];
@@ -624,13 +624,13 @@ namespace ElflandReloaded
                                                                     Shapes.creature_shape.shape[other_shape_number].put_shadow((ushort)(176 + creature_x - x), (ushort)(120 + creature_y - y));
                                                                     Shapes.creature_shape.shape[creature_old_shape_number].put_shadow_or(22, 120);
                                                                 }
-                                                            } while (Shapes.creature_shape.shape[creature_old_shape_number].get_image_collision(Shapes.creature_shape.shape[other_shape_number], (short)(creature_x - x), (short)(creature_y - y)) && ((x != x3) || (y != y3) || (!collision_dont_go_past_old_xy)));
+                                                            } while (Shapes.creature_shape.shape[creature_old_shape_number].get_image_collision(Shapes.creature_shape.shape[other_shape_number], (short)(creature_x - x), (short)(creature_y - y)) && ((x != pass_start_x) || (y != pass_start_y) || (!collision_dont_go_past_old_xy)));
 
                                                             // If the push-back moved the creature, the terrain
                                                             // and creature tests are run again at the new spot.
-                                                            if ((x != sfx_delta_x) || (y != sfx_delta_y))
+                                                            if ((x != before_push_x) || (y != before_push_y))
                                                             {
-                                                                movement_changed = false;
+                                                                position_settled = false;
                                                             }
                                                         }
                                                     }
@@ -643,15 +643,15 @@ namespace ElflandReloaded
                                 // Terrain blocked this pass: the creature loses its speed if this
                                 // was its own step, and its handler gets message 2 (used, for
                                 // example, to turn walkers around).
-                                if (shape_width_offset)
+                                if (pass_finished)
                                 {
-                                    if (vector_number == 1)
+                                    if (vector_number == (byte)Cons.MOVE_VECTOR)
                                     {
                                         Global.map.list.list[i].stats[(int)Stat.ACCELER].value = 0;
                                     }
-                                    creature_programs[what](2, i, -1);
+                                    creature_programs[what]((sbyte)ProgramCons.PUSHED_BACK_MESSAGE, i, -1);
                                 }
-                            } while (!movement_changed);
+                            } while (!position_settled);
 
 
                             // Touch messages go to every tile the final position covers. Pickups,
@@ -676,26 +676,26 @@ namespace ElflandReloaded
                             Global.map.list.list[i].y = y;
                             // Set so that the pass sequence ends after this pass unless one of the
                             // branches below clears it.
-                            shape_width_offset = true;
+                            pass_finished = true;
 
                             // After the forced pass, the creature's own direction and speed are
                             // restored, and the loop continues with pass 1.
-                            if (vector_number == 0)
+                            if (vector_number == (byte)Cons.FORCED_VECTOR)
                             {
                                 vector_number++;
                                 direction = saved_direction;
                                 magnitude = saved_magnitude;
-                                shape_width_offset = false;
+                                pass_finished = false;
                             }
 
-                            if (vector_number == 1)
+                            if (vector_number == (byte)Cons.MOVE_VECTOR)
                             {
                                 // After the own step, ground creatures that do not set dont_drop
                                 // get a vertical pass. Missiles never do.
-                                if ((shape_width_offset) && (creature_kind != 2) && (!dont_drop))
+                                if ((pass_finished) && (creature_kind != (sbyte)Cons.MISSILE_VALUE) && (!dont_drop))
                                 {
                                     vector_number++;
-                                    direction = 4;
+                                    direction = (sbyte)Cons.DOWN;
                                     // Stat 3 is the falling speed. It starts at 1 and then grows
                                     // by 2 per frame up to 100.
                                     j = Global.map.list.list[i].stats[(int)Stat.GRAVITY].value;
@@ -707,10 +707,10 @@ namespace ElflandReloaded
                                     }
                                     else
                                     {
-                                        j += 2;
-                                        if (j > 100)
+                                        j += (short)Cons.GRAVITY_DELTA;
+                                        if (j > (short)Cons.GRAVITY_MAXIMUM)
                                         {
-                                            j = 100;
+                                            j = (short)Cons.GRAVITY_MAXIMUM;
                                         }
                                         Global.map.list.list[i].stats[(int)Stat.GRAVITY].value = j;
                                     }
@@ -733,33 +733,33 @@ namespace ElflandReloaded
                                         else
                                         {
                                             magnitude = (byte)(k - j);
-                                            direction = 0;
+                                            direction = (sbyte)Cons.UP;
                                         }
                                     }
                                     else
                                     {
                                         magnitude = (byte)(j - k);
-                                        if (magnitude > 24)
+                                        if (magnitude > (byte)Cons.DROP_MAXIMUM)
                                         {
-                                            magnitude = 24;
+                                            magnitude = (byte)Cons.DROP_MAXIMUM;
                                         }
                                     }
 
-                                    shape_width_offset = false;
+                                    pass_finished = false;
                                 }
                             }
 
-                            if (vector_number == 2)
+                            if (vector_number == (byte)Cons.GRAVITY_VECTOR)
                             {
-                                if (shape_width_offset)
+                                if (pass_finished)
                                 {
-                                    // The rise was not cut short, or the fall went the full
-                                    // distance, which means the creature is still in the air.
-                                    if ((direction == 0) || (y - y3 == magnitude))
+                                    // The creature was rising (blocked or not), or fell the full
+                                    // distance, so it is still in the air.
+                                    if ((direction == (sbyte)Cons.UP) || (y - pass_start_y == magnitude))
                                     {
                                         // Rising but blocked (hit a ceiling): stat 4 = 2 stops the
                                         // jump from being extended further.
-                                        if ((direction == 0) && (y3 - y != magnitude))
+                                        if ((direction == (sbyte)Cons.UP) && (pass_start_y - y != magnitude))
                                         {
                                             Global.map.list.list[i].stats[(int)Stat.JUMP].value = 2;
                                         }
@@ -779,20 +779,20 @@ namespace ElflandReloaded
                                             {
                                                 if (Global.map.list.list[i].flags[(int)Flag.ATTACK])
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 3 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(base_shape_number + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 3 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
                                                 else if (Global.map.list.list[i].flags[(int)Flag.CANATTCK])
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 2 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(base_shape_number + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 2 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
                                                 else
                                                 {
-                                                    Global.map.list.list[i].shape_number = (short)(creature_direction + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 1 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
+                                                    Global.map.list.list[i].shape_number = (short)(base_shape_number + Global.map.list.list[i].stats[(int)Stat.WALKSHP].value + 1 + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                                 }
                                             }
                                             else if (!Global.map.list.list[i].flags[(int)Flag.ATTACK])
                                             {
-                                                Global.map.list.list[i].shape_number = (short)(creature_direction + (Global.map.list.list[i].stats[(int)Stat.WALKSHP].value >> 1) + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
+                                                Global.map.list.list[i].shape_number = (short)(base_shape_number + (Global.map.list.list[i].stats[(int)Stat.WALKSHP].value >> 1) + (Global.map.list.list[i].stats[(int)Stat.TOTALSHP].value * Global.dir_move[old_direction]));
                                             }
                                         }
                                     }
@@ -802,7 +802,7 @@ namespace ElflandReloaded
                                         // above where it started (pushed up by a slope), only the
                                         // fall state is cleared. Otherwise it has landed and the
                                         // jump, fall and jump-state values are all reset.
-                                        if (y - y3 < 0)
+                                        if (y - pass_start_y < 0)
                                         {
                                             Global.map.list.list[i].flags[(int)Flag.DUCK] = false;
                                             Global.map.list.list[i].stats[(int)Stat.JUMP].value = 0;
@@ -819,21 +819,21 @@ namespace ElflandReloaded
 
                                     // Message 3 is sent whenever the vertical pass moved the
                                     // creature down. Walkers use it to turn back at ledges.
-                                    if ((y3 < y) && (vector_number == 2))
+                                    if ((pass_start_y < y) && (vector_number == (byte)Cons.GRAVITY_VECTOR))
                                     {
-                                        creature_programs[what](3, i, -1);
+                                        creature_programs[what]((sbyte)ProgramCons.FALL_MESSAGE, i, -1);
                                     }
                                 }
                             }
 
-                            if (shape_width_offset)
+                            if (pass_finished)
                             {
                                 break;
                             }
 
                         } while (Global.map.list.list[i].creature_number != -1);
                     }
-                    else if (creature_kind == 1)
+                    else if (creature_kind == (sbyte)Cons.OBJECT_VALUE)
                     {
                         // Kind 1 creatures only animate. The global animation is set before the
                         // handler is called, so one_cycle_program and death_program can see the
@@ -846,7 +846,7 @@ namespace ElflandReloaded
                         }
                         Global.map.list.list[i].animation = (sbyte)(animation);
                         Global.map.list.list[i].shape_number = (short)(Data.creature[Global.map.list.list[i].creature_number].shape_number + animation);
-                        creature_programs[what](0, i, -1);
+                        creature_programs[what]((sbyte)ProgramCons.MOVE_MESSAGE, i, -1);
                     }
                 }
             }
@@ -862,12 +862,12 @@ namespace ElflandReloaded
             Global.sound_list.play((short)Sound.PICKUP);
             long score = Global.map.list.list[0].stats[(int)Stat.SCORE].value;
             score += score_delta;
-            if (score >= 20000)
+            if (score >= (int)Cons.WRAP_AROUND_SCORE)
             {
-                if (Global.map.list.list[0].stats[(int)Stat.SCORE].maximum < 4)
+                if (Global.map.list.list[0].stats[(int)Stat.SCORE].maximum < (short)Cons.MAX_MAX_SCORE)
                 {
                     Global.map.list.list[0].stats[(int)Stat.SCORE].maximum++;
-                    score -= 20000;
+                    score -= (int)Cons.WRAP_AROUND_SCORE;
                     Global.map.list.list[0].stats[(int)Stat.SCORE].value = (short)score;
                 }
                 else
@@ -885,9 +885,9 @@ namespace ElflandReloaded
 
         public static void damage_player(short damage)
         {
-            // Creature 4 is the armoured player. Hits of 2 or more are reduced by 1, and
+            // KNIGHT is the armoured player. Hits of 2 or more are reduced by 1, and
             // single-point hits only land every other time (stat 9 delta counts them).
-            if (Global.map.list.list[0].creature_number == 4)
+            if (Global.map.list.list[0].creature_number == (short)Creature.KNIGHT)
             {
                 if (damage > 1)
                 {
@@ -909,7 +909,7 @@ namespace ElflandReloaded
                 // Invulnerability frames are set even when the armour reduced the damage to 0.
                 // something_damage_player and creature_damage_player do nothing while this timer
                 // is non-zero.
-                Global.map.list.list[0].stats[(int)Stat.RECOVER].value = (short)(10 * Global.player_level);
+                Global.map.list.list[0].stats[(int)Stat.RECOVER].value = (short)((int)Cons.RECOVER_TIME * Global.player_level);
                 if (damage > 0)
                 {
                     if (Global.options.joystick_on)
@@ -920,7 +920,7 @@ namespace ElflandReloaded
                         }
                     }
 
-                    if (Global.player_kind == 1)
+                    if (Global.player_kind == (short)Creature.ELFITA)
                     {
                         Global.sound_list.play_with_pitch((short)Sound.OUCH, 3.0f);
                     }
@@ -931,10 +931,10 @@ namespace ElflandReloaded
 
                     Global.map.list.list[0].stats[(int)Stat.LIFE].value -= damage;
 
-                    Global.map.list.add_generic(20, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y + 4));
+                    Global.map.list.add_generic((byte)Creature.REDBANG, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y + 4));
 
                     // In cheat mode the player is left at 1 health. Otherwise the player turns
-                    // into creature 21, whose handler is death_program.
+                    // into DEATH, whose handler is death_program.
                     if (Global.map.list.list[0].stats[(int)Stat.LIFE].value <= 0)
                     {
                         if (Global.cheat_mode)
@@ -945,7 +945,7 @@ namespace ElflandReloaded
                         {
                             Global.sound_list.play((short)Sound.SMOKE);
                             Global.map.list.list[0].stats[(int)Stat.LIFE].value = 0;
-                            Global.map.list.list[0].creature_number = 21;
+                            Global.map.list.list[0].creature_number = (short)Creature.DEATH;
                             Global.map.list.list[0].animation = 0;
                         }
                     }
@@ -960,7 +960,7 @@ namespace ElflandReloaded
         /// </summary>
         public static void damage_creature(short x, short y, short it, short damage)
         {
-            if (Data.creature[Global.map.list.list[it].creature_number].kind == 0)
+            if (Data.creature[Global.map.list.list[it].creature_number].kind == (sbyte)Cons.CREATURE_VALUE)
             {
                 Global.map.list.list[it].stats[(int)Stat.LIFE].value -= damage;
                 if (Global.map.list.list[it].stats[(int)Stat.LIFE].value <= 0)
@@ -968,12 +968,12 @@ namespace ElflandReloaded
                     if (Global.map.list.list[it].stats[(int)Stat.STUN].value == 0)
                     {
                         add_score(Global.map.list.list[it].stats[(int)Stat.SCORE].value);
-                        Global.map.list.add_generic(19, (ushort)(x - 4), (ushort)(y - 4));
+                        Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(x - (int)Cons.BIGBANG_DELTA), (ushort)(y - (int)Cons.BIGBANG_DELTA));
                         Global.sound_list.play((short)Sound.EXPLOSIO);
-                        creature_programs[Global.map.list.list[it].creature_number](4, it, -1);
+                        creature_programs[Global.map.list.list[it].creature_number]((sbyte)ProgramCons.STUN_MESSAGE, it, -1);
                     }
                     Global.map.list.list[it].stats[(int)Stat.LIFE].value = 0;
-                    Global.map.list.list[it].stats[(int)Stat.STUN].value = (short)(200 * Global.player_level);
+                    Global.map.list.list[it].stats[(int)Stat.STUN].value = (short)((int)Cons.STUN_TIME * Global.player_level);
                 }
             }
         }
@@ -1056,13 +1056,13 @@ namespace ElflandReloaded
                     switch (yResult)
                     {
                         case -1:
-                            result = 3;
+                            result = (sbyte)Cons.DOWN_RIGHT;
                             break;
                         case 0:
-                            result = 2;
+                            result = (sbyte)Cons.RIGHT;
                             break;
                         case 1:
-                            result = 1;
+                            result = (sbyte)Cons.UP_RIGHT;
                             break;
                     }
                     break;
@@ -1070,13 +1070,13 @@ namespace ElflandReloaded
                     switch (yResult)
                     {
                         case -1:
-                            result = 5;
+                            result = (sbyte)Cons.DOWN_LEFT;
                             break;
                         case 0:
-                            result = 6;
+                            result = (sbyte)Cons.LEFT;
                             break;
                         case 1:
-                            result = 7;
+                            result = (sbyte)Cons.UP_LEFT;
                             break;
                     }
                     break;
@@ -1084,13 +1084,13 @@ namespace ElflandReloaded
                     switch (yResult)
                     {
                         case -1:
-                            result = 4;
+                            result = (sbyte)Cons.DOWN;
                             break;
                         case 0:
                             result = -1;
                             break;
                         case 1:
-                            result = 0;
+                            result = (sbyte)Cons.UP;
                             break;
                     }
                     break;
@@ -1187,7 +1187,7 @@ namespace ElflandReloaded
             int level;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (Global.map.list.list[you].stats[(int)Stat.LIFE].value > 0)
                     {
                         if (Global.options.joystick_on)
@@ -1228,7 +1228,7 @@ namespace ElflandReloaded
                                 {
                                     // Finds the index of the current map among the 11 names, then
                                     // steps forward or back and wraps within 1..10.
-                                    for (level = 0; level != 11; level++)
+                                    for (level = 0; level != (int)MapChangeCons.NUMBER_MAPS; level++)
                                     {
                                         if (Global.map_change.maps[level] == Global.map_change.map_name)
                                         {
@@ -1245,7 +1245,7 @@ namespace ElflandReloaded
                                         level--;
                                     }
 
-                                    if (level >= 11)
+                                    if (level >= (int)MapChangeCons.NUMBER_MAPS)
                                     {
                                         level = 1;
                                     }
@@ -1262,40 +1262,40 @@ namespace ElflandReloaded
                                 Global.sound_list.play((short)Sound.TELESND);
                             }
 
-                            if ((Global.keyboard.key(65)) || ((Global.options.joystick_on) && (Global.joystick.armor_button())))
+                            if ((Global.keyboard.key((byte)KeyCons.A_KEY)) || ((Global.options.joystick_on) && (Global.joystick.armor_button())))
                             {
                                 Global.sound_list.play((short)Sound.ATTCKSND);
-                                if (Global.map.list.list[0].creature_number == 4)
+                                if (Global.map.list.list[0].creature_number == (short)Creature.KNIGHT)
                                 {
                                     Global.map.list.list[0].creature_number = Global.player_kind;
                                 }
                                 else
                                 {
-                                    Global.map.list.list[0].creature_number = 4;
+                                    Global.map.list.list[0].creature_number = (short)Creature.KNIGHT;
                                 }
                             }
                         }
                         else
                         {
-                            if ((Global.IsTrialMode() == false) && ((Global.keyboard.key_held(69) && Global.keyboard.key_held(76) && Global.keyboard.key_held(70)) || ((Global.options.joystick_on) && (Global.cheat_mode_check()))))
+                            if ((Global.IsTrialMode() == false) && ((Global.keyboard.key_held((byte)KeyCons.E_KEY) && Global.keyboard.key_held((byte)KeyCons.L_KEY) && Global.keyboard.key_held((byte)KeyCons.F_KEY)) || ((Global.options.joystick_on) && (Global.cheat_mode_check()))))
                             {
                                 Global.sound_list.play((short)Sound.CHEATSND);
                                 Global.sound_list.wait();
                                 Global.cheat_mode = true;
-                                cheat_mode_add_weapon(11);
-                                cheat_mode_add_weapon(12);
-                                cheat_mode_add_weapon(10);
-                                cheat_mode_add_weapon(9);
+                                cheat_mode_add_weapon((short)Creature.FLASHOBJ);
+                                cheat_mode_add_weapon((short)Creature.MEGAOBJ);
+                                cheat_mode_add_weapon((short)Creature.SEEKOBJ);
+                                cheat_mode_add_weapon((short)Creature.BOMBOBJ);
                             }
                         }
 
-                        if ((Global.keyboard.key(27)) || ((Global.options.joystick_on) && (Global.joystick.esc_button())))
+                        if ((Global.keyboard.key((byte)KeyCons.ESC_KEY)) || ((Global.options.joystick_on) && (Global.joystick.esc_button())))
                         {
                             Global.sound_list.play((short)Sound.ATTCKSND);
                             Global.bring_up_main_menu = true;
                         }
 
-                        if ((Global.keyboard.key(32)) || ((Global.options.joystick_on) && (Global.joystick.fourth_button())))
+                        if ((Global.keyboard.key((byte)KeyCons.SPACE_BAR_KEY)) || ((Global.options.joystick_on) && (Global.joystick.fourth_button())))
                         {
                             Global.sound_list.play((short)Sound.JUMPSND);
                             Global.bring_up_inventory = true;
@@ -1303,17 +1303,17 @@ namespace ElflandReloaded
 
                         // Shift cycles the weapon through stat 13 values 0 to 3. Stat 13 maximum
                         // acts as a 2-frame repeat delay while the key is held.
-                        if ((Global.keyboard.key(160)) || (Global.keyboard.key(161)) || ((Global.options.joystick_on) && (Global.joystick.third_button())))
+                        if ((Global.keyboard.key((byte)KeyCons.LEFT_SHIFT_KEY)) || (Global.keyboard.key((byte)KeyCons.RIGHT_SHIFT_KEY)) || ((Global.options.joystick_on) && (Global.joystick.third_button())))
                         {
                             if (Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum == 0)
                             {
                                 Global.sound_list.play((short)Sound.CLICK);
                                 Global.map.list.list[you].stats[(int)Stat.WEAPON].value++;
-                                if (Global.map.list.list[you].stats[(int)Stat.WEAPON].value >= 4)
+                                if (Global.map.list.list[you].stats[(int)Stat.WEAPON].value >= (short)Cons.NUMBER_WEAPONS)
                                 {
                                     Global.map.list.list[you].stats[(int)Stat.WEAPON].value = 0;
                                 }
-                                Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum = 2;
+                                Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum = (short)Cons.WEAPON_CHANGE_TIME;
                             }
                             else
                             {
@@ -1325,18 +1325,18 @@ namespace ElflandReloaded
                             Global.map.list.list[you].stats[(int)Stat.WEAPON].maximum = 0;
                         }
 
-                        if ((Global.keyboard.key_held(39)) || ((Global.options.joystick_on) && ((Global.joystick.direction() == 2) || (Global.joystick.direction() == 1) || (Global.joystick.direction() == 3))))
+                        if ((Global.keyboard.key_held((byte)KeyCons.RIGHT_ARROW)) || ((Global.options.joystick_on) && ((Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_RIGHT) || (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_UP_RIGHT) || (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN_RIGHT))))
                         {
-                            direction = 2;
+                            direction = (sbyte)Cons.RIGHT;
                         }
-                        if ((Global.keyboard.key_held(37)) || ((Global.options.joystick_on) && ((Global.joystick.direction() == 6) || (Global.joystick.direction() == 7) || (Global.joystick.direction() == 5))))
+                        if ((Global.keyboard.key_held((byte)KeyCons.LEFT_ARROW)) || ((Global.options.joystick_on) && ((Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_LEFT) || (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_UP_LEFT) || (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN_LEFT))))
                         {
-                            direction = 6;
+                            direction = (sbyte)Cons.LEFT;
                         }
                         // Pressing down while standing (stat 4 == 0) forces a 1-pixel drop, which
                         // lets the player fall through one-way platforms. It is only set when no
                         // other push is pending.
-                        if ((Global.keyboard.key_held(40)) || ((Global.options.joystick_on) && (Global.joystick.direction() == 4)))
+                        if ((Global.keyboard.key_held((byte)KeyCons.DOWN_ARROW)) || ((Global.options.joystick_on) && (Global.joystick.direction() == (sbyte)JoystickCons.JOYSTICK_DOWN)))
                         {
                             if (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0)
                             {
@@ -1344,14 +1344,14 @@ namespace ElflandReloaded
                                 Global.map.list.list[you].stats[(int)Stat.ACCELER].value = 0;
                                 if (Global.map.list.list[you].forced_magnitude == 0)
                                 {
-                                    Global.map.list.list[you].forced_direction = 4;
+                                    Global.map.list.list[you].forced_direction = (sbyte)Cons.DOWN;
                                     Global.map.list.list[you].forced_magnitude = 1;
                                 }
                             }
                         }
 
                         // fire!
-                        if ((Global.keyboard.key_held(164)) || (Global.keyboard.key_held(165)) || ((Global.options.joystick_on) && (Global.joystick.second_button_held())))
+                        if ((Global.keyboard.key_held((byte)KeyCons.LEFT_ALT_KEY)) || (Global.keyboard.key_held((byte)KeyCons.RIGHT_ALT_KEY)) || ((Global.options.joystick_on) && (Global.joystick.second_button_held())))
                         {
                             // Stat 11 is the fire cooldown: 2 frames, set even when the player has
                             // no ammo.
@@ -1365,105 +1365,105 @@ namespace ElflandReloaded
                                 // same order is used in the switch below.
                                 switch (level)
                                 {
-                                    case 0:
-                                        take_away_type = 11;
+                                    case (int)Cons.FLASH_WEAPON:
+                                        take_away_type = (short)Creature.FLASHOBJ;
                                         break;
-                                    case 1:
-                                        take_away_type = 12;
+                                    case (int)Cons.MEGA_WEAPON:
+                                        take_away_type = (short)Creature.MEGAOBJ;
                                         break;
-                                    case 2:
-                                        take_away_type = 10;
+                                    case (int)Cons.SEEK_WEAPON:
+                                        take_away_type = (short)Creature.SEEKOBJ;
                                         break;
-                                    case 3:
-                                        take_away_type = 9;
+                                    case (int)Cons.BOMB_WEAPON:
+                                        take_away_type = (short)Creature.BOMBOBJ;
                                         break;
                                 }
                                 if (take_away_object(take_away_type, 1, true))
                                 {
-                                    short shoot_int;
+                                    short facing_right;
                                     if (direction >= 0)
                                     {
-                                        shoot_int = Global.dir_move[direction];
+                                        facing_right = Global.dir_move[direction];
                                     }
                                     else
                                     {
-                                        shoot_int = Global.dir_move[old_direction];
+                                        facing_right = Global.dir_move[old_direction];
                                     }
 
                                     // dir_move is used as 0 for facing left and 1 for facing
                                     // right. The missile's spawn x is x - 4 + 17 × facing.
-                                    if (shoot_int == -1)
+                                    if (facing_right == -1)
                                     {
-                                        shoot_int = 0;
+                                        facing_right = 0;
                                     }
                                     short new_shoot;
-                                    short shoot_copy;
-                                    short new_shoot2;
+                                    short missile_high;
+                                    short missile_up;
                                     switch (level)
                                     {
-                                        case 0:
-                                            new_shoot = Global.map.list.add_generic(16, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 10));
-                                            if (shoot_int == 0)
+                                        case (int)Cons.FLASH_WEAPON:
+                                            new_shoot = Global.map.list.add_generic((byte)Creature.FLASHMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + (int)Cons.SMALL_MISSILE_Y));
+                                            if (facing_right == 0)
                                             {
-                                                Global.map.list.list[new_shoot].direction = 6;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.LEFT;
                                             }
                                             else
                                             {
-                                                Global.map.list.list[new_shoot].direction = 2;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.RIGHT;
                                             }
                                             break;
                                         // Weapon 1 fires four missiles: two straight ahead at
                                         // different heights and two diagonal.
-                                        case 1:
-                                            new_shoot = Global.map.list.add_generic(16, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 14));
-                                            shoot_copy = Global.map.list.add_generic(16, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 6));
-                                            new_shoot2 = Global.map.list.add_generic(16, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 10));
-                                            short new_shoot3 = Global.map.list.add_generic(16, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 10));
-                                            if (shoot_int == 0)
+                                        case (int)Cons.MEGA_WEAPON:
+                                            new_shoot = Global.map.list.add_generic((byte)Creature.FLASHMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + 14));
+                                            missile_high = Global.map.list.add_generic((byte)Creature.FLASHMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + 6));
+                                            missile_up = Global.map.list.add_generic((byte)Creature.FLASHMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + (int)Cons.SMALL_MISSILE_Y));
+                                            short missile_down = Global.map.list.add_generic((byte)Creature.FLASHMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + (int)Cons.SMALL_MISSILE_Y));
+                                            if (facing_right == 0)
                                             {
-                                                Global.map.list.list[new_shoot].direction = 6;
-                                                Global.map.list.list[shoot_copy].direction = 6;
-                                                Global.map.list.list[new_shoot2].direction = 7;
-                                                Global.map.list.list[new_shoot3].direction = 5;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.LEFT;
+                                                Global.map.list.list[missile_high].direction = (sbyte)Cons.LEFT;
+                                                Global.map.list.list[missile_up].direction = (sbyte)Cons.UP_LEFT;
+                                                Global.map.list.list[missile_down].direction = (sbyte)Cons.DOWN_LEFT;
                                             }
                                             else
                                             {
-                                                Global.map.list.list[new_shoot].direction = 2;
-                                                Global.map.list.list[shoot_copy].direction = 2;
-                                                Global.map.list.list[new_shoot2].direction = 1;
-                                                Global.map.list.list[new_shoot3].direction = 3;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.RIGHT;
+                                                Global.map.list.list[missile_high].direction = (sbyte)Cons.RIGHT;
+                                                Global.map.list.list[missile_up].direction = (sbyte)Cons.UP_RIGHT;
+                                                Global.map.list.list[missile_down].direction = (sbyte)Cons.DOWN_RIGHT;
                                             }
                                             break;
-                                        case 2:
-                                            new_shoot = Global.map.list.add_generic(15, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 10));
-                                            if (shoot_int == 0)
+                                        case (int)Cons.SEEK_WEAPON:
+                                            new_shoot = Global.map.list.add_generic((byte)Creature.SEEKMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + (int)Cons.SMALL_MISSILE_Y));
+                                            if (facing_right == 0)
                                             {
-                                                Global.map.list.list[new_shoot].direction = 6;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.LEFT;
                                             }
                                             else
                                             {
-                                                Global.map.list.list[new_shoot].direction = 2;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.RIGHT;
                                             }
                                             break;
-                                        case 3:
-                                            new_shoot = Global.map.list.add_generic(14, (ushort)(x - 4 + 17 * shoot_int), (ushort)(y + 10));
-                                            if (shoot_int == 0)
+                                        case (int)Cons.BOMB_WEAPON:
+                                            new_shoot = Global.map.list.add_generic((byte)Creature.BOMBMIS, (ushort)(x + (int)Cons.SMALL_MISSILE_X + (int)Cons.SMALL_MISSILE_DELTA * facing_right), (ushort)(y + (int)Cons.SMALL_MISSILE_Y));
+                                            if (facing_right == 0)
                                             {
-                                                Global.map.list.list[new_shoot].direction = 6;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.LEFT;
                                             }
                                             else
                                             {
-                                                Global.map.list.list[new_shoot].direction = 2;
+                                                Global.map.list.list[new_shoot].direction = (sbyte)Cons.RIGHT;
                                             }
                                             break;
                                     }
                                 }
-                                Global.map.list.list[you].stats[(int)Stat.RELOAD].value = 2;
+                                Global.map.list.list[you].stats[(int)Stat.RELOAD].value = (short)Cons.RELOAD_TIME;
                             }
                         }
 
                         // jump!
-                        if ((Global.keyboard.key_held(162)) || (Global.keyboard.key_held(163)) || ((Global.options.joystick_on) && (Global.joystick.first_button_held())))
+                        if ((Global.keyboard.key_held((byte)KeyCons.LEFT_CTRL_KEY)) || (Global.keyboard.key_held((byte)KeyCons.RIGHT_CTRL_KEY)) || ((Global.options.joystick_on) && (Global.joystick.first_button_held())))
                         {
                             // Jump state in stat 4: 0 = on the ground, 1 = jump can still be
                             // extended, 2 = extension over. Holding the button starts a jump with
@@ -1472,24 +1472,24 @@ namespace ElflandReloaded
                             {
                                 if ((Global.map.list.list[you].stats[(int)Stat.JUMP].value != 0) || (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0))
                                 {
-                                    int stride;
-                                    stride = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
+                                    int jump_force;
+                                    jump_force = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
                                     Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
-                                    if (stride == 0)
+                                    if (jump_force == 0)
                                     {
                                         Global.sound_list.play((short)Sound.JUMPSND);
                                         direction = -1;
-                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = 4;
+                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = (short)Cons.START_JMPFORCE;
                                         Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                                     }
                                     else
                                     {
-                                        stride += 4;
-                                        if (stride > 20)
+                                        jump_force += (int)Cons.JUMP_DELTA;
+                                        if (jump_force > (int)Cons.JUMP_MAXIMUM)
                                         {
-                                            stride = 20;
+                                            jump_force = (int)Cons.JUMP_MAXIMUM;
                                         }
-                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = (short)stride;
+                                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = (short)jump_force;
                                     }
                                 }
                                 // Returns early, so the step from 1 to 2 below only happens on the
@@ -1513,10 +1513,10 @@ namespace ElflandReloaded
                     }
                     break;
 
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
 
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
 
                 default:
@@ -1531,19 +1531,19 @@ namespace ElflandReloaded
         /// </summary>
         public static void bird_program(sbyte message, short you, short it)
         {
-            short destination;
+            short phase;
 
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     dont_drop = true;
                     if (Global.map.list.list[you].animation == 2)
                     {
                         play_creature_sound((byte)Sound.BIRDSND, you, 16);
                     }
 
-                    destination = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
-                    if (destination == 0)
+                    phase = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
+                    if (phase == 0)
                     {
                         direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y,
                             16, 8,
@@ -1556,7 +1556,7 @@ namespace ElflandReloaded
                         }
 
                         Global.map.list.list[you].stats[(int)Stat.MISC].value++;
-                        if (random_gen(100) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
+                        if (random_gen((short)Cons.BIRD_ATTACK) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                         {
                             Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                             Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value++;
@@ -1564,7 +1564,7 @@ namespace ElflandReloaded
                     }
                     else
                     {
-                        if (destination == 1)
+                        if (phase == 1)
                         {
                             switch (old_direction)
                             {
@@ -1593,7 +1593,7 @@ namespace ElflandReloaded
                             }
 
                             Global.map.list.list[you].stats[(int)Stat.MISC].value++;
-                            if (random_gen(10) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
+                            if (random_gen((short)Cons.BIRD_HORIZONTAL) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
                                 Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                                 Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value++;
@@ -1627,7 +1627,7 @@ namespace ElflandReloaded
                                     break;
                             }
                             Global.map.list.list[you].stats[(int)Stat.MISC].value++;
-                            if (random_gen(20) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
+                            if (random_gen((short)Cons.BIRD_ESCAPE) < Global.map.list.list[you].stats[(int)Stat.MISC].value)
                             {
                                 Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                                 Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 0;
@@ -1636,17 +1636,17 @@ namespace ElflandReloaded
                     }
                     break;
 
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
 
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
 
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
 
                 default:
@@ -1658,7 +1658,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
                     {
                         // While stat 10 is 0 the eye's health is refilled to 1000 every frame, so
@@ -1701,7 +1701,7 @@ namespace ElflandReloaded
                     {
                         if (Global.map.list.list[you].stats[(int)Stat.MISC].value <= 0)
                         {
-                            short new_shoot = Global.map.list.add_generic(70,
+                            short new_shoot = Global.map.list.add_generic((byte)Creature.BIGMIS,
                                 (ushort)(x + 4),
                                 (ushort)(y + 4));
                             Global.sound_list.play((short)Sound.EYE1);
@@ -1715,26 +1715,26 @@ namespace ElflandReloaded
                     }
                     break;
 
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                         // The armoured player landing on the eye from above (the player's own
                         // falling pass) unlocks it with 10 health.
-                        if ((i == 0) && (vector_number == 2) && (direction == 4))
+                        if ((i == 0) && (vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN))
                         {
-                            if ((Global.map.list.list[0].creature_number == 4) && (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0))
+                            if ((Global.map.list.list[0].creature_number == (short)Creature.KNIGHT) && (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0))
                             {
-                                Global.map.list.add_generic(19, (ushort)(x), (ushort)(y));
+                                Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(x), (ushort)(y));
                                 Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value = 1;
                                 Global.map.list.list[you].stats[(int)Stat.LIFE].value = 10;
                             }
                         }
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     Global.sound_list.play((short)Sound.EYE3);
                     Global.sound_list.wait();
                     // When the eye dies, the body (you - 1) becomes vulnerable with 25 health.
@@ -1742,7 +1742,7 @@ namespace ElflandReloaded
                     Global.map.list.list[you - 1].stats[(int)Stat.LIFE].value = 25;
                     Global.map.list.delete_no_drop((byte)you);
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -1755,7 +1755,7 @@ namespace ElflandReloaded
             short distance_y;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     dont_drop = true;
                     // While the eye is alive the body follows it. The speed is set to the larger
                     // axis distance between the eye's position recorded last frame and its current
@@ -1796,18 +1796,18 @@ namespace ElflandReloaded
                         if (Global.map.list.list[you].stats[(int)Stat.MISC].value <= 0)
                         {
                             Global.sound_list.play((short)Sound.EYE2);
-                            short new_shoot = Global.map.list.add_generic(71, (ushort)(x - 1), (ushort)(y + 8));
+                            short new_shoot = Global.map.list.add_generic((byte)Creature.SMALLMIS, (ushort)(x - 1), (ushort)(y + 8));
                             // Each spread shot turns by -1, 0 or +1 direction step, and "& 7"
                             // wraps the result within 0..7.
                             Global.map.list.list[new_shoot].direction = (sbyte)((direction + random_gen(3) - 1) & 7);
 
-                            new_shoot = Global.map.list.add_generic(71, (ushort)(x + 10), (ushort)(y + 4));
+                            new_shoot = Global.map.list.add_generic((byte)Creature.SMALLMIS, (ushort)(x + 10), (ushort)(y + 4));
                             Global.map.list.list[new_shoot].direction = (sbyte)((direction + random_gen(3) - 1) & 7);
 
-                            new_shoot = Global.map.list.add_generic(71, (ushort)(x + 36), (ushort)(y + 4));
+                            new_shoot = Global.map.list.add_generic((byte)Creature.SMALLMIS, (ushort)(x + 36), (ushort)(y + 4));
                             Global.map.list.list[new_shoot].direction = (sbyte)((direction + random_gen(3) - 1) & 7);
 
-                            new_shoot = Global.map.list.add_generic(71, (ushort)(x + 44), (ushort)(y + 8));
+                            new_shoot = Global.map.list.add_generic((byte)Creature.SMALLMIS, (ushort)(x + 44), (ushort)(y + 8));
                             Global.map.list.list[new_shoot].direction = (sbyte)((direction + random_gen(3) - 1) & 7);
 
                             Global.map.list.list[you].stats[(int)Stat.MISC].value = 5;
@@ -1818,13 +1818,13 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     // When terrain blocks the body, the eye (you + 1) is moved to the body's
                     // offset position.
                     if (Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value == 0)
@@ -1833,24 +1833,24 @@ namespace ElflandReloaded
                         Global.map.list.list[you + 1].y = (short)(y - 16);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     Global.sound_list.play((short)Sound.EYE3);
                     Global.sound_list.wait();
                     Global.map.list.delete_no_drop((byte)you);
                     short grid_x = 0;
                     short grid_y = 0;
-                    // Opens the passage: starting at the first tile 59 found, it replaces each 59
-                    // going downward with 42.
-                    Global.map.find(59, ref grid_x, ref grid_y);
+                    // Opens the passage: starting at the first YELLDOOR tile found, it replaces each
+                    // YELLDOOR going downward with BACKBND.
+                    Global.map.find((byte)Terrain.YELLDOOR, ref grid_x, ref grid_y);
                     do
                     {
-                        Global.map.grid[grid_x, grid_y] = 42;
-                        Global.map.shape_grid[grid_x, grid_y] = Data.terrain[36].shape_number;
+                        Global.map.grid[grid_x, grid_y] = (byte)Terrain.BACKBND;
+                        Global.map.shape_grid[grid_x, grid_y] = Data.terrain[(int)Terrain.BACKGRND].shape_number;
                         Global.map.init_shape_count_line(grid_y);
                         grid_y++;
-                    } while (Global.map.grid[grid_x, grid_y] == 59);
+                    } while (Global.map.grid[grid_x, grid_y] == (short)Terrain.YELLDOOR);
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -1859,18 +1859,18 @@ namespace ElflandReloaded
 
         public static void bat_program(sbyte message, short you, short it)
         {
-            short destination;
+            short phase;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     dont_drop = true;
                     if (Global.map.list.list[you].animation == 2)
                     {
                         play_creature_sound((byte)Sound.BATSND, you, 12);
                     }
 
-                    destination = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
-                    if (destination == 0)
+                    phase = Global.map.list.list[you].stats[(int)Stat.BEHAVIOR].value;
+                    if (phase == 0)
                     {
                         direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y, 16, 8, Global.map.list.list[0].x, Global.map.list.list[0].y, 8, 8);
                         if (direction == -1)
@@ -1887,7 +1887,7 @@ namespace ElflandReloaded
                     }
                     else
                     {
-                        if (destination == 1)
+                        if (phase == 1)
                         {
                             switch (old_direction)
                             {
@@ -1958,15 +1958,15 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -1975,11 +1975,11 @@ namespace ElflandReloaded
 
         public static void elf_program(sbyte message, short you, short it)
         {
-            creature_list_node_object dialog_icon;
-            dialog_icon = null;
+            creature_list_node_object item;
+            item = null;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Stat 8 holds the dialogue number. A value of 16 makes the elf stand still,
                     // and its dialogue triggers on any contact even while the player is falling.
                     if (Global.map.list.list[you].stats[(int)Stat.TALK].value != 16)
@@ -1996,16 +1996,16 @@ namespace ElflandReloaded
                         Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
 
                     // If the own step is blocked while standing, the elf turns around. Adding 4
                     // gives the opposite direction, wrapped by "& 7".
-                    if ((vector_number == 1) && (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0))
+                    if ((vector_number == (byte)Cons.MOVE_VECTOR) && (Global.map.list.list[you].stats[(int)Stat.JUMP].value == 0))
                     {
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if (((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0)) || ((Global.map.list.list[you].stats[(int)Stat.TALK].value == 16)))
@@ -2014,11 +2014,11 @@ namespace ElflandReloaded
                             // in message 0.
                             if (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0)
                             {
-                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                                Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                                 switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                                 {
                                     case 1:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Hello, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("The Grand Elf would like to see ", 2);
@@ -2030,7 +2030,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 2:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Good day, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("Try to remember that elves are terrible swimmers.", 2);
@@ -2038,7 +2038,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 3:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Hi, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("The gates at the right and left ends of the elf ", 2);
@@ -2049,7 +2049,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 4:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Good to see you, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("I am in a bit of a fix! I have tried to retrieve ", 2);
@@ -2065,7 +2065,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 15;
                                         break;
                                     case 5:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Hello there, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("I have some unhappy news for you. A large group ", 2);
@@ -2078,7 +2078,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 6:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Good day, my friend. ", 2);
                                         Global.talk_window.add("Enjoy life while you can is what I always say! ", 2);
                                         Global.talk_window.add("Rest awhile and appreciate the beauty of the ", 2);
@@ -2089,14 +2089,14 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 7:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Greetings! ", 2);
                                         Global.talk_window.add("Look to the clouds to find your answers!", 2);
                                         Global.talk_window.interaction("");
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 8:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Hello, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("Flash berries can be thrown at creatures to stun ", 2);
@@ -2109,7 +2109,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 9:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     I'm glad you came, ", 2);
                                         Global.talk_window.add(Global.player_name + ". ", 2);
                                         Global.talk_window.add("I'm afraid I have some bad news for you. ", 2);
@@ -2143,19 +2143,19 @@ namespace ElflandReloaded
                                         Global.talk_window.add("The left gate will open for you when you feel ", 2);
                                         Global.talk_window.add("ready to embark on your adventure!", 2);
                                         Global.talk_window.interaction("");
-                                        // Gives the player item 24 only once. gate_program checks
+                                        // Gives the player the GATEPASS only once. gate_program checks
                                         // for it before opening the gate.
-                                        if (Global.map.list.list[it].search(24) == null)
+                                        if (Global.map.list.list[it].search((short)Creature.GATEPASS) == null)
                                         {
-                                            if (!Global.map.list.delete_and_put((byte)(Global.map.list.add_generic(24, 0, 0)), ref dialog_icon))
+                                            if (!Global.map.list.delete_and_put((byte)(Global.map.list.add_generic((byte)Creature.GATEPASS, 0, 0)), ref item))
                                             {
                                                 HaltHelp.restore_halt();
                                             }
-                                            Global.map.list.list[it].get(dialog_icon);
+                                            Global.map.list.list[it].get(item);
                                         }
                                         break;
                                     case 10:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
 
                                         if (Global.options.joystick_on)
                                         {
@@ -2195,21 +2195,21 @@ namespace ElflandReloaded
                                         break;
 
                                     case 11:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Waaaaaaaaah! ", 2);
                                         Global.talk_window.add("I want my daddy!", 2);
                                         Global.talk_window.interaction("");
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 12:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Sniffle, ", 2);
                                         Global.talk_window.add("sniffle. I want my mommy!", 2);
                                         Global.talk_window.interaction("");
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 13:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     What's up, ", 2);
                                         Global.talk_window.add(Global.player_name + "? ", 2);
                                         Global.talk_window.add("There are several different creatures you should watch out for. ", 2);
@@ -2223,7 +2223,7 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 14:
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     How's it going, ", 2);
                                         Global.talk_window.add(Global.player_name + "? ", 2);
                                         Global.talk_window.add("I'm an elf kid as you can see. There are four kids in this village. ", 2);
@@ -2234,11 +2234,11 @@ namespace ElflandReloaded
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         break;
                                     case 15:
-                                        dialog_icon = Global.map.list.list[it].search(11);
-                                        if (dialog_icon != null)
+                                        item = Global.map.list.list[it].search((short)Creature.FLASHOBJ);
+                                        if (item != null)
                                         {
                                             string result;
-                                            Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 1, -1);
+                                            Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.multiple_choice, -1);
                                             Global.talk_window.add("     Ah! ", 2);
                                             Global.talk_window.add("I see you have some flash berries! ", 2);
                                             Global.talk_window.add("Could I please have a berry?", 2);
@@ -2251,17 +2251,17 @@ namespace ElflandReloaded
                                             {
                                                 // In cheat mode the last berry is kept, and the
                                                 // score is still added.
-                                                if ((dialog_icon.stats[(int)Stat.LIFE].value > 1) || (!Global.cheat_mode))
+                                                if ((item.stats[(int)Stat.LIFE].value > 1) || (!Global.cheat_mode))
                                                 {
-                                                    dialog_icon.stats[(int)Stat.LIFE].value--;
-                                                    if (dialog_icon.stats[(int)Stat.LIFE].value <= 0)
+                                                    item.stats[(int)Stat.LIFE].value--;
+                                                    if (item.stats[(int)Stat.LIFE].value <= 0)
                                                     {
-                                                        Global.map.list.list[it].drop(dialog_icon);
+                                                        Global.map.list.list[it].drop(item);
                                                     }
                                                 }
 
                                                 add_score(25);
-                                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                                 Global.talk_window.add("     Thank you, ", 2);
                                                 Global.talk_window.add(Global.player_name + "! ", 2);
                                                 Global.talk_window.add("For your kindness, I will tell you some secrets. ", 2);
@@ -2273,12 +2273,12 @@ namespace ElflandReloaded
                                             }
                                             else
                                             {
-                                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                                 Global.talk_window.add("     Well, ", 2);
                                                 Global.talk_window.add("please come back when you can ", 2);
                                                 Global.talk_window.add("spare a few berries.", 2);
                                                 Global.talk_window.interaction("");
-                                                Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                                                Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                                             }
                                             break;
                                         }
@@ -2292,7 +2292,7 @@ namespace ElflandReloaded
                                         Global.SetPresence((Microsoft.Xna.Framework.GamerServices.GamerPresenceMode)50);
                                         Global.sound_list.play((short)Sound.ALLRIGHT);
                                         Global.sound_list.play_music((short)Music.VICTORY);
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
 
                                         Global.talk_window.add("     Congratulations, ", 2);
                                         Global.talk_window.add(Global.player_name + "! I would reward you ", 2);
@@ -2329,13 +2329,13 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     // Message 3 (started going down) forces a 1-pixel move up next frame and turns
                     // the creature around, so walkers turn at ledges instead of falling. Stat 4 =
                     // 1 stops this from repeating during that move.
                     if (Global.map.list.list[you].stats[(int)Stat.JUMP].value != 1)
                     {
-                        Global.map.list.list[you].forced_direction = 0;
+                        Global.map.list.list[you].forced_direction = (sbyte)Cons.UP;
                         Global.map.list.list[you].forced_magnitude = 1;
                         Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
@@ -2358,9 +2358,9 @@ namespace ElflandReloaded
             {
                 // Movement and ledge handling are shared with elf_program. Only the footstep sound
                 // and the dialogue differ.
-                case 0:
-                case 2:
-                case 3:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
                         if ((Global.map.list.list[you].animation == 2) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
@@ -2370,16 +2370,16 @@ namespace ElflandReloaded
                     }
                     elf_program(message, you, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 1, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.multiple_choice, -1);
                                     Global.talk_window.add("     Whoa! ", 2);
                                     Global.talk_window.add("An elf! Humans never see elves in their ", 2);
                                     Global.talk_window.add("territory. Well, I suppose you want to enter the castle. ", 2);
@@ -2398,33 +2398,33 @@ namespace ElflandReloaded
                                         is_flash_berries = choice == "20 Flash Berries";
                                         if (is_flash_berries)
                                         {
-                                            remove_result = (take_away_object(11, 20, true));
+                                            remove_result = (take_away_object((short)Creature.FLASHOBJ, 20, true));
                                         }
                                         else
                                         {
-                                            remove_result = (take_away_object(13, 10, false));
+                                            remove_result = (take_away_object((short)Creature.GEMOBJ, 10, false));
                                         }
                                         if (remove_result)
                                         {
                                             // After payment, tiles are rewritten around the first
                                             // tile 35 found: three tiles above it and three tiles
                                             // to its right.
-                                            if (Global.map.find(35, ref grid_x, ref grid_y))
+                                            if (Global.map.find((byte)Terrain.GEAR, ref grid_x, ref grid_y))
                                             {
                                                 for (int j = 1; j <= 3; j++)
                                                 {
-                                                    Global.map.put(36, grid_x, (short)(grid_y - j));
+                                                    Global.map.put((byte)Terrain.BACKGRND, grid_x, (short)(grid_y - j));
                                                 }
                                                 for (int j = 1; j <= 3; j++)
                                                 {
-                                                    Global.map.put(34, (short)(grid_x + j), grid_y);
+                                                    Global.map.put((byte)Terrain.DOWNTOLL, (short)(grid_x + j), grid_y);
                                                 }
                                             }
                                             Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                         }
                                         else
                                         {
-                                            Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                            Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                             Global.talk_window.add("     You ", 2);
                                             Global.talk_window.add("don't have enough ", 2);
                                             if (is_flash_berries)
@@ -2441,7 +2441,7 @@ namespace ElflandReloaded
                                     }
                                     else
                                     {
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     You ", 2);
                                         Global.talk_window.add("pay me nothing now, but I won't worry. There's no ", 2);
                                         Global.talk_window.add("other way to get into the castle so you'll be back!", 2);
@@ -2449,7 +2449,7 @@ namespace ElflandReloaded
                                     }
                                     break;
                                 case 2:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     Aha! ", 2);
                                     Global.talk_window.add("Another Gorgimer visitor! Welcome to the dungeon! ", 2);
                                     Global.talk_window.add("Thank you for opening the door. I was trapped in here for quite awhile ", 2);
@@ -2467,7 +2467,7 @@ namespace ElflandReloaded
                                     Global.talk_window.interaction("");
                                     break;
                                 case 3:
-                                    if ((Global.map.list.list[0].search(45) != null) && (Global.map.list.list[0].search(46) != null) && (Global.map.list.list[0].search(47) != null))
+                                    if ((Global.map.list.list[0].search((short)Creature.ROPE) != null) && (Global.map.list.list[0].search((short)Creature.BOARD) != null) && (Global.map.list.list[0].search((short)Creature.BALLOON) != null))
                                     {
                                         // Moves to case 4 with a 1-frame cooldown, so the next
                                         // contact gives the reward.
@@ -2476,7 +2476,7 @@ namespace ElflandReloaded
                                     }
                                     else
                                     {
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     I ", 2);
                                         Global.talk_window.add("know the only passage out of Gorgimer's dungeon! ", 2);
                                         Global.talk_window.add("Unfortunately, it is straight up from where I am walking. ", 2);
@@ -2489,13 +2489,13 @@ namespace ElflandReloaded
                                     }
                                     break;
                                 case 4:
-                                    if ((Global.map.list.list[0].search(45) != null) && (Global.map.list.list[0].search(46) != null) && (Global.map.list.list[0].search(47) != null))
+                                    if ((Global.map.list.list[0].search((short)Creature.ROPE) != null) && (Global.map.list.list[0].search((short)Creature.BOARD) != null) && (Global.map.list.list[0].search((short)Creature.BALLOON) != null))
                                     {
-                                        take_away_object(45, 1, false);
-                                        take_away_object(46, 1, false);
-                                        take_away_object(47, 1, false);
+                                        take_away_object((short)Creature.ROPE, 1, false);
+                                        take_away_object((short)Creature.BOARD, 1, false);
+                                        take_away_object((short)Creature.BALLOON, 1, false);
 
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Oh! ", 2);
                                         Global.talk_window.add("You got the air balloon parts! Okay, now I'll make ", 2);
                                         Global.talk_window.add("the balloon in no time! By the way, don't wait up for ", 2);
@@ -2508,9 +2508,9 @@ namespace ElflandReloaded
                                         // The three balloon creatures must be created in this
                                         // order (50, 51, 52). follow_balloon_program finds its
                                         // neighbours by list index.
-                                        Global.map.list.add_generic(50, 48, 428);
-                                        Global.map.list.add_generic(51, 48, 444);
-                                        Global.map.list.add_generic(52, 48, 464);
+                                        Global.map.list.add_generic((byte)Creature.AIR1, 48, 428);
+                                        Global.map.list.add_generic((byte)Creature.AIR2, 48, 444);
+                                        Global.map.list.add_generic((byte)Creature.AIR3, 48, 464);
                                     }
                                     break;
                             }
@@ -2526,7 +2526,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     dont_drop = true;
                     direction = -1;
                     if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
@@ -2534,7 +2534,7 @@ namespace ElflandReloaded
                         Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
@@ -2543,7 +2543,7 @@ namespace ElflandReloaded
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     Welcome ", 2);
                                     Global.talk_window.add("to the sky, earth bound creature. ", 2);
                                     Global.talk_window.add("Enjoy the sight while you can! I have heard that you ", 2);
@@ -2568,11 +2568,11 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -2584,7 +2584,7 @@ namespace ElflandReloaded
             sbyte purple_direction;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     purple_direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y, 8, 8,
                       Global.map.list.list[0].x, Global.map.list.list[0].y, 8, 16);
                     // Moves at speed 8 when the player is in the direction it is already facing,
@@ -2600,17 +2600,17 @@ namespace ElflandReloaded
                     }
                     direction = old_direction;
                     break;
-                case 2:
-                case 3:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     elf_program(message, you, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
                 default:
                     break;
@@ -2621,12 +2621,12 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
                         if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
                         {
-                            if (Global.map.list.list[you].creature_number == 29)
+                            if (Global.map.list.list[you].creature_number == (short)Creature.SNAKE)
                             {
                                 play_creature_sound((byte)Sound.SNAKESND, you, 48);
                             }
@@ -2638,17 +2638,17 @@ namespace ElflandReloaded
                     }
                     direction = old_direction;
                     break;
-                case 2:
-                case 3:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     elf_program(message, you, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
                 default:
                     break;
@@ -2659,7 +2659,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (Global.map.list.list[you].stats[(int)Stat.ACCELER].value > 0)
                     {
                         if ((Global.map.list.list[you].animation == 1) && (Global.map.list.list[you].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value == 0))
@@ -2673,11 +2673,11 @@ namespace ElflandReloaded
                         Global.map.list.list[you].stats[(int)Stat.MISC].value--;
                     }
                     break;
-                case 2:
-                case 3:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     elf_program(message, you, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
@@ -2686,14 +2686,14 @@ namespace ElflandReloaded
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
-                                    if (take_away_object(44, 1, false))
+                                    if (take_away_object((short)Creature.CHEESE, 1, false))
                                     {
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 2;
                                         Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                                     }
                                     else
                                     {
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     If ", 2);
                                         Global.talk_window.add("you could find me some cheese then I'd tell you ", 2);
                                         Global.talk_window.add("something about Gorgimer's pet!", 2);
@@ -2701,7 +2701,7 @@ namespace ElflandReloaded
                                     }
                                     break;
                                 case 2:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     Thanks ", 2);
                                     Global.talk_window.add("for the cheese! If you meet up with ", 2);
                                     Global.talk_window.add("Gorgimer's pet, jump directly on top of its biggest ", 2);
@@ -2716,7 +2716,7 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
                 default:
                     break;
@@ -2725,14 +2725,14 @@ namespace ElflandReloaded
 
         public static void squid_program(sbyte message, short you, short it)
         {
-            sbyte force_direction;
+            sbyte force_magnitude;
             short player_x;
             short player_y;
             short player_x_end;
             short player_y_end;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     dont_drop = true;
                     direction = old_direction;
                     if (Global.map.list.list[you].stats[(int)Stat.MISC].value > 0)
@@ -2750,19 +2750,19 @@ namespace ElflandReloaded
                         player_y_end = (short)(player_y + 29);
                         if ((player_x < x_end) && (player_y < y_end) && (x < player_x_end) && (y < player_y_end))
                         {
-                            force_direction = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
-                            force_direction++;
-                            if (force_direction > Global.map.list.list[you].stats[(int)Stat.SPEED].value)
+                            force_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
+                            force_magnitude++;
+                            if (force_magnitude > Global.map.list.list[you].stats[(int)Stat.SPEED].value)
                             {
-                                force_direction--;
+                                force_magnitude--;
                             }
-                            force_direction += 4;
+                            force_magnitude += 4;
                             Global.map.list.list[0].forced_direction = 4;
-                            Global.map.list.list[0].forced_magnitude = force_direction;
+                            Global.map.list.list[0].forced_magnitude = force_magnitude;
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
@@ -2772,7 +2772,7 @@ namespace ElflandReloaded
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     An ", 2);
                                     Global.talk_window.add("elf in water is no common sight! ", 2);
                                     Global.talk_window.add("You must be in trouble! Just ride on top of me and ", 2);
@@ -2781,7 +2781,7 @@ namespace ElflandReloaded
                                     Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     break;
                                 case 2:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     I've ", 2);
                                     Global.talk_window.add("never seen an elf in these waters before! ", 2);
                                     Global.talk_window.add("Ride on top of me and get out of the water before you hurt yourself!", 2);
@@ -2800,15 +2800,15 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     if (vector_number == 1)
                     {
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -2819,12 +2819,12 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
-                case 2:
-                case 3:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     elf_program(message, you, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
@@ -2833,7 +2833,7 @@ namespace ElflandReloaded
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     I ", 2);
                                     Global.talk_window.add("haven't talked to an elf in a long time! ", 2);
                                     Global.talk_window.add("Good luck in your travels! I hope I may be of some ", 2);
@@ -2884,7 +2884,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Stat 9 is the missile's remaining lifetime in frames.
                     Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
                     if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
@@ -2893,21 +2893,21 @@ namespace ElflandReloaded
                     }
                     direction = old_direction;
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     // Player missiles only hit kind 0 creatures, never the player.
                     if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
                     {
-                        Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
+                        Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
                         damage_creature(Global.map.list.list[you].x, Global.map.list.list[you].y, it, 1);
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -2918,7 +2918,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
                     if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
@@ -2926,20 +2926,20 @@ namespace ElflandReloaded
                     }
                     direction = old_direction;
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
+                        Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
                         something_damage_player(1);
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -2952,7 +2952,7 @@ namespace ElflandReloaded
 
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
                     if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
@@ -2974,20 +2974,20 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
+                        Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
                         something_damage_player(3);
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -2998,23 +2998,23 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     flashmis_program(message, you, it);
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
                     {
-                        Global.map.list.add_generic(18, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
+                        Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
                         damage_creature(Global.map.list.list[you].x, Global.map.list.list[you].y, it, 2);
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3030,7 +3030,7 @@ namespace ElflandReloaded
             short creature_target;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     Global.map.list.list[you].stats[(int)Stat.LIFE].value--;
                     if (Global.map.list.list[you].stats[(int)Stat.LIFE].value <= 0)
                     {
@@ -3087,14 +3087,14 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     flashmis_program(message, you, it);
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3110,11 +3110,11 @@ namespace ElflandReloaded
             creature_list_node_object p;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         add_score(Global.map.list.list[you].stats[(int)Stat.SCORE].value);
@@ -3135,7 +3135,7 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
                 default:
                     break;
@@ -3146,16 +3146,16 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         Global.sound_list.play((short)Sound.ALLRIGHT);
-                        Global.map.list.list[0].creature_number = 4;
-                        Global.talk_window.start(Global.map.list.list[0].creature_number, Global.map.list.list[0].direction, 0, -1);
+                        Global.map.list.list[0].creature_number = (short)Creature.KNIGHT;
+                        Global.talk_window.start(Global.map.list.list[0].creature_number, Global.map.list.list[0].direction, window_types.text, -1);
                         Global.talk_window.add("     You ", 2);
                         Global.talk_window.add("have found Gorgimer's armor and it fits you ", 2);
                         Global.talk_window.add("perfectly!", 2);
@@ -3163,7 +3163,7 @@ namespace ElflandReloaded
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
                 default:
                     break;
@@ -3174,7 +3174,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Relies on the global animation, which the main loop wraps to 0 when the
                     // cycle ends, so the effect is removed after playing once.
                     if (animation == 0)
@@ -3182,7 +3182,7 @@ namespace ElflandReloaded
                         Global.map.list.delete_no_drop((byte)you);
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     break;
                 default:
                     break;
@@ -3191,12 +3191,12 @@ namespace ElflandReloaded
 
         public static void gorgimer_program(sbyte message, short you, short it)
         {
-            string gorgimer;
+            string choice;
             short new_shoot;
             creature_list_node_object added_object = null;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Stays on the last frame 95% of the time, so the next loop only occasionally
                     // happens.
                     if ((animation == 0) && (random_gen(100) < 95))
@@ -3204,15 +3204,15 @@ namespace ElflandReloaded
                         Global.map.list.list[you].animation--;
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                         {
                             case 1:
-                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                 Global.talk_window.add("     I ", 2);
                                 Global.talk_window.add("could have sworn I put up about one hundred signs saying, \"Visitors NOT Welcome,\" ", 2);
                                 Global.talk_window.add("and yet it seems that I have a visitor! Maybe I should put a couple more signs up. ", 2);
@@ -3236,14 +3236,14 @@ namespace ElflandReloaded
                                 Global.talk_window.add("it's nothing personal. You just happen to be here right at ", 2);
                                 Global.talk_window.add("the wrong time. Good bye and have fun in the dark!", 2);
                                 Global.talk_window.interaction("");
-                                Global.map.list.add_generic(35, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
+                                Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
                                 // Throws the player 80 pixels down, leaving an effect at both
                                 // ends. The main loop applies teleport_x and teleport_y after the
                                 // tile checks.
                                 teleported = true;
                                 teleport_x = Global.map.list.list[0].x;
                                 teleport_y = (short)(Global.map.list.list[0].y + 80);
-                                new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
+                                Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(teleport_x), (ushort)(teleport_y));
                                 Global.sound_list.play((short)Sound.TELESND);
                                 Global.sound_list.wait();
                                 Global.map.list.list[you].animation = 1;
@@ -3251,9 +3251,9 @@ namespace ElflandReloaded
                                 Global.map.list.list[you].stats[(int)Stat.TALK].value = 2;
                                 break;
                             case 2:
-                                if (Global.map.list.list[0].creature_number == 4)
+                                if (Global.map.list.list[0].creature_number == (short)Creature.KNIGHT)
                                 {
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 1, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.multiple_choice, -1);
                                     Global.talk_window.add("     Well, ", 2);
                                     Global.talk_window.add("I'll be darn! Somebody actually made it out of ", 2);
                                     Global.talk_window.add("my dungeon! And with the armor that my cousin has been looking ", 2);
@@ -3262,10 +3262,10 @@ namespace ElflandReloaded
                                     Global.talk_window.add("", 2);
                                     Global.talk_window.add("Yes", 3);
                                     Global.talk_window.add("No", 3);
-                                    gorgimer = Global.talk_window.interaction("");
-                                    if (gorgimer == "Yes")
+                                    choice = Global.talk_window.interaction("");
+                                    if (choice == "Yes")
                                     {
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     I've ", 2);
                                         Global.talk_window.add("heard about the problems that the trolls are causing the elf ", 2);
                                         Global.talk_window.add("village and I'm sure that's why you're here right now. ", 2);
@@ -3278,34 +3278,34 @@ namespace ElflandReloaded
                                         // The reward is created as a creature and then moved into
                                         // the player's inventory. endterr_program checks for item
                                         // 72.
-                                        new_shoot = Global.map.list.add_generic(72, 0, 0);
+                                        new_shoot = Global.map.list.add_generic((byte)Creature.CRYSTAL, 0, 0);
                                         if (!Global.map.list.delete_and_put((byte)new_shoot, ref added_object))
                                         {
                                             HaltHelp.restore_halt();
                                         }
                                         Global.map.list.list[0].get(added_object);
-                                        Global.map.list.add_generic(35, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
+                                        Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
                                         Global.map.list.list[0].creature_number = Global.player_kind;
                                         teleported = true;
                                         teleport_x = 928;
                                         teleport_y = 376;
-                                        new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
+                                        Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(teleport_x), (ushort)(teleport_y));
                                         Global.sound_list.play((short)Sound.TELESND);
                                         Global.sound_list.wait();
                                         Global.map.list.list[you].stats[(int)Stat.TALK].value = 0;
                                     }
                                     else
                                     {
-                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                        Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                         Global.talk_window.add("     Well ", 2);
                                         Global.talk_window.add("if that's the way you want to be, go back to my ", 2);
                                         Global.talk_window.add("dungeon until you feel more willing to compromise!", 2);
                                         Global.talk_window.interaction("");
-                                        Global.map.list.add_generic(35, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
+                                        Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
                                         teleported = true;
                                         teleport_x = Global.map.list.list[0].x;
                                         teleport_y = (short)(Global.map.list.list[0].y + 80);
-                                        new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
+                                        Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(teleport_x), (ushort)(teleport_y));
                                         Global.sound_list.play((short)Sound.TELESND);
                                         Global.sound_list.wait();
                                     }
@@ -3315,15 +3315,15 @@ namespace ElflandReloaded
                                 }
                                 else
                                 {
-                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, 0, -1);
+                                    Global.talk_window.start(Global.map.list.list[you].creature_number, Global.map.list.list[you].direction, window_types.text, -1);
                                     Global.talk_window.add("     I ", 2);
                                     Global.talk_window.add("thought I told you to bring me the armor!", 2);
                                     Global.talk_window.interaction("");
-                                    Global.map.list.add_generic(35, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
+                                    Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(Global.map.list.list[0].x), (ushort)(Global.map.list.list[0].y));
                                     teleported = true;
                                     teleport_x = Global.map.list.list[0].x;
                                     teleport_y = (short)(Global.map.list.list[0].y + 80);
-                                    new_shoot = Global.map.list.add_generic(35, (ushort)(teleport_x), (ushort)(teleport_y));
+                                    Global.map.list.add_generic((byte)Creature.GORGTELE, (ushort)(teleport_x), (ushort)(teleport_y));
                                     Global.sound_list.play((short)Sound.TELESND);
                                     Global.sound_list.wait();
                                     Global.map.list.list[you].animation = 1;
@@ -3333,7 +3333,7 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3344,7 +3344,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (Global.options.joystick_on)
                     {
                         Global.joystick.read();
@@ -3375,10 +3375,10 @@ namespace ElflandReloaded
 
         public static void spring_program(sbyte message, short you, short it)
         {
-            short delta;
+            short jump_force;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     sbyte spring_direction = find_direction(Global.map.list.list[you].x, Global.map.list.list[you].y,
                         8, 8,
                         Global.map.list.list[0].x, Global.map.list.list[0].y,
@@ -3415,26 +3415,26 @@ namespace ElflandReloaded
                     }
                     else
                     {
-                        delta = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
-                        delta += 4;
-                        if (delta > 16)
+                        jump_force = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
+                        jump_force += 4;
+                        if (jump_force > 16)
                         {
-                            delta = 16;
+                            jump_force = 16;
                         }
-                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = delta;
+                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = jump_force;
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         creature_damage_player(you);
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3446,7 +3446,7 @@ namespace ElflandReloaded
             short random;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Rises straight up half the time and drifts up diagonally the other half.
                     random = random_gen(4);
                     switch (random)
@@ -3464,14 +3464,14 @@ namespace ElflandReloaded
                     }
                     break;
                 // Removed as soon as terrain blocks it.
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     Global.map.list.delete_no_drop((byte)you);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3482,7 +3482,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     missile_accelerate = true;
                     // Moves back and forth: after more than stat 9 frames in one direction it
                     // reverses.
@@ -3497,9 +3497,9 @@ namespace ElflandReloaded
                         direction = old_direction;
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (i == 0)
                     {
                         pushed_back = true;
@@ -3525,9 +3525,9 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3538,7 +3538,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // While the player is standing on it (flags[(int)Flag.DUCK]), or while it is below y 464,
                     // the board rises until y 164, where it stops. Otherwise it sinks. Stat 10
                     // repeats the sound every 11 frames.
@@ -3570,7 +3570,7 @@ namespace ElflandReloaded
                     }
                     missile_accelerate = true;
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((i == 0) && (vector_number == 2) && (direction == 4))
                     {
                         Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
@@ -3578,11 +3578,11 @@ namespace ElflandReloaded
                         pushed_back = true;
                     }
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3590,34 +3590,35 @@ namespace ElflandReloaded
         }
 
         /// <summary>
-        /// Balloon parts follow the board, which is the next creature in the list (you + 1). The
-        /// part at 50 checks two entries ahead.
+        /// Each balloon part copies the direction of the next creature in the list (you + 1):
+        /// AIR2 follows the board (AIR3) and AIR1 follows AIR2. Both watch the board's height,
+        /// so AIR1 checks two entries ahead.
         /// </summary>
         public static void follow_balloon_program(sbyte message, short you, short it)
         {
-            bool stop_balloon;
+            bool keep_following;
             switch (message)
             {
-                case 0:
-                    stop_balloon = true;
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
+                    keep_following = true;
                     switch (what)
                     {
                         // Once the board is at or above y 164, each part takes one more step and
                         // then stops.
-                        case 50:
+                        case (short)Creature.AIR1:
                             if (Global.map.list.list[you + 2].y <= 164)
                             {
-                                stop_balloon = false;
+                                keep_following = false;
                             }
                             break;
-                        case 51:
+                        case (short)Creature.AIR2:
                             if (Global.map.list.list[you + 1].y <= 164)
                             {
-                                stop_balloon = false;
+                                keep_following = false;
                             }
                             break;
                     }
-                    if (stop_balloon)
+                    if (keep_following)
                     {
                         Global.map.list.list[you].stats[(int)Stat.MISC].value = 0;
                         direction = Global.map.list.list[you + 1].direction;
@@ -3636,13 +3637,13 @@ namespace ElflandReloaded
                     }
                     missile_accelerate = true;
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3654,11 +3655,11 @@ namespace ElflandReloaded
             bool result;
             switch (Global.map.list.list[it].creature_number)
             {
-                case 53:
-                case 55:
-                case 57:
-                case 59:
-                case 61:
+                case (short)Creature.REDBUT:
+                case (short)Creature.GRNBUT:
+                case (short)Creature.CYNBUT:
+                case (short)Creature.PURBUT:
+                case (short)Creature.BLUEBUT:
                     result = true;
                     break;
                 default:
@@ -3670,16 +3671,16 @@ namespace ElflandReloaded
 
         public static void button_program(sbyte message, short you, short it)
         {
-            short new_shoot;
+            short chain_index;
             short button_x;
             short button_y;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     break;
-                case 2:
+                case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         button_x = Global.map.list.list[you].x;
@@ -3692,73 +3693,73 @@ namespace ElflandReloaded
                             Global.sound_list.play((short)Sound.CORRECT);
                             switch (Global.map.list.list[you].creature_number)
                             {
-                                case 53:
-                                    Global.map.list.add_generic(54, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.REDBUT:
+                                    Global.map.list.add_generic((byte)Creature.REDBUTON, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 55:
-                                    Global.map.list.add_generic(56, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.GRNBUT:
+                                    Global.map.list.add_generic((byte)Creature.GRNBUTON, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 57:
-                                    Global.map.list.add_generic(58, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.CYNBUT:
+                                    Global.map.list.add_generic((byte)Creature.CYNBUTON, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 59:
-                                    Global.map.list.add_generic(60, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.PURBUT:
+                                    Global.map.list.add_generic((byte)Creature.PURBUTON, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 61:
-                                    Global.map.list.add_generic(62, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.BLUEBUT:
+                                    Global.map.list.add_generic((byte)Creature.BLUBUTON, (ushort)(button_x), (ushort)(button_y));
                                     break;
                             }
                             Global.map.list.list[you].stats[(int)Stat.MISC].value = 1;
                             // The last button in the chain opens the column of tile 59 downward
                             // from the first one found.
-                            if ((!is_a_button((short)(you + 1))) && (Global.map.find(59, ref button_x, ref button_y)))
+                            if ((!is_a_button((short)(you + 1))) && (Global.map.find((byte)Terrain.YELLDOOR, ref button_x, ref button_y)))
                             {
                                 do
                                 {
-                                    Global.map.put(36, button_x, button_y);
+                                    Global.map.put((byte)Terrain.BACKGRND, button_x, button_y);
                                     button_y++;
-                                } while (Global.map.grid[button_x, button_y] == 59);
+                                } while (Global.map.grid[button_x, button_y] == (short)Terrain.YELLDOOR);
                             }
                         }
                         else if ((Global.map.list.list[you].stats[(int)Stat.MISC].value != 1) || ((is_a_button((short)(you + 1))) && (Global.map.list.list[you + 1].stats[(int)Stat.MISC].value != 0)))
                         {
                             Global.sound_list.play((short)Sound.WRONG);
-                            for (new_shoot = you; is_a_button((short)(new_shoot + 1)); new_shoot++)
+                            for (chain_index = you; is_a_button((short)(chain_index + 1)); chain_index++)
                             {
                             }
-                            for (; is_a_button(new_shoot); new_shoot--)
+                            for (; is_a_button(chain_index); chain_index--)
                             {
-                                Global.map.list.list[new_shoot].stats[(int)Stat.MISC].value = 0;
+                                Global.map.list.list[chain_index].stats[(int)Stat.MISC].value = 0;
                             }
                             switch (Global.map.list.list[you].creature_number)
                             {
-                                case 54:
-                                case 56:
-                                case 58:
-                                case 60:
+                                case (short)Creature.REDBUTON:
+                                case (short)Creature.GRNBUTON:
+                                case (short)Creature.CYNBUTON:
+                                case (short)Creature.PURBUTON:
                                     break;
-                                case 53:
-                                    Global.map.list.add_generic(63, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.REDBUT:
+                                    Global.map.list.add_generic((byte)Creature.REDBUTOF, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 55:
-                                    Global.map.list.add_generic(64, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.GRNBUT:
+                                    Global.map.list.add_generic((byte)Creature.GRNBUTOF, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 57:
-                                    Global.map.list.add_generic(65, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.CYNBUT:
+                                    Global.map.list.add_generic((byte)Creature.CYNBUTOF, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 59:
-                                    Global.map.list.add_generic(66, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.PURBUT:
+                                    Global.map.list.add_generic((byte)Creature.PURBUTOF, (ushort)(button_x), (ushort)(button_y));
                                     break;
-                                case 61:
-                                    Global.map.list.add_generic(67, (ushort)(button_x), (ushort)(button_y));
+                                case (short)Creature.BLUEBUT:
+                                    Global.map.list.add_generic((byte)Creature.BLUBUTOF, (ushort)(button_x), (ushort)(button_y));
                                     break;
                             }
                         }
                     }
                     break;
-                case 4:
+                case (sbyte)ProgramCons.STUN_MESSAGE:
                     break;
-                case 3:
+                case (sbyte)ProgramCons.FALL_MESSAGE:
                     break;
                 default:
                     break;
@@ -3773,10 +3774,10 @@ namespace ElflandReloaded
             short grid_y_end;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // Solid for kind 0 creatures and for bubbles (26). It steps x/y back one unit
                     // at a time against the direction until the box no longer overlaps this tile.
-                    if ((creature_kind == 0) || (what == 26))
+                    if ((creature_kind == 0) || (what == (short)Creature.BUBBLE))
                     {
                         grid_x = (short)(terrain_x << 4);
                         grid_y = (short)(terrain_y << 4);
@@ -3796,19 +3797,19 @@ namespace ElflandReloaded
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     // Missiles are destroyed by solid tiles. Only the listed types leave an impact
                     // effect.
                     if (creature_kind == 2)
                     {
                         switch (what)
                         {
-                            case 14:
-                            case 15:
-                            case 16:
-                            case 70:
-                            case 71:
-                                Global.map.list.add_generic(18, (ushort)x, (ushort)y);
+                            case (short)Creature.BOMBMIS:
+                            case (short)Creature.SEEKMIS:
+                            case (short)Creature.FLASHMIS:
+                            case (short)Creature.BIGMIS:
+                            case (short)Creature.SMALLMIS:
+                                Global.map.list.add_generic((byte)Creature.BANG, (ushort)x, (ushort)y);
                                 Global.sound_list.play((short)Sound.SPLAT);
                                 break;
                         }
@@ -3822,11 +3823,11 @@ namespace ElflandReloaded
         {
             // Bubbles are removed on any tile that has no handler, and creature 30 treats those
             // tiles as walls.
-            if (what == 26)
+            if (what == (short)Creature.BUBBLE)
             {
                 Global.map.list.delete_no_drop((byte)it);
             }
-            if (what == 30)
+            if (what == (short)Creature.SQUID)
             {
                 wall_program(message, it);
             }
@@ -3837,7 +3838,7 @@ namespace ElflandReloaded
 
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // One-way platform: it only stops the vertical pass, and only if the bottom of
                     // the box was at or above the tile top before the move. Creatures can pass up
                     // through it from below.
@@ -3859,7 +3860,7 @@ namespace ElflandReloaded
             short cloud_div = 0;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (vector_number == 2)
                     {
                         // Some cloud tiles have their surface lower in the tile. The offset is
@@ -3889,34 +3890,34 @@ namespace ElflandReloaded
 
         public static void gate_program(sbyte message, short it)
         {
-            short new_terrain;
+            short gate_y;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     // The gate opens for the player only while standing on the ground and carrying
                     // item 24. It rewrites the lowest tile of the gate column, and the wall check
                     // still blocks for this frame.
-                    if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[it].search(24) != null))
+                    if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[it].search((short)Creature.GATEPASS) != null))
                     {
-                        new_terrain = terrain_y;
-                        while (Global.map.grid[terrain_x, new_terrain + 1] == 9)
+                        gate_y = terrain_y;
+                        while (Global.map.grid[terrain_x, gate_y + 1] == (short)Terrain.GATE)
                         {
-                            new_terrain++;
+                            gate_y++;
                         }
-                        Global.map.grid[terrain_x, (int)(new_terrain)] = 14;
-                        if (Global.map.grid[terrain_x, new_terrain + 1] == 4)
+                        Global.map.grid[terrain_x, gate_y] = (byte)Terrain.OPENGATE;
+                        if (Global.map.grid[terrain_x, gate_y + 1] == (short)Terrain.GROUND)
                         {
-                            Global.map.shape_grid[terrain_x, (int)(new_terrain)] = (short)(Data.terrain[14].shape_number + Data.terrain[14].animation_shapes);
+                            Global.map.shape_grid[terrain_x, gate_y] = (short)(Data.terrain[(int)Terrain.OPENGATE].shape_number + Data.terrain[(int)Terrain.OPENGATE].animation_shapes);
                         }
                         else
                         {
-                            Global.map.shape_grid[terrain_x, (int)(new_terrain)] = Data.terrain[14].shape_number;
+                            Global.map.shape_grid[terrain_x, gate_y] = Data.terrain[(int)Terrain.OPENGATE].shape_number;
                         }
-                        Global.map.init_shape_count_line((short)(new_terrain));
+                        Global.map.init_shape_count_line(gate_y);
                     }
                     wall_program(message, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     wall_program(message, it);
                     break;
             }
@@ -3927,11 +3928,11 @@ namespace ElflandReloaded
             short grid_x;
             short grid_y;
             short own_y;
-            short original_grid_y;
+            short original_y;
             short grid_y_delta;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (creature_kind == 0)
                     {
                         // The surface rises or falls one pixel per pixel of x across the tile, and
@@ -3950,17 +3951,17 @@ namespace ElflandReloaded
                         if (y_end > own_y)
                         {
                             grid_y_delta = (short)(own_y - y_end);
-                            original_grid_y = y;
+                            original_y = y;
                             y = (short)(y + grid_y_delta);
                             y_end = (short)(y_end + grid_y_delta);
-                            if (y != original_grid_y)
+                            if (y != original_y)
                             {
                                 pushed_back = true;
                             }
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (creature_kind == 2)
                     {
                         grid_x = (short)(terrain_x << 4);
@@ -3971,18 +3972,18 @@ namespace ElflandReloaded
                         }
                         else
                         {
-                            own_y = (short)(grid_y + (int)(x - grid_x));
+                            own_y = (short)(grid_y + (x - grid_x));
                         }
                         if (y_end > own_y)
                         {
                             switch (what)
                             {
-                                case 14:
-                                case 15:
-                                case 16:
-                                case 70:
-                                case 71:
-                                    Global.map.list.add_generic(18, (ushort)(x), (ushort)(y));
+                                case (short)Creature.BOMBMIS:
+                                case (short)Creature.SEEKMIS:
+                                case (short)Creature.FLASHMIS:
+                                case (short)Creature.BIGMIS:
+                                case (short)Creature.SMALLMIS:
+                                    Global.map.list.add_generic((byte)Creature.BANG, (ushort)(x), (ushort)(y));
                                     Global.sound_list.play((short)Sound.SPLAT);
                                     break;
                             }
@@ -3998,11 +3999,11 @@ namespace ElflandReloaded
             short grid_x;
             short grid_y;
             short own_y;
-            short original_grid_y;
+            short original_y;
             short grid_y_delta;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (creature_kind == 0)
                     {
                         grid_x = (short)(terrain_x << 4);
@@ -4014,22 +4015,22 @@ namespace ElflandReloaded
                         }
                         else
                         {
-                            own_y = (short)(grid_y + (int)(grid_x - x_end));
+                            own_y = (short)(grid_y + (grid_x - x_end));
                         }
                         if (y_end > own_y)
                         {
                             grid_y_delta = (short)(own_y - y_end);
-                            original_grid_y = y;
+                            original_y = y;
                             y = (short)(y + grid_y_delta);
                             y_end = (short)(y_end + grid_y_delta);
-                            if (y != original_grid_y)
+                            if (y != original_y)
                             {
                                 pushed_back = true;
                             }
                         }
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (creature_kind == 2)
                     {
                         grid_x = (short)(terrain_x << 4);
@@ -4041,18 +4042,18 @@ namespace ElflandReloaded
                         }
                         else
                         {
-                            own_y = (short)(grid_y + (int)(grid_x - x_end));
+                            own_y = (short)(grid_y + (grid_x - x_end));
                         }
                         if (y_end > own_y)
                         {
                             switch (what)
                             {
-                                case 14:
-                                case 15:
-                                case 16:
-                                case 70:
-                                case 71:
-                                    Global.map.list.add_generic(18, (ushort)x, (ushort)y);
+                                case (short)Creature.BOMBMIS:
+                                case (short)Creature.SEEKMIS:
+                                case (short)Creature.FLASHMIS:
+                                case (short)Creature.BIGMIS:
+                                case (short)Creature.SMALLMIS:
+                                    Global.map.list.add_generic((byte)Creature.BANG, (ushort)x, (ushort)y);
                                     Global.sound_list.play((short)Sound.SPLAT);
                                     break;
                             }
@@ -4068,13 +4069,13 @@ namespace ElflandReloaded
             short half_stride;
             switch (message)
             {
-                case 0:
-                    if ((what == 8) || (what == 38))
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
+                    if ((what == (short)Creature.BIRD) || (what == (short)Creature.BAT))
                     {
                         wall_program(message, it);
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (Global.map.list.list[it].stats[(int)Stat.SPEED].value > 1)
                     {
                         // In water the speed is capped at half of stat 5, minus 1. The cap only
@@ -4085,7 +4086,7 @@ namespace ElflandReloaded
                             Global.map.list.list[it].stats[(int)Stat.ACCELER].value = (short)(half_stride - 1);
                         }
                     }
-                    if (what == 2)
+                    if (what == (short)Creature.TURTLE)
                     {
                         dont_drop = true;
                     }
@@ -4106,7 +4107,7 @@ namespace ElflandReloaded
                     if ((Global.map.grid[terrain_x, terrain_y - 1] != 23) && (vector_number == 2) && (direction == 4) && (magnitude >= 2))
                     {
                         Global.sound_list.play((short)Sound.WATSPLSH);
-                        Global.map.list.add_generic(31, (ushort)(Global.map.list.list[it].x), (ushort)((terrain_y << 4) - 13));
+                        Global.map.list.add_generic((byte)Creature.SPLASH, (ushort)(Global.map.list.list[it].x), (ushort)((terrain_y << 4) - 13));
                     }
                     // A player resting in water takes damage and gives off bubbles whenever
                     // invulnerability has run out.
@@ -4116,20 +4117,20 @@ namespace ElflandReloaded
                         {
                             if (Global.dir_move[Global.map.list.list[it].direction] == 0)
                             {
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 2),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 2),
                                     (ushort)(Global.map.list.list[it].y + 6));
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 2 - 1),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 2 - 1),
                                     (ushort)(Global.map.list.list[it].y + 6 - 1));
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 2 + 1),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 2 + 1),
                                     (ushort)(Global.map.list.list[it].y + 6 - 1));
                             }
                             else
                             {
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 7),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 7),
                                     (ushort)(Global.map.list.list[it].y + 6));
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 7 - 1),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 7 - 1),
                                     (ushort)(Global.map.list.list[it].y + 6 - 1));
-                                Global.map.list.add_generic(26, (ushort)(Global.map.list.list[it].x + 7 + 1),
+                                Global.map.list.add_generic((byte)Creature.BUBBLE, (ushort)(Global.map.list.list[it].x + 7 + 1),
                                     (ushort)(Global.map.list.list[it].y + 6 - 1));
                             }
                             something_damage_player(1);
@@ -4148,7 +4149,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((creature_kind == 0) && (it == 0))
                     {
                         something_damage_player(1);
@@ -4161,7 +4162,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((it == 0) && (!Global.light_on))
                     {
                         Global.ega.dark_to_light();
@@ -4177,7 +4178,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((it == 0) && (Global.light_on))
                     {
                         Global.ega.light_to_dark();
@@ -4193,13 +4194,13 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (it != 0)
                     {
                         wall_program(message, it);
                     }
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it != 0)
                     {
                         wall_program(message, it);
@@ -4215,7 +4216,7 @@ namespace ElflandReloaded
             short key;
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if ((it == 0) && (Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0))
                     {
                         // Doors 45 and 46 need keys 39 and 40. Any other door type uses key 0. The
@@ -4224,11 +4225,11 @@ namespace ElflandReloaded
                         terrain_number = Global.map.grid[terrain_x, terrain_y];
                         switch (terrain_number)
                         {
-                            case 45:
-                                key = 39;
+                            case (short)Terrain.GREYDOOR:
+                                key = (short)Creature.WHITEKEY;
                                 break;
-                            case 46:
-                                key = 40;
+                            case (short)Terrain.PURPDOOR:
+                                key = (short)Creature.PURPKEY;
                                 break;
                             default:
                                 key = 0;
@@ -4253,7 +4254,7 @@ namespace ElflandReloaded
                     }
                     wall_program(message, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     wall_program(message, it);
                     break;
             }
@@ -4263,18 +4264,18 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         short grid_x = 0;
                         short grid_y = 0;
-                        bool open_inside = false;
+                        bool changed = false;
                         // Opens every tile 52 and turns every tile 53 into 54. The sound only
                         // plays if something changed.
                         while (Global.map.continue_find(52, ref grid_x, ref grid_y))
                         {
                             Global.map.put(36, grid_x, grid_y);
-                            open_inside = true;
+                            changed = true;
                         }
                         grid_x = 0;
                         grid_y = 0;
@@ -4283,9 +4284,9 @@ namespace ElflandReloaded
                             Global.map.grid[grid_x, grid_y] = 54;
                             Global.map.shape_grid[grid_x, grid_y] = Data.terrain[0].shape_number;
                             Global.map.init_shape_count_line(grid_y);
-                            open_inside = true;
+                            changed = true;
                         }
-                        if (open_inside)
+                        if (changed)
                         {
                             Global.sound_list.play((short)Sound.CORRECT);
                         }
@@ -4298,18 +4299,18 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         short grid_x = 0;
                         short grid_y = 0;
-                        bool open_inside = false;
+                        bool changed = false;
                         while (Global.map.continue_find(54, ref grid_x, ref grid_y))
                         {
                             Global.map.put(36, grid_x, grid_y);
-                            open_inside = true;
+                            changed = true;
                         }
-                        if (open_inside)
+                        if (changed)
                         {
                             Global.sound_list.play((short)Sound.CORRECT);
                         }
@@ -4322,35 +4323,35 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     wall_program(message, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (creature_kind == 2)
                     {
                         switch (what)
                         {
-                            case 15:
-                            case 16:
-                            case 70:
-                            case 71:
-                                Global.map.list.add_generic(18, (ushort)x, (ushort)y);
+                            case (short)Creature.SEEKMIS:
+                            case (short)Creature.FLASHMIS:
+                            case (short)Creature.BIGMIS:
+                            case (short)Creature.SMALLMIS:
+                                Global.map.list.add_generic((byte)Creature.BANG, (ushort)x, (ushort)y);
                                 break;
-                            case 14:
-                                Global.map.list.add_generic(18, (ushort)x, (ushort)y);
+                            case (short)Creature.BOMBMIS:
+                                Global.map.list.add_generic((byte)Creature.BANG, (ushort)x, (ushort)y);
                                 Global.sound_list.play((short)Sound.EXPLOSIO);
                                 // A bomb missile (14) destroys this tile and the bombable tiles
                                 // directly above and below it.
-                                Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
+                                Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
                                 Global.map.put(36, terrain_x, terrain_y);
                                 if (Global.map.grid[terrain_x, terrain_y - 1] == 50)
                                 {
-                                    Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)((terrain_y - 1) << 4));
+                                    Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)((terrain_y - 1) << 4));
                                     Global.map.put(36, terrain_x, (short)(terrain_y - 1));
                                 }
                                 if (Global.map.grid[terrain_x, terrain_y + 1] == 50)
                                 {
-                                    Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)((terrain_y + 1) << 4));
+                                    Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)((terrain_y + 1) << 4));
                                     Global.map.put(36, terrain_x, (short)(terrain_y + 1));
                                 }
                                 break;
@@ -4365,25 +4366,25 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 0:
+                case (sbyte)ProgramCons.MOVE_MESSAGE:
                     if (it == 0)
                     {
                         something_damage_player(1);
                     }
                     wall_program(message, it);
                     break;
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (creature_kind == 2)
                     {
                         switch (what)
                         {
-                            case 14:
-                            case 15:
-                            case 16:
-                            case 70:
-                            case 71:
-                                Global.map.list.add_generic(18, (ushort)(x), (ushort)(y));
-                                Global.map.list.add_generic(19, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
+                            case (short)Creature.BOMBMIS:
+                            case (short)Creature.SEEKMIS:
+                            case (short)Creature.FLASHMIS:
+                            case (short)Creature.BIGMIS:
+                            case (short)Creature.SMALLMIS:
+                                Global.map.list.add_generic((byte)Creature.BANG, (ushort)(x), (ushort)(y));
+                                Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
                                 Global.sound_list.play((short)Sound.EXPLOSIO);
                                 // Each hit weakens the force field by one step: 51 → 56 → 57 → 58
                                 // → open.
@@ -4483,49 +4484,49 @@ namespace ElflandReloaded
 
         public static void generic_object_program(sbyte message, short it)
         {
-            short public_object_type = 0;
+            short object_type = 0;
             byte terrain_number;
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         terrain_number = Global.map.grid[terrain_x, terrain_y];
                         switch (terrain_number)
                         {
-                            case 62:
-                                public_object_type = 9;
+                            case (byte)Terrain.BOMBO:
+                                object_type = (short)Creature.BOMBOBJ;
                                 break;
-                            case 63:
-                                public_object_type = 10;
+                            case (byte)Terrain.SEEKO:
+                                object_type = (short)Creature.SEEKOBJ;
                                 break;
-                            case 64:
-                                public_object_type = 11;
+                            case (byte)Terrain.FLASHO:
+                                object_type = (short)Creature.FLASHOBJ;
                                 break;
-                            case 65:
-                                public_object_type = 12;
+                            case (byte)Terrain.MEGAO:
+                                object_type = (short)Creature.MEGAOBJ;
                                 break;
-                            case 66:
-                                public_object_type = 13;
+                            case (byte)Terrain.GEMO:
+                                object_type = (short)Creature.GEMOBJ;
                                 break;
-                            case 74:
-                                public_object_type = 44;
+                            case (byte)Terrain.CHEESEO:
+                                object_type = (short)Creature.CHEESE;
                                 break;
-                            case 76:
-                                public_object_type = 46;
+                            case (byte)Terrain.BOARDO:
+                                object_type = (short)Creature.BOARD;
                                 break;
-                            case 77:
-                                public_object_type = 47;
+                            case (byte)Terrain.BALLOONO:
+                                object_type = (short)Creature.BALLOON;
                                 break;
-                            case 69:
-                                public_object_type = 39;
+                            case (byte)Terrain.WKEYO:
+                                object_type = (short)Creature.WHITEKEY;
                                 break;
-                            case 70:
-                                public_object_type = 40;
+                            case (byte)Terrain.PKEYO:
+                                object_type = (short)Creature.PURPKEY;
                                 break;
                         }
                         // Unknown tile numbers leave the object type at 0.
-                        object_help(public_object_type, 0);
+                        object_help(object_type, 0);
                         restore_terrain(terrain_number);
                     }
                     break;
@@ -4536,10 +4537,10 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        object_help(45, 0);
+                        object_help((short)Creature.ROPE, 0);
                         Global.map.put(23, terrain_x, terrain_y);
                     }
                     break;
@@ -4550,10 +4551,10 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        add_score(Data.creature[22].stats[(int)Stat.SCORE]);
+                        add_score(Data.creature[(int)Creature.CHERRIES].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].add(Global.player_level);
                         restore_terrain(67);
@@ -4566,10 +4567,10 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        add_score(Data.creature[41].stats[(int)Stat.SCORE]);
+                        add_score(Data.creature[(int)Creature.BIGHEAL].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].add((short)(Global.player_level << 1));
                         restore_terrain(71);
@@ -4582,7 +4583,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         damage_player((short)(Global.player_level << 1));
@@ -4596,10 +4597,10 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        add_score(Data.creature[43].stats[(int)Stat.SCORE]);
+                        add_score(Data.creature[(int)Creature.EXTRA].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].maximum += Global.player_level;
                         Global.map.list.list[it].stats[(int)Stat.LIFE].value += Global.player_level;
@@ -4613,10 +4614,10 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
-                        add_score(Data.creature[23].stats[(int)Stat.SCORE]);
+                        add_score(Data.creature[(int)Creature.GRAPES].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].value = Global.map.list.list[it].stats[(int)Stat.LIFE].maximum;
                         restore_terrain(68);
@@ -4629,7 +4630,7 @@ namespace ElflandReloaded
         {
             switch (message)
             {
-                case 1:
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if (it == 0)
                     {
                         add_score(100);
@@ -4648,12 +4649,12 @@ namespace ElflandReloaded
             short grid_y = 0;
             switch (message)
             {
-                case 1:
-                    if ((it == 0) && (Global.map.list.list[0].search(72) != null))
+                case (sbyte)ProgramCons.COLLISION_MESSAGE:
+                    if ((it == 0) && (Global.map.list.list[0].search((short)Creature.CRYSTAL) != null))
                     {
                         // The final elf is spawned facing left with dialogue 16, and every tile 79
                         // is replaced by tile 1.
-                        new_shoot = Global.map.list.add_generic(28, 2016, 480);
+                        new_shoot = Global.map.list.add_generic((byte)Creature.FMALEKID, 2016, 480);
                         if (new_shoot >= 0)
                         {
                             Global.map.list.list[new_shoot].direction = 6;
