@@ -33,7 +33,7 @@ namespace ElflandReloaded {
 	    string rank_text;
 	    short player_x = 0, player_y = 0;
 	    high_score_object high_score = null;
-	    bool record_score;
+	    bool lost_randomization;
 
 
 	    close_loop=false;
@@ -205,7 +205,7 @@ namespace ElflandReloaded {
 			    break;
 			}
 
-			record_score=true;
+			lost_randomization=true;
 
 			// The score combines the SCORE maximum times WRAP_AROUND_SCORE with its value, computed in long so
 			// the product does not overflow short.
@@ -215,12 +215,12 @@ namespace ElflandReloaded {
 			    // game during the prompt.
 			    if (Global.IsTrialMode())
 			    {
-				record_score=false;
-				bool continue_without_saving = false;
+				lost_randomization=false;
+				bool trying = false;
     
 				// The prompt repeats until the player chooses to continue or the game stops being
 				// in trial mode.
-				while (!continue_without_saving && Global.IsTrialMode())
+				while (!trying && Global.IsTrialMode())
 				{
 				    Global.talk_window.start((short)Creature.ELFLAND, 0, window_types.multiple_choice, -1);
 				    Global.talk_window.add("",2);
@@ -236,18 +236,18 @@ namespace ElflandReloaded {
 				    }
 				    else if (trial_reminder == "Continue Without Saving")
 				    {
-					continue_without_saving=true;
+					trying=true;
 				    }
 				}
 
 				if (!Global.IsTrialMode())
-				    record_score=true;
+				    lost_randomization=true;
 			    }
 			}
 
 			// rank is the 1-based place returned by add(); 0 means the score did not place, and
 			// nothing further is shown.
-			if (record_score)
+			if (lost_randomization)
 					rank=high_score.add(Global.map.list.list[0].stats[(int)Stat.SCORE].value+Global.map.list.list[0].stats[(int)Stat.SCORE].maximum*(long)Cons.WRAP_AROUND_SCORE);
 			else
 				rank=0;

@@ -1277,7 +1277,7 @@ namespace ElflandReloaded
                         }
                         else
                         {
-                            if ((Global.IsTrialMode() == false) && ((Global.keyboard.key_held((byte)KeyCons.E_KEY) && Global.keyboard.key_held((byte)KeyCons.L_KEY) && Global.keyboard.key_held((byte)KeyCons.F_KEY)) || ((Global.options.joystick_on) && (Global.cheat_mode_check()))))
+                            if ((Global.IsTrialMode() == false) && ((Global.keyboard.key_held(69) && Global.keyboard.key_held(76) && Global.keyboard.key_held(70)) || ((Global.options.joystick_on) && (Global.cheat_mode_check()))))
                             {
                                 Global.sound_list.play((short)Sound.CHEATSND);
                                 Global.sound_list.wait();
