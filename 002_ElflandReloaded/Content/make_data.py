@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Writes the game's data files in the layouts that DATA.CS init_data and map_object read:
+"""Writes the game's data files in the layouts that Data.cs init_data and map_object read:
 Data/TERRAIN1.DAT, CREATUR1.DAT, SOUNDS1.DAT, MUSIC1.DAT, INST1.DAT, and ../Title/<MAP>.MAP from
 Maps/<MAP>.txt. Run it after changing a table or a map; its outputs are committed.
 
