@@ -2539,7 +2539,7 @@ namespace ElflandReloaded
                     {
                         if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
@@ -2682,7 +2682,7 @@ namespace ElflandReloaded
                     {
                         if ((Global.map.list.list[it].stats[(int)Stat.GRAVITY].value == 0) && (Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
@@ -2742,7 +2742,7 @@ namespace ElflandReloaded
                     // When the squid is going down and the player is not rising, a player
                     // overlapping the squid is pulled down with it. The speed is the squid's speed
                     // + 1, but not above stat 5, plus 4.
-                    if ((direction == 4) && (Global.map.list.list[0].stats[(int)Stat.JMPFORCE].value <= Global.map.list.list[0].stats[(int)Stat.GRAVITY].value))
+                    if ((direction == (sbyte)Cons.DOWN) && (Global.map.list.list[0].stats[(int)Stat.JMPFORCE].value <= Global.map.list.list[0].stats[(int)Stat.GRAVITY].value))
                     {
                         player_x = Global.map.list.list[0].x;
                         player_y = Global.map.list.list[0].y;
@@ -2757,7 +2757,7 @@ namespace ElflandReloaded
                                 force_magnitude--;
                             }
                             force_magnitude += 4;
-                            Global.map.list.list[0].forced_direction = 4;
+                            Global.map.list.list[0].forced_direction = (sbyte)Cons.DOWN;
                             Global.map.list.list[0].forced_magnitude = force_magnitude;
                         }
                     }
@@ -2767,7 +2767,7 @@ namespace ElflandReloaded
                     {
                         if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
 
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
@@ -2793,7 +2793,7 @@ namespace ElflandReloaded
 
                         // Stops the player's falling pass on top of the squid, and the push-back
                         // may go past the pass's start.
-                        if ((i == 0) && (vector_number == 2) && (direction == 4))
+                        if ((i == 0) && (vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN))
                         {
                             collision_dont_go_past_old_xy = false;
                             pushed_back = true;
@@ -2801,7 +2801,7 @@ namespace ElflandReloaded
                     }
                     break;
                 case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
-                    if (vector_number == 1)
+                    if (vector_number == (byte)Cons.MOVE_VECTOR)
                     {
                         Global.map.list.list[you].direction = (sbyte)((Global.map.list.list[you].direction + 4) & 7);
                     }
@@ -2829,7 +2829,7 @@ namespace ElflandReloaded
                     {
                         if ((Global.map.list.list[you].stats[(int)Stat.STUN].value == 0) && (Global.map.list.list[you].stats[(int)Stat.MISC].value == 0))
                         {
-                            Global.map.list.list[you].stats[(int)Stat.MISC].value = 50;
+                            Global.map.list.list[you].stats[(int)Stat.MISC].value = (short)Cons.TALK_TIME;
                             switch (Global.map.list.list[you].stats[(int)Stat.TALK].value)
                             {
                                 case 1:
@@ -2850,7 +2850,7 @@ namespace ElflandReloaded
                         if (i == 0)
                         {
                             pushed_back = true;
-                            if ((vector_number == 2) && (direction == 4))
+                            if ((vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN))
                             {
                                 Global.map.list.list[i].forced_direction = Global.map.list.list[you].direction;
                                 Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
@@ -2896,8 +2896,8 @@ namespace ElflandReloaded
                 case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    // Player missiles only hit kind 0 creatures, never the player.
-                    if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
+                    // Player missiles only hit creatures (kind CREATURE_VALUE), never the player.
+                    if ((Data.creature[Global.map.list.list[it].creature_number].kind == (sbyte)Cons.CREATURE_VALUE) && (it != 0))
                     {
                         Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
@@ -3004,7 +3004,7 @@ namespace ElflandReloaded
                 case (sbyte)ProgramCons.PUSHED_BACK_MESSAGE:
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if ((Data.creature[Global.map.list.list[it].creature_number].kind == 0) && (it != 0))
+                    if ((Data.creature[Global.map.list.list[it].creature_number].kind == (sbyte)Cons.CREATURE_VALUE) && (it != 0))
                     {
                         Global.map.list.add_generic((byte)Creature.BANG, (ushort)(Global.map.list.list[you].x), (ushort)(Global.map.list.list[you].y));
                         Global.sound_list.play((short)Sound.SPLAT);
@@ -3047,7 +3047,7 @@ namespace ElflandReloaded
                         for (j = 0; j < Global.map.list.total_creatures; j++)
                         {
                             creature_number = Global.map.list.list[j].creature_number;
-                            if ((j != 0) && (creature_number >= 0) && (Data.creature[creature_number].kind == 0) && (Global.map.list.list[j].stats[(int)Stat.STUN].value == 0))
+                            if ((j != 0) && (creature_number >= 0) && (Data.creature[creature_number].kind == (sbyte)Cons.CREATURE_VALUE) && (Global.map.list.list[j].stats[(int)Stat.STUN].value == 0))
                             {
                                 if (creature_target >= 0)
                                 {
@@ -3351,7 +3351,7 @@ namespace ElflandReloaded
                     }
                     if (Global.game_over_popup)
                     {
-                        if ((Global.keyboard.key(27)) || ((Global.options.joystick_on) && (Global.joystick.esc_button())))
+                        if ((Global.keyboard.key((byte)KeyCons.ESC_KEY)) || ((Global.options.joystick_on) && (Global.joystick.esc_button())))
                         {
                             Global.game_over_popup = false;
                             Global.player_dead = true;
@@ -3388,17 +3388,17 @@ namespace ElflandReloaded
                     switch (spring_direction)
                     {
                         case -1:
-                        case 0:
-                        case 4:
+                        case (sbyte)Cons.UP:
+                        case (sbyte)Cons.DOWN:
                             spring_direction = old_direction;
                             break;
-                        case 5:
-                        case 7:
-                            spring_direction = 6;
+                        case (sbyte)Cons.DOWN_LEFT:
+                        case (sbyte)Cons.UP_LEFT:
+                            spring_direction = (sbyte)Cons.LEFT;
                             break;
-                        case 1:
-                        case 3:
-                            spring_direction = 2;
+                        case (sbyte)Cons.UP_RIGHT:
+                        case (sbyte)Cons.DOWN_RIGHT:
+                            spring_direction = (sbyte)Cons.RIGHT;
                             break;
                     }
                     direction = spring_direction;
@@ -3410,13 +3410,13 @@ namespace ElflandReloaded
                         Global.sound_list.play((short)Sound.SPRNGSND);
                         Global.map.list.list[you].stats[(int)Stat.JUMP].value = 1;
                         direction = -1;
-                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = 4;
+                        Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value = (short)Cons.START_JMPFORCE;
                         Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                     }
                     else
                     {
                         jump_force = Global.map.list.list[you].stats[(int)Stat.JMPFORCE].value;
-                        jump_force += 4;
+                        jump_force += (int)Cons.JUMP_DELTA;
                         if (jump_force > 16)
                         {
                             jump_force = 16;
@@ -3452,14 +3452,14 @@ namespace ElflandReloaded
                     switch (random)
                     {
                         case 0:
-                            direction = 7;
+                            direction = (sbyte)Cons.UP_LEFT;
                             break;
                         case 1:
                         case 2:
-                            direction = 0;
+                            direction = (sbyte)Cons.UP;
                             break;
                         case 3:
-                            direction = 1;
+                            direction = (sbyte)Cons.UP_RIGHT;
                             break;
                     }
                     break;
@@ -3503,7 +3503,7 @@ namespace ElflandReloaded
                     if (i == 0)
                     {
                         pushed_back = true;
-                        if ((vector_number == 2) && (direction == 4))
+                        if ((vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN))
                         {
                             Global.map.list.list[i].forced_direction = Global.map.list.list[you].direction;
                             Global.map.list.list[i].forced_magnitude = (sbyte)(Global.map.list.list[you].stats[(int)Stat.ACCELER].value);
@@ -3556,7 +3556,7 @@ namespace ElflandReloaded
                         if (Global.map.list.list[you].y > 164)
                         {
                             Global.map.list.list[you].flags[(int)Flag.DUCK] = false;
-                            direction = 0;
+                            direction = (sbyte)Cons.UP;
                         }
                         else
                         {
@@ -3566,12 +3566,12 @@ namespace ElflandReloaded
                     }
                     else
                     {
-                        direction = 4;
+                        direction = (sbyte)Cons.DOWN;
                     }
                     missile_accelerate = true;
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if ((i == 0) && (vector_number == 2) && (direction == 4))
+                    if ((i == 0) && (vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN))
                     {
                         Global.map.list.list[you].flags[(int)Flag.DUCK] = true;
                         collision_dont_go_past_old_xy = false;
@@ -3775,9 +3775,9 @@ namespace ElflandReloaded
             switch (message)
             {
                 case (sbyte)ProgramCons.MOVE_MESSAGE:
-                    // Solid for kind 0 creatures and for bubbles (26). It steps x/y back one unit
+                    // Solid for creatures (kind CREATURE_VALUE) and for bubbles. It steps x/y back one unit
                     // at a time against the direction until the box no longer overlaps this tile.
-                    if ((creature_kind == 0) || (what == (short)Creature.BUBBLE))
+                    if ((creature_kind == (sbyte)Cons.CREATURE_VALUE) || (what == (short)Creature.BUBBLE))
                     {
                         grid_x = (short)(terrain_x << 4);
                         grid_y = (short)(terrain_y << 4);
@@ -3800,7 +3800,7 @@ namespace ElflandReloaded
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     // Missiles are destroyed by solid tiles. Only the listed types leave an impact
                     // effect.
-                    if (creature_kind == 2)
+                    if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
                         switch (what)
                         {
@@ -3842,7 +3842,7 @@ namespace ElflandReloaded
                     // One-way platform: it only stops the vertical pass, and only if the bottom of
                     // the box was at or above the tile top before the move. Creatures can pass up
                     // through it from below.
-                    if (vector_number == 2)
+                    if (vector_number == (byte)Cons.GRAVITY_VECTOR)
                     {
                         branch_div = (short)(terrain_y << 4);
                         if (old_y_end <= branch_div)
@@ -3861,19 +3861,19 @@ namespace ElflandReloaded
             switch (message)
             {
                 case (sbyte)ProgramCons.MOVE_MESSAGE:
-                    if (vector_number == 2)
+                    if (vector_number == (byte)Cons.GRAVITY_VECTOR)
                     {
                         // Some cloud tiles have their surface lower in the tile. The offset is
                         // added to the tile's top row.
                         switch (Global.map.grid[terrain_x, terrain_y])
                         {
-                            case 2:
+                            case (byte)Terrain.CLOUD:
                                 cloud_div = 2;
                                 break;
-                            case 38:
+                            case (byte)Terrain.STAIR2:
                                 cloud_div = 8;
                                 break;
-                            case 39:
+                            case (byte)Terrain.LADDER:
                                 cloud_div = 6;
                                 break;
                         }
@@ -3933,7 +3933,7 @@ namespace ElflandReloaded
             switch (message)
             {
                 case (sbyte)ProgramCons.MOVE_MESSAGE:
-                    if (creature_kind == 0)
+                    if (creature_kind == (sbyte)Cons.CREATURE_VALUE)
                     {
                         // The surface rises or falls one pixel per pixel of x across the tile, and
                         // the feet are lifted onto it. Setting pushed_back only when y actually
@@ -3962,7 +3962,7 @@ namespace ElflandReloaded
                     }
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if (creature_kind == 2)
+                    if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
                         grid_x = (short)(terrain_x << 4);
                         grid_y = (short)(terrain_y << 4);
@@ -4004,7 +4004,7 @@ namespace ElflandReloaded
             switch (message)
             {
                 case (sbyte)ProgramCons.MOVE_MESSAGE:
-                    if (creature_kind == 0)
+                    if (creature_kind == (sbyte)Cons.CREATURE_VALUE)
                     {
                         grid_x = (short)(terrain_x << 4);
                         grid_y = (short)(terrain_y << 4);
@@ -4031,7 +4031,7 @@ namespace ElflandReloaded
                     }
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if (creature_kind == 2)
+                    if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
                         grid_x = (short)(terrain_x << 4);
                         grid_y = (short)(terrain_y << 4);
@@ -4104,7 +4104,7 @@ namespace ElflandReloaded
                         }
                     }
                     // A splash is made when landing in the top water tile at speed 2 or more.
-                    if ((Global.map.grid[terrain_x, terrain_y - 1] != 23) && (vector_number == 2) && (direction == 4) && (magnitude >= 2))
+                    if ((Global.map.grid[terrain_x, terrain_y - 1] != (short)Terrain.WATER) && (vector_number == (byte)Cons.GRAVITY_VECTOR) && (direction == (sbyte)Cons.DOWN) && (magnitude >= 2))
                     {
                         Global.sound_list.play((short)Sound.WATSPLSH);
                         Global.map.list.add_generic((byte)Creature.SPLASH, (ushort)(Global.map.list.list[it].x), (ushort)((terrain_y << 4) - 13));
@@ -4150,7 +4150,7 @@ namespace ElflandReloaded
             switch (message)
             {
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if ((creature_kind == 0) && (it == 0))
+                    if ((creature_kind == (sbyte)Cons.CREATURE_VALUE) && (it == 0))
                     {
                         something_damage_player(1);
                     }
@@ -4245,7 +4245,7 @@ namespace ElflandReloaded
                         {
                             Global.map.grid[terrain_x, grid_y] = Data.terrain[terrain_number].outline_terrain;
                             Global.map.shape_grid[terrain_x, grid_y] = Data.terrain[Data.terrain[terrain_number].outline_terrain].shape_number;
-                            if (Data.terrain[Data.terrain[terrain_number].outline_terrain].shape_set == 5)
+                            if (Data.terrain[Data.terrain[terrain_number].outline_terrain].shape_set == (sbyte)ChangeType.ONE_REPLACE_BOUNDARY)
                             {
                                 Global.map.shape_grid[terrain_x, grid_y] = Data.terrain[Data.terrain[Data.terrain[terrain_number].outline_terrain].outline_terrain].shape_number;
                             }
@@ -4270,19 +4270,19 @@ namespace ElflandReloaded
                         short grid_x = 0;
                         short grid_y = 0;
                         bool changed = false;
-                        // Opens every tile 52 and turns every tile 53 into 54. The sound only
+                        // Opens every OPENRED tile and turns every CLOSERED into OPENBLUE. The sound only
                         // plays if something changed.
-                        while (Global.map.continue_find(52, ref grid_x, ref grid_y))
+                        while (Global.map.continue_find((byte)Terrain.OPENRED, ref grid_x, ref grid_y))
                         {
-                            Global.map.put(36, grid_x, grid_y);
+                            Global.map.put((byte)Terrain.BACKGRND, grid_x, grid_y);
                             changed = true;
                         }
                         grid_x = 0;
                         grid_y = 0;
-                        while (Global.map.continue_find(53, ref grid_x, ref grid_y))
+                        while (Global.map.continue_find((byte)Terrain.CLOSERED, ref grid_x, ref grid_y))
                         {
-                            Global.map.grid[grid_x, grid_y] = 54;
-                            Global.map.shape_grid[grid_x, grid_y] = Data.terrain[0].shape_number;
+                            Global.map.grid[grid_x, grid_y] = (byte)Terrain.OPENBLUE;
+                            Global.map.shape_grid[grid_x, grid_y] = Data.terrain[(int)Terrain.WALL].shape_number;
                             Global.map.init_shape_count_line(grid_y);
                             changed = true;
                         }
@@ -4305,9 +4305,9 @@ namespace ElflandReloaded
                         short grid_x = 0;
                         short grid_y = 0;
                         bool changed = false;
-                        while (Global.map.continue_find(54, ref grid_x, ref grid_y))
+                        while (Global.map.continue_find((byte)Terrain.OPENBLUE, ref grid_x, ref grid_y))
                         {
-                            Global.map.put(36, grid_x, grid_y);
+                            Global.map.put((byte)Terrain.BACKGRND, grid_x, grid_y);
                             changed = true;
                         }
                         if (changed)
@@ -4327,7 +4327,7 @@ namespace ElflandReloaded
                     wall_program(message, it);
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if (creature_kind == 2)
+                    if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
                         switch (what)
                         {
@@ -4343,16 +4343,16 @@ namespace ElflandReloaded
                                 // A bomb missile (14) destroys this tile and the bombable tiles
                                 // directly above and below it.
                                 Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
-                                Global.map.put(36, terrain_x, terrain_y);
-                                if (Global.map.grid[terrain_x, terrain_y - 1] == 50)
+                                Global.map.put((byte)Terrain.BACKGRND, terrain_x, terrain_y);
+                                if (Global.map.grid[terrain_x, terrain_y - 1] == (short)Terrain.BOMBWALL)
                                 {
                                     Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)((terrain_y - 1) << 4));
-                                    Global.map.put(36, terrain_x, (short)(terrain_y - 1));
+                                    Global.map.put((byte)Terrain.BACKGRND, terrain_x, (short)(terrain_y - 1));
                                 }
-                                if (Global.map.grid[terrain_x, terrain_y + 1] == 50)
+                                if (Global.map.grid[terrain_x, terrain_y + 1] == (short)Terrain.BOMBWALL)
                                 {
                                     Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)((terrain_y + 1) << 4));
-                                    Global.map.put(36, terrain_x, (short)(terrain_y + 1));
+                                    Global.map.put((byte)Terrain.BACKGRND, terrain_x, (short)(terrain_y + 1));
                                 }
                                 break;
                         }
@@ -4374,7 +4374,7 @@ namespace ElflandReloaded
                     wall_program(message, it);
                     break;
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
-                    if (creature_kind == 2)
+                    if (creature_kind == (sbyte)Cons.MISSILE_VALUE)
                     {
                         switch (what)
                         {
@@ -4386,21 +4386,21 @@ namespace ElflandReloaded
                                 Global.map.list.add_generic((byte)Creature.BANG, (ushort)(x), (ushort)(y));
                                 Global.map.list.add_generic((byte)Creature.BIGBANG, (ushort)(terrain_x << 4), (ushort)(terrain_y << 4));
                                 Global.sound_list.play((short)Sound.EXPLOSIO);
-                                // Each hit weakens the force field by one step: 51 → 56 → 57 → 58
-                                // → open.
+                                // Each hit weakens the force field by one step: FORCEFLD → FORCENOP →
+                                // FORCEALM → FORCELST → open.
                                 switch (Global.map.grid[terrain_x, terrain_y])
                                 {
-                                    case 58:
-                                        Global.map.put(36, terrain_x, terrain_y);
+                                    case (byte)Terrain.FORCELST:
+                                        Global.map.put((byte)Terrain.BACKGRND, terrain_x, terrain_y);
                                         break;
-                                    case 57:
-                                        Global.map.put(58, terrain_x, terrain_y);
+                                    case (byte)Terrain.FORCEALM:
+                                        Global.map.put((byte)Terrain.FORCELST, terrain_x, terrain_y);
                                         break;
-                                    case 56:
-                                        Global.map.put(57, terrain_x, terrain_y);
+                                    case (byte)Terrain.FORCENOP:
+                                        Global.map.put((byte)Terrain.FORCEALM, terrain_x, terrain_y);
                                         break;
-                                    case 51:
-                                        Global.map.put(56, terrain_x, terrain_y);
+                                    case (byte)Terrain.FORCEFLD:
+                                        Global.map.put((byte)Terrain.FORCENOP, terrain_x, terrain_y);
                                         break;
                                 }
                                 break;
@@ -4459,7 +4459,7 @@ namespace ElflandReloaded
             g = Global.map.shape_grid[terrain_x, terrain_y];
             delta_shape = 0;
             // Counts how many animation frames the tile's current shape is past the base shape,
-            // and replaces the tile with the matching variant 36, 1, 28 or 12.
+            // and replaces the tile with the matching variant BACKGRND, SKY, DARK or LEAVES.
             while (shape_number < g)
             {
                 shape_number += animations;
@@ -4468,16 +4468,16 @@ namespace ElflandReloaded
             switch (delta_shape)
             {
                 case 0:
-                    Global.map.put(36, terrain_x, terrain_y);
+                    Global.map.put((byte)Terrain.BACKGRND, terrain_x, terrain_y);
                     break;
                 case 1:
-                    Global.map.put(1, terrain_x, terrain_y);
+                    Global.map.put((byte)Terrain.SKY, terrain_x, terrain_y);
                     break;
                 case 2:
-                    Global.map.put(28, terrain_x, terrain_y);
+                    Global.map.put((byte)Terrain.DARK, terrain_x, terrain_y);
                     break;
                 case 3:
-                    Global.map.put(12, terrain_x, terrain_y);
+                    Global.map.put((byte)Terrain.LEAVES, terrain_x, terrain_y);
                     break;
             }
         }
@@ -4541,7 +4541,7 @@ namespace ElflandReloaded
                     if (it == 0)
                     {
                         object_help((short)Creature.ROPE, 0);
-                        Global.map.put(23, terrain_x, terrain_y);
+                        Global.map.put((byte)Terrain.WATER, terrain_x, terrain_y);
                     }
                     break;
             }
@@ -4557,7 +4557,7 @@ namespace ElflandReloaded
                         add_score(Data.creature[(int)Creature.CHERRIES].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].add(Global.player_level);
-                        restore_terrain(67);
+                        restore_terrain((short)Terrain.CHERRYO);
                     }
                     break;
             }
@@ -4573,7 +4573,7 @@ namespace ElflandReloaded
                         add_score(Data.creature[(int)Creature.BIGHEAL].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].add((short)(Global.player_level << 1));
-                        restore_terrain(71);
+                        restore_terrain((short)Terrain.PPOTO);
                     }
                     break;
             }
@@ -4587,7 +4587,7 @@ namespace ElflandReloaded
                     if (it == 0)
                     {
                         damage_player((short)(Global.player_level << 1));
-                        restore_terrain(73);
+                        restore_terrain((short)Terrain.GPOTO);
                     }
                     break;
             }
@@ -4604,7 +4604,7 @@ namespace ElflandReloaded
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].maximum += Global.player_level;
                         Global.map.list.list[it].stats[(int)Stat.LIFE].value += Global.player_level;
-                        restore_terrain(72);
+                        restore_terrain((short)Terrain.RPOTO);
                     }
                     break;
             }
@@ -4620,7 +4620,7 @@ namespace ElflandReloaded
                         add_score(Data.creature[(int)Creature.GRAPES].stats[(int)Stat.SCORE]);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].value = Global.map.list.list[it].stats[(int)Stat.LIFE].maximum;
-                        restore_terrain(68);
+                        restore_terrain((short)Terrain.GRAPEO);
                     }
                     break;
             }
@@ -4636,7 +4636,7 @@ namespace ElflandReloaded
                         add_score(100);
                         Global.sound_list.play((short)Sound.ALLRIGHT);
                         Global.map.list.list[it].stats[(int)Stat.LIFE].value = Global.map.list.list[it].stats[(int)Stat.LIFE].maximum;
-                        Global.map.put(78, terrain_x, terrain_y);
+                        Global.map.put((byte)Terrain.SUN2, terrain_x, terrain_y);
                     }
                     break;
             }
@@ -4652,16 +4652,16 @@ namespace ElflandReloaded
                 case (sbyte)ProgramCons.COLLISION_MESSAGE:
                     if ((it == 0) && (Global.map.list.list[0].search((short)Creature.CRYSTAL) != null))
                     {
-                        // The final elf is spawned facing left with dialogue 16, and every tile 79
-                        // is replaced by tile 1.
+                        // The final elf is spawned facing left with dialogue 16, and every ENDTERR
+                        // tile is replaced by SKY.
                         new_shoot = Global.map.list.add_generic((byte)Creature.FMALEKID, 2016, 480);
                         if (new_shoot >= 0)
                         {
-                            Global.map.list.list[new_shoot].direction = 6;
+                            Global.map.list.list[new_shoot].direction = (sbyte)Cons.LEFT;
                             Global.map.list.list[new_shoot].stats[(int)Stat.TALK].value = 16;
-                            while (Global.map.continue_find(79, ref grid_x, ref grid_y))
+                            while (Global.map.continue_find((byte)Terrain.ENDTERR, ref grid_x, ref grid_y))
                             {
-                                Global.map.put(1, grid_x, grid_y);
+                                Global.map.put((byte)Terrain.SKY, grid_x, grid_y);
                             }
                         }
                     }
