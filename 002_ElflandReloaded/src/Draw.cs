@@ -136,40 +136,40 @@ namespace ElflandReloaded {
 			var life = Global.map.list.list[0].stats[(int)Stat.LIFE].maximum;
 			short draw_x = (short) (x - 6);
 		    if (Global.cheat_mode)
-                Global.info.shape[15].put_text((ushort) (draw_x - 8), (ushort) (y + 2), 14); //CHEAT
+                Global.info.shape[(int)DrawCons.CHEAT_SHAPE].put_text((ushort) (draw_x - 8), (ushort) (y + 2), (byte)DrawCons.INFO_CHEAT_COLOR); //CHEAT
             else
-                Global.info.shape[16].put_text((ushort) (draw_x - 8), (ushort) (y + 2), 10);
-            ElflandReloaded.Instance.SpriteBatch.Draw(Texture.GetCreature(Texture.CreatureImage.Score), new Vector2((draw_x + 280 - Global.ega.x_offset - 8) * 4, (y + 2 - Global.ega.y_offset - 16) * 4) * Global.options.safe_scale, null, Global.light_color(Global.ega.get_rgb_color(10)), 0f, Vector2.Zero, Global.options.safe_scale, SpriteEffects.None, 0f);
+                Global.info.shape[(int)DrawCons.LIFE_SHAPE].put_text((ushort) (draw_x - 8), (ushort) (y + 2), (byte)DrawCons.INFO_LIFE_COLOR);
+            ElflandReloaded.Instance.SpriteBatch.Draw(Texture.GetCreature(Texture.CreatureImage.Score), new Vector2((draw_x + 280 - Global.ega.x_offset - 8) * 4, (y + 2 - Global.ega.y_offset - 16) * 4) * Global.options.safe_scale, null, Global.light_color(Global.ega.get_rgb_color((byte)DrawCons.INFO_SCORE_COLOR)), 0f, Vector2.Zero, Global.options.safe_scale, SpriteEffects.None, 0f);
 			var score = Global.map.list.list[0].stats[(int)Stat.SCORE].value + Global.map.list.list[0].stats[(int)Stat.SCORE].maximum * (long)Cons.WRAP_AROUND_SCORE;
 		    Draw.print_center_number((short) (draw_x + 302), (short) (y + 2 + 8), -1, score);	
 			var draw_y = (short) (2 + y + 8);
 			short i = 0;
 			// Each heart covers 2*player_level points. A full heart is shown if more than one
-			// level is left, else a half heart, else an empty one; shapes 13 and 14 mark the last
-			// heart of the maximum.
+			// level is left, else a half heart, else an empty one; HALF_FULL_LIFE and HALF_NO_LIFE
+			// mark the last heart of the maximum.
 			do {
 				i++;
 				draw_x = (short) (draw_x + 8);
 				if (temp <= 0) {
 					if (life <= Global.player_level)
-						Global.info.shape[14].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+						Global.info.shape[(int)DrawCons.HALF_NO_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 					else
-						Global.info.shape[12].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+						Global.info.shape[(int)DrawCons.NO_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 				}
 				else {
 					if (temp > Global.player_level)
-						Global.info.shape[10].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+						Global.info.shape[(int)DrawCons.FULL_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 					else {
 						// This is always true here since the greater case was handled above, so
 						// the inner else never runs.
 						if (temp <= Global.player_level) {  
 							if (life <= Global.player_level)
-								Global.info.shape[13].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+								Global.info.shape[(int)DrawCons.HALF_FULL_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 							else
-								Global.info.shape[11].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+								Global.info.shape[(int)DrawCons.HALF_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 						}
 						else
-							Global.info.shape[10].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
+							Global.info.shape[(int)DrawCons.FULL_LIFE].put_mem_overlay((ushort) draw_x, (ushort) draw_y);
 					}
 				}
 				temp = (short) (temp - 2 * Global.player_level); 
@@ -257,7 +257,7 @@ namespace ElflandReloaded {
 		public static void init_draw() {
 			// The shadow and alpha meshes are built from the file shapes before their textures are
 			// swapped for the preloaded creature images from index 515.
-			Global.info.init(Draw.INFO_FILE, 17);
+			Global.info.init(Draw.INFO_FILE, (short)DrawCons.INFO_SHAPE_NUMBER);
 			short i;
 			for (i = 0; i < Global.info.number_shapes; i++) {
 				Global.info.shape[i].shadow();

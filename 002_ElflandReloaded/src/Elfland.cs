@@ -369,17 +369,17 @@ namespace ElflandReloaded {
 			switch (Global.player_level) {
                         case (short)Cons.NORMAL_DIFFICULTY:
 			    Global.normal_high=high_score;
-			    Global.normal_high.save("ELFLAND1.NOR");
+			    Global.normal_high.save(high_score_object.NORMAL_FILE_NAME);
 			    break;
 
                         case (short)Cons.EASY_DIFFICULTY:
 			    Global.easy_high=high_score;
-			    Global.easy_high.save("ELFLAND1.EAS");
+			    Global.easy_high.save(high_score_object.EASY_FILE_NAME);
 			    break;
 
                         case (short)Cons.VERY_EASY_DIFFICULTY:
 			    Global.very_easy_high=high_score;
-			    Global.very_easy_high.save("ELFLAND1.VER");
+			    Global.very_easy_high.save(high_score_object.VERY_EASY_FILE_NAME);
 			    break;
 			}
 
@@ -599,11 +599,11 @@ namespace ElflandReloaded {
 
 	    // The save and config files are loaded only after a device is chosen, and init_elf writes
 	    // them back after title_screen returns.
-	    Global.map_change.load_game_info("ELFLAND1.SAV");
-	    Global.options.load("ELFLAND1.CFG");
-	    Global.normal_high.load("ELFLAND1.NOR");
-	    Global.easy_high.load("ELFLAND1.EAS");
-	    Global.very_easy_high.load("ELFLAND1.VER");
+	    Global.map_change.load_game_info(map_change_object.GAME_INFO_FILE_NAME);
+	    Global.options.load(options_object.OPTIONS_FILE_NAME);
+	    Global.normal_high.load(high_score_object.NORMAL_FILE_NAME);
+	    Global.easy_high.load(high_score_object.EASY_FILE_NAME);
+	    Global.very_easy_high.load(high_score_object.VERY_EASY_FILE_NAME);
 
 
 	    if (MainMenu.main_menu() == (int)MainMenuCons.PLAY_MAP)
@@ -678,11 +678,11 @@ namespace ElflandReloaded {
 				title_screen();
 
 				// save game etc..
-				Global.map_change.save_game_info("ELFLAND1.SAV");
-				Global.options.save("ELFLAND1.CFG");
-			    Global.normal_high.save("ELFLAND1.NOR");
-			    Global.easy_high.save("ELFLAND1.EAS");
-			    Global.very_easy_high.save("ELFLAND1.VER");
+				Global.map_change.save_game_info(map_change_object.GAME_INFO_FILE_NAME);
+				Global.options.save(options_object.OPTIONS_FILE_NAME);
+			    Global.normal_high.save(high_score_object.NORMAL_FILE_NAME);
+			    Global.easy_high.save(high_score_object.EASY_FILE_NAME);
+			    Global.very_easy_high.save(high_score_object.VERY_EASY_FILE_NAME);
 
 
 

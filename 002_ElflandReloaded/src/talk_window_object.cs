@@ -196,9 +196,9 @@ Keys.Subtract
             creature_number = creature_number_value;
             window_type = window_type_value;
             // Type 4 is shown as a multiple choice window (type 1) with screenshots added.
-            if (window_type == 4)
+            if (window_type == (sbyte)TalkCons.BTG_SPLASH_WINDOW)
             {
-                window_type = 1;
+                window_type = window_types.multiple_choice;
                 show_screen_shots = true;
             }
             else
@@ -672,7 +672,7 @@ Keys.Subtract
                         {
                             Global.keyboard.key_on[(int)Keys.LeftAlt] = false;
                             Global.keyboard.key_on[(int)Keys.RightAlt] = false;
-                            if (window_type == 4)
+                            if (window_type == (sbyte)TalkCons.BTG_SPLASH_WINDOW)
                             {
                                 finished = true;
                             }
